@@ -1,0 +1,8 @@
+namespace CommonTools.Caching
+{
+    public enum CacheItemRemovedReason
+    {
+        Removed,
+        Expired
+    }
+}

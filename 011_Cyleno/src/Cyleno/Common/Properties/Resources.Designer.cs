@@ -1,0 +1,82 @@
+namespace Cyleno.Common.Properties
+{
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    internal class Resources
+    {
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal Resources()
+        {
+        }
+
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager
+        {
+            get
+            {
+                if (object.ReferenceEquals(resourceMan, null))
+                {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Cyleno.Common.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture
+        {
+            get
+            {
+                return resourceCulture;
+            }
+            set
+            {
+                resourceCulture = value;
+            }
+        }
+
+        internal static string ConfirmDeleteWarning
+        {
+            get
+            {
+                return ResourceManager.GetString("ConfirmDeleteWarning", resourceCulture);
+            }
+        }
+
+        internal static string ConfirmFileDeleteCaption
+        {
+            get
+            {
+                return ResourceManager.GetString("ConfirmFileDeleteCaption", resourceCulture);
+            }
+        }
+
+        internal static string ConfirmFolderDeleteCaption
+        {
+            get
+            {
+                return ResourceManager.GetString("ConfirmFolderDeleteCaption", resourceCulture);
+            }
+        }
+
+        internal static string ConfirmMultiDeleteWarning
+        {
+            get
+            {
+                return ResourceManager.GetString("ConfirmMultiDeleteWarning", resourceCulture);
+            }
+        }
+
+        internal static string ConfirmMultiFileDeleteCaption
+        {
+            get
+            {
+                return ResourceManager.GetString("ConfirmMultiFileDeleteCaption", resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Net;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
+using System.IO;
+
+namespace PerfHelperAPI
+{
+    public class HttpsHelper : IHttpsHelper
+    {
+        public string LoadText(string i_Url)
+        {
+            WebClient webClient = new WebClient();
+            // StreamReader picks the text encoding from a byte order mark when one is present and
+            // otherwise uses UTF-8.
+            StreamReader sReader = new StreamReader(webClient.OpenRead(i_Url));
+            return sReader.ReadToEnd();
+        }
+    }
+}
