@@ -12,6 +12,7 @@ namespace PerfHelperAPI
         /// </summary>
         TaskStarted = 1,
         TaskCompleted = 2,
+        CylenoTaskStarted = TaskStarted, CylenoTaskFinished = TaskCompleted,
     }
 
     [Guid("3896A390-24F6-4a15-9A66-FEFBDEE80C4F")]

@@ -11,7 +11,9 @@ namespace PerfHelperAPI
         /// No explicit values are given, so Off is 0 and Unknown is 3; reordering changes what COM
         /// callers receive.
         /// </summary>
-        Off, On, Suspended, Unknown
+        Off, On, Suspended, Unknown,
+        // names used by 013
+        PoweredOff = Off, PoweredOn = On, poweredOn = On, unknown = Unknown, notSupported = Unknown
     }
 
     [ComVisible(true)]
@@ -29,6 +31,11 @@ namespace PerfHelperAPI
         cidCPUWait = 10,
         cidCPUReady = 11,
         cidCPUUsed = 14,
+        cidCPUUsageMax = 3,
+        cidCPUCostop = 15,
+        cidCPUDemand = 16,
+        cidCPUIdle = 17,
+        cidCPUReservedCapacity = 18,
 
         // DISK
         cidDiskUsage = 131073,
@@ -58,9 +65,35 @@ namespace PerfHelperAPI
         cidMemOverhead = 65586,
         cidMemSwapped = 65591,
         cidMemSwapUsed = 65561,
+        cidMemGranted = 65612,
+        cidMemLatency = 65613,
+        cidMemSwapTarget = 65614,
+        cidMemCompressed = 65615,
 
         // Heartbeat
-        cidSysHeartbeat = 150
+        cidSysHeartbeat = 150,
+
+        // names used by 013 (PerfMonitor, Service, EsxEmulator) for the same counters
+        CpuUsagePercent = cidCPUUsage, CpuUsage = cidCPUUsage, cpuUsageAve = cidCPUUsage, CpuUsageMhz = cidCPUUsageMHz,
+        CpuSystemMillis = cidCPUSystem, CpuWaitMillis = cidCPUWait, WaitSum = cidCPUWait, CpuUsedMillis = cidCPUUsed,
+        CpuReadyMillis = cidCPUReady, CpuReady = cidCPUReady, cpuReadyAve = cidCPUReady, CpuUsageMax = cidCPUUsageMax,
+        CostopSum = cidCPUCostop, cpuCostopAve = cidCPUCostop, cpuDemandAve = cidCPUDemand, cpuIdleAve = cidCPUIdle,
+        cpuReservedCapacityAve = cidCPUReservedCapacity,
+        DiskUsagePercent = cidDiskUsage, DiskUsage = cidDiskUsage, DiskReadBytes = cidDiskReadRate, DiskRead = cidDiskReadRate,
+        DiskWriteBytes = cidDiskWriteRate, DiskWrite = cidDiskWriteRate, DiskReadOperations = cidDiskReadRequests,
+        DiskReadIops = cidDiskReadRequests, DiskWriteOperations = cidDiskWriteRequests, DiskWriteIops = cidDiskWriteRequests,
+        DiskBusResetsNumber = cidDiskBusResets, DiskCommandsAbortedNumber = cidDiskCommandsAborted,
+        DiskTotalReadLatency = cidDiskReadLatency, DiskTotalWriteLatency = cidDiskWriteLatency, DiskCommands = cidDiskCommandsIssued,
+        NetUsageBps = cidNetUsage, NetUsage = cidNetUsage, NetReceivedPackets = cidNetPacketsReceived, NetPackRx = cidNetPacketsReceived,
+        NetTransmittedPackets = cidNetPacketsTransmitted, NetPackTx = cidNetPacketsTransmitted,
+        NetReceivedBytes = cidNetDataReceiveRate, NetRx = cidNetDataReceiveRate,
+        NetTransmittedBytes = cidNetDataTransmitRate, NetTx = cidNetDataTransmitRate,
+        MemConsumedBytes = cidMemConsumed, MemoryConsumed = cidMemConsumed, MemUsagePercent = cidMemUsage, MemActiveBytes = cidMemActive,
+        MemSharedBytes = cidMemShared, MemoryShared = cidMemShared, MemBalloonedBytes = cidMemBaloon,
+        MemOverheadBytes = cidMemOverhead, MemoryOverhead = cidMemOverhead, MemSwappedBytes = cidMemSwapped, MemorySwapped = cidMemSwapped,
+        MemSwapUsedBytes = cidMemSwapUsed, MemoryGranted = cidMemGranted, MemoryLatency = cidMemLatency,
+        MemorySwapTarget = cidMemSwapTarget, MemoryCompressed = cidMemCompressed,
+        SysHeartbeat = cidSysHeartbeat, Heartbeat = cidSysHeartbeat
     };
 
     [ComVisible(true)]
@@ -74,7 +107,10 @@ namespace PerfHelperAPI
         /// </summary>
         gidMem = (int)0x04 * 16 + 1,
         gidSwap = (int)0x04 * 16 + 2,
-        gidSystem = (int)0x04 * 16 + 3
+        gidSystem = (int)0x04 * 16 + 3,
+        // names used by 013: Service (heartbeat counts as idVmDatastore) and EsxEmulator
+        idCpu = gidCPU, idDisk = gidDisk, idNet = gidNet, idMem = gidMem, idMemBalloon = gidSwap, idVmDatastore = gidSystem,
+        Cpu = gidCPU, Disk = gidDisk, Net = gidNet, Mem = gidMem, Mem2 = gidSwap, Sys = gidSystem
     }
 
 

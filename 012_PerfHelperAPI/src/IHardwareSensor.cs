@@ -15,7 +15,8 @@ namespace PerfHelperAPI
         Unknown = 0,
         Green = 1,
         Yellow = 2,
-        Red = 3
+        Red = 3,
+        sensorStateUnknown = Unknown, sensorStateGreen = Green, sensorStateYellow = Yellow, sensorStateRed = Red
     }
 
     /// <summary>

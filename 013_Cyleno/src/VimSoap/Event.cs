@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using PerfHelperAPI;
 
-using VimApi = Cyleno.VimSoap25SoapApi;
+using VimApi;
 
 namespace Cyleno.VimSoap
 {

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 using PerfHelperAPI;
 
-using VimApi = Cyleno.VimSoap25SoapApi;
+using VimApi;
 
 namespace Cyleno.VimSoap
 {

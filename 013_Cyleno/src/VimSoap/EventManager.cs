@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using VimApi = Cyleno.VimSoap25SoapApi;
+using VimApi;
 using PerfHelperAPI;
 
 namespace Cyleno.VimSoap

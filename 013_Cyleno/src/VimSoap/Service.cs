@@ -306,7 +306,7 @@ namespace Cyleno.VimSoap
 
           
             //DON'T use local time of the server
-            server.ToUniversalTime();
+            server = server.ToUniversalTime();
             
             // Positive when the local clock is ahead of the server. For example, with local
             // 12:00:10 UTC and server 12:00:00, the span is +10 s. This span is later subtracted

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using VimApi = Cyleno.VimSoap25SoapApi;
+using VimApi;
 using PerfHelperAPI;
 
 namespace Cyleno.VimSoap
