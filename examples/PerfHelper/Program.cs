@@ -132,7 +132,7 @@ static class Program
             {
                 ICylenoEvent e = events.Current;
                 ICylenoEventWithTask task = e as ICylenoEventWithTask;
-                Console.WriteLine("event {0:u} {1} {2}: {3} on {4}", e.CreatedTime, e.typeEvent, task != null ? task.Status.ToString() : e.Category,
+                Console.WriteLine("event {0:u} {1} {2}: {3} on {4}", e.CreatedTime, e.typeEvent, task == null ? e.Category : task.Status == CylenoEventWithTaskStatus.TaskStarted ? "started" : "finished",
                     e.FormattedFullDesc, e.Entity != null ? e.Entity.Name : "-");
             }
             ICylenoEntity vm0;

@@ -35,7 +35,10 @@ namespace VimApi
             get
             {
                 VimServer server = Server;
-                Cookie cookie = CookieContainer == null ? null : CookieContainer.GetCookies(new Uri(Url))[SessionCookie];
+                Cookie cookie = null;
+                if (CookieContainer != null)
+                    lock (CookieContainer) // the multi-thread perf loader calls from several threads
+                        cookie = CookieContainer.GetCookies(new Uri(Url))[SessionCookie];
                 server.CheckSession(cookie == null ? null : cookie.Value);
                 return server;
             }

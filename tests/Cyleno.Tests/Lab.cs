@@ -43,9 +43,9 @@ namespace Cyleno.Tests
             }
         }
 
-        public Lab Init(int allowedTimeDiffInSec = 30, int maxEntitiesInPerfQuery = 0)
+        public Lab Init(int allowedTimeDiffInSec = 30, int maxEntitiesInPerfQuery = 0, bool disableMultiThreadLoad = false)
         {
-            Helper.Init(m_Host, "collector", "secret", allowedTimeDiffInSec, maxEntitiesInPerfQuery, false);
+            Helper.Init(m_Host, "collector", "secret", allowedTimeDiffInSec, maxEntitiesInPerfQuery, disableMultiThreadLoad);
             return this;
         }
     }

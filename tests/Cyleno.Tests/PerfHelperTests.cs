@@ -146,15 +146,17 @@ namespace Cyleno.Tests
             lab.Helper.ServerTime();
         }
 
-        [Fact] // rule: maxEntitiesPerQuery splits the performance queries
+        [Fact] // rule: maxEntitiesPerQuery splits the performance queries, in each loader
         public void Populate_SplitsQueriesAtTheMaxEntitiesPerQuery()
         {
-            Lab lab = new Lab("split.lab").Init(30, 2);
-            lab.Server.MaxQueryEntities = 2;
+            Lab lab = new Lab("split.lab").Init(30, 1);
+            lab.Server.MaxQueryEntities = 1;
             lab.Helper.PopulateInfrastructure();
             Assert.Equal(4, lab.Helper.Populate(DateTime.Now.AddMinutes(-5), DateTime.Now, null).Length);
+            lab.Init(30, 1, true).Helper.PopulateInfrastructure();
+            Assert.Equal(4, lab.Helper.Populate(DateTime.Now.AddMinutes(-5), DateTime.Now, null).Length);
 
-            lab.Init(30, 0).Helper.PopulateInfrastructure();
+            lab.Init(30, 0, true).Helper.PopulateInfrastructure();
             Assert.ThrowsAny<Exception>(() => lab.Helper.Populate(DateTime.Now.AddMinutes(-5), DateTime.Now, null));
         }
     }

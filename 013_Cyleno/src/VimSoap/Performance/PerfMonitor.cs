@@ -67,9 +67,9 @@ namespace Cyleno.VimSoap.Performance
             m_VimPerfManager = m_Connection.VimSic.perfManager;
             createVim2MonitorCounterMap();
 
-            // The loader is always single-threaded here; the multi-thread flag passed to the
-            // constructor is not read.
-            m_Loader = new SingleThreadPerfLoader(m_Service, m_Vim2MonitorCounterMap, m_MaxEntitiesInPerfQuery);
+            // The multi-thread flag chooses the loader: one thread per host group, or the calling thread.
+            m_Loader = i_DisableMultiThread ? (PerfLoaderBase)new SingleThreadPerfLoader(m_Service, m_Vim2MonitorCounterMap, m_MaxEntitiesInPerfQuery)
+                : new MultiThreadPerfLoader(m_Service, m_Vim2MonitorCounterMap, m_MaxEntitiesInPerfQuery);
         }
 
         /// <summary>
