@@ -44,7 +44,7 @@ namespace VimApi
     public class CustomFieldDef { public int key { get; set; } public string name { get; set; } }
     public class CustomFieldValue { public int key { get; set; } }
     public class CustomFieldStringValue : CustomFieldValue { public string value { get; set; } }
-    public class HostScsiDiskPartition { public string diskName { get; set; } public int partition { get; set; } }
+    public class HostScsiDiskPartition { public string diskName { get; set; } }
     public class HostFileSystemVolume { public string name { get; set; } }
     public class HostVmfsVolume : HostFileSystemVolume { public string uuid { get; set; } public HostScsiDiskPartition[] extent { get; set; } }
     public class HostFileSystemMountInfo { public HostFileSystemVolume volume { get; set; } }
@@ -92,7 +92,6 @@ namespace VimApi
         public HostEventArgument host { get; set; } public VmEventArgument vm { get; set; }
     }
     public class VmPoweredOnEvent : Event { }
-    public class VmPoweredOffEvent : Event { }
     public class EventDescriptionEventDetail
     {
         public string key { get; set; } public string category { get; set; } public string formatOnDatacenter { get; set; } public string formatOnComputeResource { get; set; }

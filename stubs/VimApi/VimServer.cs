@@ -174,7 +174,7 @@ namespace VimApi
         public ManagedObjectReference Datastore(ManagedObjectReference dc, string name, long capacity, long freeSpace)
         {
             HostVmfsVolume vmfs = new HostVmfsVolume { name = name, uuid = Guid.NewGuid().ToString("N") };
-            vmfs.extent = new[] { new HostScsiDiskPartition { diskName = "naa." + vmfs.uuid, partition = 1 } };
+            vmfs.extent = new[] { new HostScsiDiskPartition { diskName = "naa." + vmfs.uuid } };
             ManagedObjectReference ds = Add("Datastore", name, null, null, "host", new ManagedObjectReference[0], "vm", new ManagedObjectReference[0],
                 "info", new VmfsDatastoreInfo { name = name, url = "ds:///vmfs/volumes/" + vmfs.uuid + "/", vmfs = vmfs },
                 "summary", new DatastoreSummary { capacity = capacity, freeSpace = freeSpace, accessible = true, type = "VMFS" });

@@ -101,10 +101,12 @@ namespace Cyleno.Tests
 
             ICylenoEventEnum items = lab.Helper.CreateEventWithTaskEnum(DateTime.Now.AddHours(-1), DateTime.Now, null, null);
             List<string> seen = new List<string>();
+            List<long> ids = new List<long>();
             ICylenoEvent first = null;
             while (items.MoveNext())
             {
                 first = first ?? items.Current;
+                ids.Add(items.Current.Id);
                 ICylenoEventWithTask task = items.Current as ICylenoEventWithTask;
                 string status = task == null ? "" : task.Status == CylenoEventWithTaskStatus.TaskStarted ? "started " : "finished ";
                 seen.Add(items.Current.typeEvent + " " + status + items.Current.Entity.Name);
@@ -112,6 +114,7 @@ namespace Cyleno.Tests
             Assert.Equal(new[] { "VmPoweredOnEvent web01", "GeneratedFromTaskEvent started web01", "GeneratedFromTaskEvent started db01",
                 "GeneratedFromTaskEvent finished web01" }, seen);
             Assert.Equal(new[] { "web01" }, first.FormattedSubstrings);
+            Assert.Equal(4, ids.Distinct().Count()); // started and finished items of one task differ
         }
 
         [Fact] // PH3, ticket

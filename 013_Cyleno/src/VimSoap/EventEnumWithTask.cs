@@ -24,9 +24,8 @@ namespace Cyleno.VimSoap
             unchecked
             {
                 // The task status goes in the upper 32 bits, so the started and finished items of
-                // the same task get different IDs. The key hash is sign-extended before the OR, so
-                // a negative hash sets all upper bits and hides the status.
-                m_ID = ((long)m_TaskStatus << 32) | (m_Task.VimTaskInfo.key.GetHashCode());
+                // the same task get different IDs; the key hash fills the lower 32 bits.
+                m_ID = ((long)m_TaskStatus << 32) | (uint)(m_Task.VimTaskInfo.key.GetHashCode());
             }
         }
 
