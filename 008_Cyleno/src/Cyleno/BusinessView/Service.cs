@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using BusinessViewAccessor.BusinessViewAPI;
+using BusinessViewWsProxy = BusinessViewAccessor.BusinessViewAPI.PSService;
 
 namespace Cyleno.BusinessView {
     /// <summary>
