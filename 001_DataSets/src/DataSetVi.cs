@@ -27,16 +27,20 @@ namespace DataSets
         DRS_Behavior,
         DRS_Rule,
         Name,
+        name = Name,
         Type,
         Parent,
         Guest_OS,
         CPU,
         Memory_MB,
-        Has_snapshots,
+        HasSnapshots = Has_snapshots,
+        Has_snapshots = Memory_MB + 1,
         Template,
         Vmx_File,
         Connection_State,
-        Power_State,
+        connectionState = Connection_State,
+        powerState = Power_State,
+        Power_State = connectionState + 1,
         Annotation,
         Capacity_GB,
         VirtualDiskLabel,
@@ -158,7 +162,8 @@ namespace DataSets
         _LINK_VI_,
 
         CPU_Sockets,
-        MoRef,
+        moRef = MoRef,
+        MoRef = CPU_Sockets + 1,
         CDRomMounted,
         Promiscuous_Mode,
         MAC_Address_Changes,
@@ -187,6 +192,7 @@ namespace DataSets
         PermissionPrincipal,
         PermissionPropagate,
         PermissionRoleId,
+        HasLocalDevices,
         /// <summary>
         /// This member is only the table size and has no property behind it.
         /// </summary>
@@ -490,6 +496,7 @@ namespace DataSets
                     InitProp(VIPropType.PermissionPrincipal, "Principal", null);
                     InitProp(VIPropType.PermissionPropagate, "Propagate", null);
                     InitProp(VIPropType.PermissionRoleId, "RoleId", null);
+                    InitProp(VIPropType.HasLocalDevices, "Has local devices", null);
                 }
             }
         }

@@ -179,13 +179,13 @@ namespace DataSets
             /// Each set built with this constructor gets a new random ID. The second constructor is
             /// for callers that need a fixed ID.
             /// </summary>
-            public ReportSet(Guid reportTyp, string name, string[] reportIds)
+            public ReportSet(Guid reportTyp, string name, params string[] reportIds)
             {
                 mName = name;
                 mReportType = reportTyp;                
                 mReportIDs.AddRange(reportIds);
             }
-            public ReportSet(Guid id, Guid reportTyp, string name, string[] reportIds)
+            public ReportSet(Guid id, Guid reportTyp, string name, params string[] reportIds)
             {
                 mID = id;
                 mName = name;
