@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using Cyleno.Vmr.DataSets;
+using DataSets;
 using System.Data;
 
 namespace Cyleno.Vmr
@@ -332,7 +332,7 @@ namespace Cyleno.Vmr
             }
 
             // Decompress file to tmp
-            m_RealFileName = Environment.GetEnvironmentVariable("TEMP") + "/" + Guid.NewGuid().ToString();
+            m_RealFileName = Path.GetTempPath() + Guid.NewGuid().ToString();
             using (FileStream tmpFileStream = new FileStream(m_RealFileName, FileMode.Create, FileAccess.Write, FileShare.Read))
             {
                using (System.IO.Compression.GZipStream gZipStream = new System.IO.Compression.GZipStream(m_File, System.IO.Compression.CompressionMode.Decompress))

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Cyleno.Vmr.DataSets;
+using DataSets;
 
 namespace Cyleno.Vmr
 {
@@ -32,7 +32,7 @@ namespace Cyleno.Vmr
       {
          // The unpacked content is built in a temporary file first and then compressed into the
          // target, so the target is only written once the content is complete.
-         String tmpFilename = Environment.GetEnvironmentVariable("TEMP") + "/" + Guid.NewGuid().ToString();
+         String tmpFilename = Path.GetTempPath() + Guid.NewGuid().ToString();
          try
          {
             using (FileStream fileStream = new FileStream(tmpFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
@@ -77,7 +77,7 @@ namespace Cyleno.Vmr
          DataSetVi dataSet,
          String i_VmrFilename)
       {
-         String tmpFilename = Environment.GetEnvironmentVariable("TEMP") + "/" + Guid.NewGuid().ToString();
+         String tmpFilename = Path.GetTempPath() + Guid.NewGuid().ToString();
          try
          {
             using (FileStream fileStream = new FileStream(tmpFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))

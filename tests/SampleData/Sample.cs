@@ -1,4 +1,7 @@
 using System;
+using System.Data;
+using System.Linq;
+using Cyleno.Vmr;
 using DataSets;
 
 namespace SampleData
@@ -9,6 +12,7 @@ namespace SampleData
     /// VMs vm-1..vm-3 (vm-1 has a snapshot), datastores ds-local (host-1 only) and ds-shared (both
     /// hosts), vSwitch0 with network net-vm and VMkernel port vmk0, and a history of two
     /// collections in which vm-1's memory changed and vm-3 was added. The root is VI object vc.
+    /// Build() returns it; WriteVmr(path[, reportIds]) writes it as a .vmr file.
     /// </summary>
     public static class Sample
     {
@@ -101,6 +105,23 @@ namespace SampleData
 
             AddHistory(creator, ds);
             return ds;
+        }
+
+        /// <summary>
+        /// Writes the sample as a .vmr file through VmrWritter. Given report ids, only those
+        /// reports (and their type rows) stay, so the viewer queues only their sets.
+        /// </summary>
+        public static void WriteVmr(string path, params string[] reportIds)
+        {
+            DataSetVi ds = Build();
+            if (reportIds != null && reportIds.Length > 0)
+            {
+                foreach (DataRow row in ds.DataTableReports.Select().Concat(ds.DataTableTypes.Select()))
+                    if (!reportIds.Contains((string)row["ReportId"]))
+                        row.Delete();
+                ds.AcceptChanges();
+            }
+            new VmrWritter().Write(ds, path);
         }
 
         private static void Obj(DataSetAux aux, string key, VIObjectType type, string name)

@@ -326,14 +326,13 @@ namespace ReportWriters
         }
         
         /// <summary>
-        /// Resolves the folder next to the host process executable, not next to this assembly, so
-        /// it follows whichever program loaded the add-in.
+        /// Resolves the folder next to the program that runs (its application base), not next to
+        /// this assembly, so it follows whichever program loaded the add-in. The process's main
+        /// module would be the runtime itself under Mono.
         /// </summary>
         public static string GetTemplateFolderPath()
         {
-            string mainModuleFullPath = Process.GetCurrentProcess().MainModule.FileName;
-
-            string folderPath = Path.GetDirectoryName(mainModuleFullPath) + System.IO.Path.DirectorySeparatorChar + "Templates";
+            string folderPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates");
 
             return folderPath;
         }
