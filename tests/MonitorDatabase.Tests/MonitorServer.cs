@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using SqlServerStandIn;
+
+namespace MonitorDatabase.Tests
+{
+    /// <summary>
+    /// The SQL Server that the tests log in to: the stand-in of .ci/run when SQLSERVER_DATASOURCE
+    /// names it (127.0.0.1,port), else one started here. A fresh database holds db.sql, deployed
+    /// batch by batch as SetupHelper does.
+    /// </summary>
+    public sealed class MonitorServer : IDisposable
+    {
+        public const string Catalog = "monitor_tests";
+
+        private readonly TdsServer m_Server;
+
+        public readonly string DataSource;
+
+        public MonitorServer()
+        {
+            // Integrated security goes through gss-ntlmssp, which takes the user from this file.
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("NTLM_USER_FILE")))
+            {
+                string users = Path.Combine(Path.GetTempPath(), "monitor-tests-ntlm-users");
+                File.WriteAllText(users, "WORKGROUP:" + Environment.UserName + ":secret\n");
+                Environment.SetEnvironmentVariable("NTLM_USER_FILE", users);
+            }
+            DataSource = Environment.GetEnvironmentVariable("SQLSERVER_DATASOURCE");
+            if (string.IsNullOrEmpty(DataSource))
+            {
+                m_Server = new TdsServer(0, Environment.GetEnvironmentVariable("SQLSERVER_MARIADB"));
+                m_Server.Start();
+                DataSource = "127.0.0.1," + m_Server.Port;
+            }
+            CreateDatabase(Catalog);
+            using (SqlConnection connection = Open(Catalog))
+                foreach (string batch in ScriptBatches(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "db.sql"))))
+                    new SqlCommand(batch, connection).ExecuteNonQuery();
+        }
+
+        public void Dispose()
+        {
+            SqlConnection.ClearAllPools();
+            if (m_Server != null)
+                m_Server.Dispose();
+        }
+
+        public void CreateDatabase(string name)
+        {
+            using (SqlConnection master = Open("master"))
+            {
+                new SqlCommand("DROP DATABASE IF EXISTS [" + name + "]", master).ExecuteNonQuery();
+                new SqlCommand("CREATE DATABASE [" + name + "]", master).ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// The connection string of MonitorWebAccess.cs:22.
+        /// </summary>
+        public SqlConnection Open(string catalog)
+        {
+            SqlConnection connection = new SqlConnection(string.Format("Data Source={0};Initial Catalog={1};Integrated Security='SSPI'", DataSource, catalog));
+            connection.Open();
+            return connection;
+        }
+
+        /// <summary>
+        /// The batches of DBSettings.ReadTSQLScript: lines up to each line that is "GO" in any case.
+        /// </summary>
+        public static List<string> ScriptBatches(string[] lines)
+        {
+            List<string> batches = new List<string>();
+            string entry = string.Empty;
+            foreach (string line in lines)
+            {
+                if (line.ToUpper() == "GO")
+                {
+                    batches.Add(entry);
+                    entry = string.Empty;
+                }
+                else
+                    entry += line + "\n";
+            }
+            return batches;
+        }
+    }
+}
