@@ -1,5 +1,7 @@
 -- The monitor database (version 450, DBSettings.CurrentMonitorVersion). Batches end at GO lines, as
--- DBSettings.ReadTSQLScript splits them; text after the last GO is not run.
+-- DBSettings.ReadTSQLScript splits them; text after the last GO is not run. Run again on an existing
+-- database, it creates the tables that are missing and replaces the procedures.
+IF OBJECT_ID(N'[dbo].[Hosts]') IS NULL
 CREATE TABLE [dbo].[Hosts] (
 	[nodeID] bigint NOT NULL PRIMARY KEY,
 	[hostType] smallint NULL,
@@ -11,6 +13,7 @@ CREATE TABLE [dbo].[Hosts] (
 GO
 -- nodeType: 1 host, 2 resource pool, 3 vCenter, 4 VM, 5 cluster, 6 datacenter, 7 folder,
 -- 8 compute resource, 9 datastore, 10 datastore folder, 11 vApp, 32767 root (Entity.Types).
+IF OBJECT_ID(N'[dbo].[Infrastructure]') IS NULL
 CREATE TABLE [dbo].[Infrastructure] (
 	[nodeID] bigint NOT NULL PRIMARY KEY,
 	[nodeName] nvarchar(255) NULL,
@@ -25,6 +28,7 @@ CREATE TABLE [dbo].[Infrastructure] (
 )
 GO
 -- subsystem: 2 CPU, 3 memory, 4 network, 5 disk, 6 swap, 7 system, 8 overall (Device.Subsystems).
+IF OBJECT_ID(N'[dbo].[Devices]') IS NULL
 CREATE TABLE [dbo].[Devices] (
 	[deviceID] bigint NOT NULL PRIMARY KEY,
 	[machineID] bigint NULL,
@@ -33,6 +37,7 @@ CREATE TABLE [dbo].[Devices] (
 )
 GO
 -- eventTime is a Windows file time (UTC).
+IF OBJECT_ID(N'[dbo].[Events]') IS NULL
 CREATE TABLE [dbo].[Events] (
 	[hostID] bigint NOT NULL,
 	[localEventID] bigint NOT NULL,
@@ -46,6 +51,7 @@ CREATE TABLE [dbo].[Events] (
 	PRIMARY KEY ([hostID], [localEventID])
 )
 GO
+IF OBJECT_ID(N'[dbo].[Alarms]') IS NULL
 CREATE TABLE [dbo].[Alarms] (
 	[alarmID] bigint NOT NULL PRIMARY KEY,
 	[nodeID] bigint NULL,
@@ -57,6 +63,7 @@ CREATE TABLE [dbo].[Alarms] (
 	[alarmType] smallint NULL
 )
 GO
+IF OBJECT_ID(N'[dbo].[Triggers]') IS NULL
 CREATE TABLE [dbo].[Triggers] (
 	[triggerID] bigint NOT NULL PRIMARY KEY,
 	[alarmID] bigint NULL,
@@ -66,6 +73,7 @@ CREATE TABLE [dbo].[Triggers] (
 	[alertLevel] smallint NULL
 )
 GO
+IF OBJECT_ID(N'[dbo].[Actions]') IS NULL
 CREATE TABLE [dbo].[Actions] (
 	[actionID] bigint NOT NULL PRIMARY KEY,
 	[alarmID] bigint NULL,
@@ -78,6 +86,7 @@ CREATE TABLE [dbo].[Actions] (
 )
 GO
 -- triggeredTime holds DateTime ticks.
+IF OBJECT_ID(N'[dbo].[Triggered_Alarms]') IS NULL
 CREATE TABLE [dbo].[Triggered_Alarms] (
 	[alarmID] bigint NOT NULL,
 	[triggeredAtNode] bigint NOT NULL,
@@ -88,12 +97,14 @@ CREATE TABLE [dbo].[Triggered_Alarms] (
 )
 GO
 -- hbTime is UTC.
+IF OBJECT_ID(N'[dbo].[ServiceHeartbeat]') IS NULL
 CREATE TABLE [dbo].[ServiceHeartbeat] (
 	[hbTime] datetime NOT NULL
 )
 GO
 -- Which VMs and hosts (Infrastructure nodes) use a datastore; excluded ones are left out of the
 -- datastore reports that ask for it.
+IF OBJECT_ID(N'[dbo].[DatastoreReference]') IS NULL
 CREATE TABLE [dbo].[DatastoreReference] (
 	[datastoreID] bigint NOT NULL,
 	[nodeID] bigint NOT NULL,
@@ -101,11 +112,17 @@ CREATE TABLE [dbo].[DatastoreReference] (
 	PRIMARY KEY ([datastoreID], [nodeID])
 )
 GO
+IF OBJECT_ID(N'[dbo].[sp_veeamdbver]') IS NOT NULL
+	DROP PROCEDURE [dbo].[sp_veeamdbver]
+GO
 CREATE PROCEDURE [dbo].[sp_veeamdbver]
 AS
 	SELECT 450 AS [version]
 GO
 -- The disk devices of the VMs on a datastore.
+IF OBJECT_ID(N'[dbo].[sp_getdatastorevmwithdev]') IS NOT NULL
+	DROP PROCEDURE [dbo].[sp_getdatastorevmwithdev]
+GO
 CREATE PROCEDURE [dbo].[sp_getdatastorevmwithdev]
 	@i_DatastoreID bigint,
 	@i_NotExcludedOnly bit
@@ -117,6 +134,9 @@ AS
 		AND (@i_NotExcludedOnly = 0 OR r.[excluded] = 0)
 GO
 -- The disk devices of the hosts on a datastore.
+IF OBJECT_ID(N'[dbo].[sp_getdatastorehostwithdev]') IS NOT NULL
+	DROP PROCEDURE [dbo].[sp_getdatastorehostwithdev]
+GO
 CREATE PROCEDURE [dbo].[sp_getdatastorehostwithdev]
 	@i_DatastoreID bigint,
 	@i_NotExcludedOnly bit
@@ -130,6 +150,9 @@ GO
 -- Adds a host row and its performance tables <tableName>_HIGH, _MED and _LOW (PerfDataScheme):
 -- one row per device and record time (a Windows file time), paramsMask has one bit per counter
 -- (64 bits), paramsData one 64-bit value per set bit, lowest bit first.
+IF OBJECT_ID(N'[dbo].[sp_addhost]') IS NOT NULL
+	DROP PROCEDURE [dbo].[sp_addhost]
+GO
 CREATE PROCEDURE [dbo].[sp_addhost]
 	@nodeID bigint,
 	@hostType smallint,

@@ -137,35 +137,46 @@ namespace SqlServerStandIn
 			return guarded(w, delegate
 			{
 				foreach (Statement s in TSql.Translate(text))
-				{
-					switch (s.Kind)
-					{
-						case StatementKind.Nothing:
-							break;
-						case StatementKind.Use:
-							string old = m_Db.Database;
-							m_Db.ChangeDatabase(s.Sql);
-							w.EnvChange(1, s.Sql, old);
-							w.Done(done, TdsWriter.DoneMore, 0, 0);
-							break;
-						case StatementKind.Begin:
-							begin(w);
-							w.Done(done, TdsWriter.DoneMore, 0, 0);
-							break;
-						case StatementKind.Commit:
-						case StatementKind.Rollback:
-							finish(w, s.Kind == StatementKind.Commit ? "COMMIT" : "ROLLBACK", s.Kind == StatementKind.Commit ? 9 : 10);
-							w.Done(done, TdsWriter.DoneMore, 0, 0);
-							break;
-						case StatementKind.Exec:
-							query(call(s.Sql, s.Arguments, values), values, w, done);
-							break;
-						default:
-							query(s.Sql, values, w, done);
-							break;
-					}
-				}
+					execute(s, values, w, done);
 			});
+		}
+
+		private void execute(Statement s, List<KeyValuePair<string, object>> values, TdsWriter w, byte done)
+		{
+			switch (s.Kind)
+			{
+				case StatementKind.Nothing:
+					break;
+				case StatementKind.If:
+					using (MySqlCommand condition = command(s.Sql, values))
+					{
+						object value = condition.ExecuteScalar();
+						if (value != null && !(value is DBNull) && Convert.ToInt64(value) != 0)
+							execute(s.Then, values, w, done);
+					}
+					break;
+				case StatementKind.Use:
+					string old = m_Db.Database;
+					m_Db.ChangeDatabase(s.Sql);
+					w.EnvChange(1, s.Sql, old);
+					w.Done(done, TdsWriter.DoneMore, 0, 0);
+					break;
+				case StatementKind.Begin:
+					begin(w);
+					w.Done(done, TdsWriter.DoneMore, 0, 0);
+					break;
+				case StatementKind.Commit:
+				case StatementKind.Rollback:
+					finish(w, s.Kind == StatementKind.Commit ? "COMMIT" : "ROLLBACK", s.Kind == StatementKind.Commit ? 9 : 10);
+					w.Done(done, TdsWriter.DoneMore, 0, 0);
+					break;
+				case StatementKind.Exec:
+					query(call(s.Sql, s.Arguments, values), values, w, done);
+					break;
+				default:
+					query(s.Sql, values, w, done);
+					break;
+			}
 		}
 
 		/// <summary>
@@ -237,11 +248,8 @@ namespace SqlServerStandIn
 		/// </summary>
 		private void query(string sql, List<KeyValuePair<string, object>> values, TdsWriter w, byte done)
 		{
-			using (MySqlCommand cmd = new MySqlCommand(sql, m_Db))
+			using (MySqlCommand cmd = command(sql, values))
 			{
-				if (values != null)
-					foreach (KeyValuePair<string, object> v in values)
-						cmd.Parameters.AddWithValue(v.Key, v.Value);
 				using (MySqlDataReader r = cmd.ExecuteReader())
 				{
 					bool results = false;
@@ -272,6 +280,15 @@ namespace SqlServerStandIn
 					}
 				}
 			}
+		}
+
+		private MySqlCommand command(string sql, List<KeyValuePair<string, object>> values)
+		{
+			MySqlCommand result = new MySqlCommand(sql, m_Db);
+			if (values != null)
+				foreach (KeyValuePair<string, object> v in values)
+					result.Parameters.AddWithValue(v.Key, v.Value);
+			return result;
 		}
 
 		private void nonQuery(string sql)

@@ -33,17 +33,19 @@ namespace SqlServerStandIn
 		}
 	}
 
-	internal enum StatementKind { Sql, Use, Begin, Commit, Rollback, Exec, Nothing }
+	internal enum StatementKind { Sql, Use, Begin, Commit, Rollback, Exec, If, Nothing }
 
 	/// <summary>
 	/// Sql holds the MariaDB text; for Use the database, for Exec the procedure, whose Arguments
-	/// pair a parameter name (null when given by position) with a MariaDB expression.
+	/// pair a parameter name (null when given by position) with a MariaDB expression; for If the
+	/// query of the condition, which runs Then when true.
 	/// </summary>
 	internal sealed class Statement
 	{
 		public readonly StatementKind Kind;
 		public readonly string Sql;
 		public List<KeyValuePair<string, string>> Arguments;
+		public Statement Then;
 
 		public Statement(StatementKind kind, string sql)
 		{
@@ -118,6 +120,26 @@ namespace SqlServerStandIn
 			Token head = t[0];
 			if (head.Is("USE") && t.Count == 2)
 				return new Statement(StatementKind.Use, t[1].Text);
+			if (head.Is("IF"))
+			{
+				int depth = 0, at = 1;
+				for (; at < t.Count; at++)
+				{
+					if (t[at].Is("("))
+						depth++;
+					else if (t[at].Is(")"))
+						depth--;
+					else if (depth == 0 && at > 1 && t[at].Kind == TokenKind.Word && Keywords.Contains(t[at].Text) && !t[at].Is("SET"))
+						break;
+				}
+				if (at == t.Count)
+					throw new TSqlException("Incorrect syntax: IF without a statement");
+				List<Token> condition = t.GetRange(1, at - 1);
+				rewrite(condition, false);
+				Statement result = new Statement(StatementKind.If, "SELECT " + emit(condition));
+				result.Then = statement(t.GetRange(at, t.Count - at), false);
+				return result;
+			}
 			if (head.Is("SET") && t.Count > 1 && t[1].Kind == TokenKind.Word && !t[1].Is("TRANSACTION"))
 				return new Statement(StatementKind.Nothing, null);
 			if (head.Is("BEGIN") && t.Count > 1 && (t[1].Is("TRAN") || t[1].Is("TRANSACTION")))

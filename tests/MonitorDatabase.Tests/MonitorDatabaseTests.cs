@@ -69,6 +69,20 @@ namespace MonitorDatabase.Tests
         }
 
         [Fact]
+        public void ScriptRunAgainKeepsTheRowsAndRestoresADroppedTable()
+        {
+            using (SqlConnection connection = m_Server.Open(MonitorServer.Catalog))
+            {
+                command(connection, "insert into [Actions] ([actionID]) values (900)").ExecuteNonQuery();
+                command(connection, "DROP TABLE [dbo].[Triggers]").ExecuteNonQuery();
+                MonitorServer.Deploy(connection);
+                Assert.Equal(1L, Convert.ToInt64(command(connection, "SELECT count(*) FROM [Actions] where  actionID=@fltrParam0 ", new SqlParameter("@fltrParam0", 900L)).ExecuteScalar()));
+                Assert.Equal(0L, Convert.ToInt64(command(connection, "SELECT count(*) FROM [Triggers]").ExecuteScalar()));
+            }
+            Assert.Equal(450, checkDB(MonitorServer.Catalog));
+        }
+
+        [Fact]
         public void ParameterisedRowsReadBackWithTheirTypes()
         {
             byte[] summary = System.Text.Encoding.Unicode.GetBytes("Name\nvm 101\n");

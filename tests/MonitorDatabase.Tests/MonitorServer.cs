@@ -37,8 +37,13 @@ namespace MonitorDatabase.Tests
             }
             CreateDatabase(Catalog);
             using (SqlConnection connection = Open(Catalog))
-                foreach (string batch in ScriptBatches(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "db.sql"))))
-                    new SqlCommand(batch, connection).ExecuteNonQuery();
+                Deploy(connection);
+        }
+
+        public static void Deploy(SqlConnection connection)
+        {
+            foreach (string batch in ScriptBatches(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "db.sql"))))
+                new SqlCommand(batch, connection).ExecuteNonQuery();
         }
 
         public void Dispose()
