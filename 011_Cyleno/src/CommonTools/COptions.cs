@@ -148,6 +148,17 @@ namespace CommonTools
 			}
 		}
 
+		/// <summary>
+		/// On unless the registry turns it off; CCommonValidator.CheckFreeSpace skips its check when off.
+		/// </summary>
+		public bool CheckFreeSpace
+		{
+			get
+			{
+				return this._checkFreeSpace;
+			}
+		}
+
 		#endregion
 
 		private int _logginglevel = 4;
@@ -166,6 +177,7 @@ namespace CommonTools
 
 		// Post-SA2 settings
 		private int _vssPreparationTimeout = (int)TimeSpan.FromMinutes(10).TotalMilliseconds;
+		private bool _checkFreeSpace = true;
 
 		/// <summary>
 		/// A missing key leaves every default in place; a value stored with a different registry
@@ -194,6 +206,7 @@ namespace CommonTools
 				_agentLogOptions = (string)k.GetValue("AgentLogOptions", _agentLogOptions, RegistryValueOptions.DoNotExpandEnvironmentNames);
 				// Milliseconds; the default is 10 minutes, that is 600000.
 				_vssPreparationTimeout = (int)k.GetValue("VssPreparationTimeout", _vssPreparationTimeout);
+				_checkFreeSpace = Convert.ToBoolean(k.GetValue("CheckFreeSpace", _checkFreeSpace));
 			}
 		}
 	}

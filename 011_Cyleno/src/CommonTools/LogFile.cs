@@ -58,11 +58,15 @@ namespace CommonTools
                 logs = Directory.GetFiles(dir, wildcardForLog, SearchOption.TopDirectoryOnly);
             }
         }
+        public static void NewLog(String filePath)
+        {
+            NewLog(filePath, true);
+        }
         /// <summary>
         /// Makes filePath the active log, rotating it first if it exceeds MaxLogSize KB, then
-        /// writes a header of user, level, OS, module and IP addresses.
+        /// writes a header of user, level, OS, module and IP addresses when writeHeader is set.
         /// </summary>
-        public static void NewLog(String filePath)
+        public static void NewLog(String filePath, bool writeHeader)
         {
             FileInfo info;
             StreamWriter writer;
@@ -115,6 +119,8 @@ namespace CommonTools
                 }
             }
 
+            if (!writeHeader)
+                return;
             AppendToLog(String.Format("Log has been started by {0}\\{1} user ({2})",
                                             Environment.UserDomainName, Environment.UserName,
                                             Environment.UserInteractive

@@ -7,7 +7,7 @@ namespace Cyleno.Common.UI
 {
 	///<summary>Windows dialog for selecting Users computers and groups</summary>
 	[ToolboxBitmapAttribute(typeof(ADPicker))]
-	public class ADPicker : System.Windows.Forms.CommonDialog 
+	public unsafe class ADPicker : System.Windows.Forms.CommonDialog 
 	{
 		///<summary>The standard clip board identifier for retrieving and setting a result</summary>
 		private const string CFSTR_DSOP_DS_SELECTION_LIST = "CFSTR_DSOP_DS_SELECTION_LIST";
@@ -231,15 +231,15 @@ namespace Cyleno.Common.UI
 					formatetc Format;
 					stgMedium medium;
 					medium.hGlobal = IntPtr.Zero;
-					medium.tymed = (uint)TYMED.TYMED_HGLOBAL;
+					medium.tymed = (int)TYMED.TYMED_HGLOBAL;
 					medium.pUnk = IntPtr.Zero;
 					Format.cfFormat = m_Clipboard;
 					Format.ptd = IntPtr.Zero;
 					// lindex -1 together with DVASPECT_CONTENT asks for the whole content in an
 					// HGLOBAL.
 					Format.lindex = -1;
-					Format.dwAspect = (uint)DVASPECT.DVASPECT_CONTENT;
-					Format.tymed = (uint)TYMED.TYMED_HGLOBAL;
+					Format.dwAspect = (int)DVASPECT.DVASPECT_CONTENT;
+					Format.tymed = (int)TYMED.TYMED_HGLOBAL;
 					//	Get data from data object into medium
 					Obj.GetData(ref Format, ref medium);
 					//	Get a pointer to the content

@@ -35,7 +35,23 @@ namespace Cyleno.Common.UI.Internals
         /* Various stuff ... */
         public unsafe short* pwzDcName; /* 36 - If non-empty, restricts scopes that are related to the specified Dc */
         public unsafe short* pwzADZPath; /* 40 - Contains the path to an active directory service (ADs) data object that the service provider-specific component of the object picker should honor */
-        public unsafe void* hr; /* 44 - Returns the HRESULT of initializing the scope. Ignore this field when passing an array of structures. */
+        public int hr; /* 44 - Returns the HRESULT of initializing the scope. Ignore this field when passing an array of structures. */
+    }
+
+    /// <summary>
+    /// What IDSObjectPicker.Initialize takes: the target computer, the scopes and the options.
+    /// </summary>
+    [StructLayoutAttribute(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+    internal struct dsopInitInfo
+    {
+        public int cbSize;
+        [MarshalAs(UnmanagedType.LPWStr)]
+        public string pwzTargetComputer;
+        public int cDsScopeInfos;
+        public unsafe dsopScopeInitInfo* aDsScopeInfos;
+        public int flOptions;
+        public int cAttributesToFetch;
+        public unsafe short** apwzAttributeNames;
     }
 
     [StructLayoutAttribute(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
