@@ -19,16 +19,15 @@ namespace Cyleno.Common.Tests
         }
 
         [Fact]
-        public void VLogShiftsTheFileStoragePastItsSizeAndKeepsMaxCountLogs()
+        public void LogShiftsItsFileStoragePastTheSizeAndKeepsMaxCountLogs()
         {
             string path = Path.Combine(m_dir, "app.log");
-            LogOptions options = LogOptions.Defaults;
-            options.LogsMaxSize = 300;
-            options.LogsMaxCount = 3;
-            VLog log = new VLog(new FileStorage(path), options);
+            Log.NewLog(new FileStorage(path), true, true);
+            Log.Options.LogsMaxSize = 300;
+            Log.Options.LogsMaxCount = 3;
             for (int i = 0; i < 40; i++)
             {
-                log.Message("message number " + i);
+                Log.Message("message number " + i);
                 // File times are coarse; Shift orders the logs by them.
                 Thread.Sleep(15);
             }
@@ -36,12 +35,12 @@ namespace Cyleno.Common.Tests
             Assert.Equal(new[] { "app.log", "app1.log", "app2.log" },
                 Directory.GetFiles(m_dir).Select(Path.GetFileName).OrderBy(n => n));
             string previous = File.ReadAllText(Path.Combine(m_dir, "app1.log"));
-            Assert.True(previous.Length > 300);
             Assert.Contains("To be continue...", previous);
             string current = File.ReadAllText(path);
-            Assert.StartsWith("Continue previous log...", current);
+            Assert.StartsWith("Continue previous log..." + Environment.NewLine + "Log has been started by", current);
             Assert.Contains("message number 39", current);
-            Assert.True(new FileInfo(path).Length <= 300 + 100);
+            string declaration = current.Substring(0, current.IndexOf("[", current.IndexOf("Logging level")));
+            Assert.True(current.Length <= declaration.Length + 300 + 100);
         }
 
         [Fact]

@@ -37,6 +37,8 @@ namespace Cyleno.Common
 			{
 				lock (m_syncLocker)
 				{
+					// AddDeclaration runs on the wrapper; the wrapped log rotates and repeats it.
+					m_innerLog.m_decl = m_decl;
 					m_innerLog.LogIt(level, sev, text, desc);
 				}
 			}
