@@ -262,7 +262,7 @@ namespace MonitorSettings
                 DialogResult res = MessageBox.Show("Can't create group \"Cyleno Monitor Settings\"\nTry with another account?", "Cyleno Monitor for VMware", MessageBoxButtons.YesNo, MessageBoxIcon.Error);
                 if (res == DialogResult.Yes)
                 {
-                    AccountPassForm frm = new AccountPassForm("", "");
+                    UserPickerForm frm = new UserPickerForm("", "");
                     if (DialogResult.OK == frm.ShowDialog())
                     {
                         // The account is stored on entryRoot itself, so the caller's entry still
@@ -359,7 +359,7 @@ namespace MonitorSettings
                             Log.Instance().Write(exp, "Synchronizing Members");
                             if (MessageBox.Show("Can't add member \"" + HashSource[key] + "\" to group: \"" + GroupName + "\"\nTry with another account?", "Cyleno Monitor Settings", MessageBoxButtons.YesNo, MessageBoxIcon.Error) == DialogResult.Yes)
                             {
-                                AccountPassForm frm = new AccountPassForm("", "");
+                                UserPickerForm frm = new UserPickerForm("", "");
                                 if (DialogResult.OK == frm.ShowDialog())
                                 {
                                     CheckEntry.AuthenticationType = AuthenticationTypes.Secure;
@@ -397,7 +397,7 @@ namespace MonitorSettings
                             Log.Instance().Write(exp);
                             if (MessageBox.Show("Can't delete member \"" + HashTarget[key] + "\" from group: \"" + GroupName + "\"\nTry with another account?", "Cyleno Monitor Settings", MessageBoxButtons.YesNo, MessageBoxIcon.Error) == DialogResult.Yes)
                             {
-                                AccountPassForm frm = new AccountPassForm("", "");
+                                UserPickerForm frm = new UserPickerForm("", "");
                                 if (DialogResult.OK == frm.ShowDialog())
                                 {
                                     CheckEntry.AuthenticationType = AuthenticationTypes.Secure;

@@ -276,8 +276,9 @@ namespace SqlServerStandIn
 		}
 
 		/// <summary>
-		/// TOP n, the catalog views sysobjects, sys.objects, sys.tables, sys.procedures and
-		/// sys.databases, object_id() and OBJECTPROPERTY(); in a procedure @variable becomes _variable.
+		/// TOP n, the catalog views sysobjects, sys.objects, sys.tables, sys.procedures,
+		/// sys.databases and sysprocesses, object_id(), DB_ID() and OBJECTPROPERTY(); in a procedure
+		/// @variable becomes _variable.
 		/// </summary>
 		private static void rewrite(List<Token> t, bool inProcedure)
 		{
@@ -292,7 +293,7 @@ namespace SqlServerStandIn
 				}
 				if (!k.IsName)
 					continue;
-				if (i + 1 < t.Count && t[i + 1].Is("(") && (k.Is("object_id") || k.Is("OBJECTPROPERTY")))
+				if (i + 1 < t.Count && t[i + 1].Is("(") && (k.Is("object_id") || k.Is("OBJECTPROPERTY") || k.Is("DB_ID")))
 				{
 					int end = close(t, i + 1);
 					List<List<Token>> args = split(t.GetRange(i + 2, end - i - 2), ",");
@@ -300,7 +301,9 @@ namespace SqlServerStandIn
 					rewrite(args[0], inProcedure);
 					string arg = emit(args[0]);
 					string sql;
-					if (k.Is("object_id"))
+					if (k.Is("DB_ID"))
+						sql = "(SELECT d_.database_id FROM " + Databases + " d_ WHERE d_.name = " + arg + ")";
+					else if (k.Is("object_id"))
 						sql = "(SELECT q_.id_ FROM (SELECT id AS id_, name AS name_ FROM (" + Objects + ") o_) q_ WHERE q_.name_ = SUBSTRING_INDEX(REPLACE(REPLACE("
 							+ arg + ", '[', ''), ']', ''), '.', -1))";
 					else
@@ -333,6 +336,8 @@ namespace SqlServerStandIn
 					case "sys.tables": derived = "(SELECT name, id AS object_id FROM (" + Objects + ") o_ WHERE xtype = 'U')"; break;
 					case "sys.procedures": derived = "(SELECT name, id AS object_id FROM (" + Objects + ") o_ WHERE xtype = 'P')"; break;
 					case "sys.databases": derived = Databases; break;
+					case "sysprocesses":
+					case "sys.sysprocesses": derived = "(SELECT p_.ID AS spid, d_.database_id AS dbid FROM information_schema.PROCESSLIST p_ LEFT JOIN " + Databases + " d_ ON d_.name = p_.DB)"; break;
 					default: continue;
 				}
 				int next = at + length;

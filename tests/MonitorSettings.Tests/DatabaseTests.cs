@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Specialized;
+using Microsoft.Win32;
+using Xunit;
+
+namespace MonitorSettings.Tests
+{
+    /// <summary>
+    /// The database tab's calls (MainForm → DBSettings → SMO and SetupHelper stand-ins) on the SQL
+    /// Server stand-in, with the current account as the window uses it by default.
+    /// </summary>
+    public class DatabaseTests : IClassFixture<SqlServerFixture>
+    {
+        private readonly SqlServerFixture m_Server;
+
+        public DatabaseTests(SqlServerFixture server)
+        {
+            m_Server = server;
+        }
+
+        private DBSettings connect(string database)
+        {
+            m_Server.Execute("master", "DROP DATABASE IF EXISTS [" + database + "]");
+            DBSettings settings = new DBSettings();
+            settings.connectServer(m_Server.DataSource, "", "");
+            settings.setDBName(database);
+            return settings;
+        }
+
+        private static string[] databases(DBSettings settings)
+        {
+            StringCollection names = new StringCollection();
+            settings.enumDatabases(names);
+            string[] result = new string[names.Count];
+            names.CopyTo(result, 0);
+            return result;
+        }
+
+        [Fact]
+        public void CreateListRegisterAndDropTheMonitorDatabase()
+        {
+            DBSettings settings = connect("settings_create");
+            Assert.Equal(0, settings.checkDB());
+
+            Assert.True(settings.CreateDB());
+            Assert.Equal(DBSettings.CurrentMonitorVersion, settings.checkDB());
+            Assert.Contains("settings_create", databases(settings));
+            Assert.DoesNotContain("master", databases(settings));
+
+            Assert.True(settings.registerDB());
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(DBSettings.REG_MONITOR_KEY_PATH + "db_config"))
+            {
+                Assert.Equal(m_Server.DataSource, key.GetValue("host"));
+                Assert.Equal("settings_create", key.GetValue("db_name"));
+            }
+            Assert.True(settings.unregisterDB());
+            Assert.Null(Registry.LocalMachine.OpenSubKey(DBSettings.REG_MONITOR_KEY_PATH + "db_config"));
+
+            Assert.True(settings.DropDB());
+            Assert.DoesNotContain("settings_create", databases(settings));
+            Assert.Equal(0, settings.checkDB());
+        }
+
+        [Fact]
+        public void AnOlderVersionIsUpgraded()
+        {
+            DBSettings settings = connect("settings_upgrade");
+            settings.CreateDB();
+            m_Server.Execute("settings_upgrade", "DROP PROCEDURE [dbo].[sp_veeamdbver]", "CREATE PROCEDURE [dbo].[sp_veeamdbver] AS SELECT 400 AS [version]");
+            Assert.Equal(400, settings.checkDB());
+
+            Assert.True(settings.updateDB());
+            Assert.Equal(DBSettings.CurrentMonitorVersion, settings.checkDB());
+        }
+
+        [Fact]
+        public void ADatabaseWithoutTheMonitorTablesIsNotAMonitorDatabaseUntilReplaced()
+        {
+            DBSettings settings = connect("settings_other");
+            m_Server.Execute("master", "CREATE DATABASE [settings_other]");
+            m_Server.Execute("settings_other", "CREATE TABLE [Alarms] ([id] int)", "CREATE TABLE [Actions] ([id] int)");
+            Assert.Equal(-1, settings.checkDB());
+
+            settings.DropDB();
+            settings.CreateDB();
+            Assert.Equal(DBSettings.CurrentMonitorVersion, settings.checkDB());
+        }
+
+        [Fact]
+        public void IntegrityFixRestoresADroppedTableAndProcedure()
+        {
+            DBSettings settings = connect("settings_integrity");
+            settings.CreateDB();
+            Assert.True(settings.CheckIntegriry());
+
+            m_Server.Execute("settings_integrity", "DROP TABLE [dbo].[Triggered_Alarms]", "DROP PROCEDURE [dbo].[sp_veeamdbver]");
+            Assert.False(settings.CheckIntegriry());
+            Assert.Equal(-1, settings.checkDB());
+
+            settings.FixIntegrity();
+            Assert.True(settings.CheckIntegriry());
+            Assert.Equal(DBSettings.CurrentMonitorVersion, settings.checkDB());
+        }
+
+        [Fact]
+        public void ErrorsOfTheHelperCarryItsStatusText()
+        {
+            DBSettings settings = connect("settings_missing");
+            Exception check = Assert.Throws<Exception>(() => settings.CheckIntegriry());
+            Assert.Contains("settings_missing", check.Message);
+
+            Assert.Throws<InvalidOperationException>(() => new DBSettings().FixIntegrity());
+        }
+    }
+}
