@@ -41,7 +41,7 @@ namespace MonitorWebAccess
         /// </summary>
         internal IPrimaryKey CreatePrimaryKeyValue(long i_ID)
         {
-            IPrimaryKey result = CreatePrimaryKey();
+            IPrimaryKey result = ((IScheme)this).CreatePrimaryKey();
             result.SetValue(m_fnAlarmID, i_ID);
             return result;
         }

@@ -1,4 +1,4 @@
-using MonitorWebAccess.Performance.ReportWritter;
+using static MonitorWebAccess.Performance.ReportWritter;
 using System.Security.Permissions;
 
 namespace MonitorWebAccess

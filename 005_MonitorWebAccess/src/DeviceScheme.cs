@@ -34,7 +34,7 @@ namespace MonitorWebAccess
         /// </summary>
         internal IPrimaryKey CreatePrimaryKeyValue(long i_ID)
         {
-            IPrimaryKey result = CreatePrimaryKey();
+            IPrimaryKey result = ((IScheme)this).CreatePrimaryKey();
 
             result.SetValue(fn_deviceID, i_ID);
 

@@ -2,7 +2,7 @@ using System.Data;
 
 namespace MonitorWebAccess
 {
-	public class EventScheme : MonitorWebAccess.db.ISchemeImpl
+	public class EventScheme : global::MonitorWebAccess.db.ISchemeImpl
 	{
 		#region field names
 		internal static string fn_hostID          = "hostID";

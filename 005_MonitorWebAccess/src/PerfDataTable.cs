@@ -6,7 +6,7 @@ using MonitorWebAccess.db;
 
 namespace MonitorWebAccess
 {
-	public class PerfDataTable : MonitorWebAccess.db.Table<PerfData>
+	public class PerfDataTable : global::MonitorWebAccess.db.Table<PerfData>
 	{
 		protected Database m_Database;
 
@@ -27,17 +27,17 @@ namespace MonitorWebAccess
 		/// Times are converted to the stored record-time format before comparing, so callers pass
 		/// UTC.
 		/// </summary>
-		public static ISqlFilter CreateTimeFilter(DateTime i_TimeUtc, MonitorWebAccess.db.FieldFilter.Comparation i_Cmp)
+		public static ISqlFilter CreateTimeFilter(DateTime i_TimeUtc, global::MonitorWebAccess.db.FieldFilter.Comparation i_Cmp)
 		{
-			return new MonitorWebAccess.db.FieldFilter(PerfDataScheme.fn_recordTime, PerfData.DateTimeToDB(i_TimeUtc), i_Cmp);
+			return new global::MonitorWebAccess.db.FieldFilter(PerfDataScheme.fn_recordTime, PerfData.DateTimeToDB(i_TimeUtc), i_Cmp);
 		}
 
 		public static ISqlFilter CreateTimeFilter(DateTime i_StartDateUtc, DateTime i_EndDateUtc)
 		{
 			// Both ends are inclusive.
 			return new AndFilter(
-					 CreateTimeFilter(i_StartDateUtc, MonitorWebAccess.db.FieldFilter.Comparation.GreaterOrEqual),
-					 CreateTimeFilter(i_EndDateUtc, MonitorWebAccess.db.FieldFilter.Comparation.LessOrEqual));
+					 CreateTimeFilter(i_StartDateUtc, global::MonitorWebAccess.db.FieldFilter.Comparation.GreaterOrEqual),
+					 CreateTimeFilter(i_EndDateUtc, global::MonitorWebAccess.db.FieldFilter.Comparation.LessOrEqual));
 		}
 
 		internal DateTime? GetMinTime(ISqlFilter i_Filter)

@@ -34,8 +34,20 @@ namespace SqlServerStandIn
 			}
 		}
 
+		/// <summary>
+		/// A session that ends rolls its open transaction back, as SQL Server does when a client
+		/// leaves; else the pooled MariaDB connection would keep it, and its locks, open.
+		/// </summary>
 		public void Dispose()
 		{
+			try
+			{
+				if (m_Transaction != 0)
+					nonQuery("ROLLBACK");
+			}
+			catch (MySqlException)
+			{
+			}
 			m_Db.Dispose();
 		}
 

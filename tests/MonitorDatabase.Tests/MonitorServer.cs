@@ -9,9 +9,9 @@ namespace MonitorDatabase.Tests
     /// <summary>
     /// The SQL Server that the tests log in to: the stand-in of .ci/run when SQLSERVER_DATASOURCE
     /// names it (127.0.0.1,port), else one started here. A fresh database holds db.sql, deployed
-    /// batch by batch as SetupHelper does.
+    /// batch by batch as SetupHelper does (Catalog, or the catalog given).
     /// </summary>
-    public sealed class MonitorServer : IDisposable
+    public class MonitorServer : IDisposable
     {
         public const string Catalog = "monitor_tests";
 
@@ -19,7 +19,11 @@ namespace MonitorDatabase.Tests
 
         public readonly string DataSource;
 
-        public MonitorServer()
+        public MonitorServer() : this(Catalog)
+        {
+        }
+
+        protected MonitorServer(string catalog)
         {
             // Integrated security goes through gss-ntlmssp, which takes the user from this file.
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("NTLM_USER_FILE")))
@@ -35,8 +39,8 @@ namespace MonitorDatabase.Tests
                 m_Server.Start();
                 DataSource = "127.0.0.1," + m_Server.Port;
             }
-            CreateDatabase(Catalog);
-            using (SqlConnection connection = Open(Catalog))
+            CreateDatabase(catalog);
+            using (SqlConnection connection = Open(catalog))
                 Deploy(connection);
         }
 

@@ -9,7 +9,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using MonitorWebAccess.db;
 using Cyleno.Vmr;
 
-using MonitorWebAccess.VlmGlobal;
 using CylenoPerfDataRetriever;
 
 namespace MonitorWebAccess.Performance
@@ -18,14 +17,14 @@ namespace MonitorWebAccess.Performance
     {
         public class StepChangedEventArgs : EventArgs
         {
-            protected MonitorWebAccess.Performance.ReportWritter.Steps m_Step;
+            protected global::MonitorWebAccess.Performance.ReportWritter.Steps m_Step;
 
-            internal StepChangedEventArgs(MonitorWebAccess.Performance.ReportWritter.Steps i_Step)
+            internal StepChangedEventArgs(global::MonitorWebAccess.Performance.ReportWritter.Steps i_Step)
             {
                 m_Step = i_Step;
             }
 
-            public MonitorWebAccess.Performance.ReportWritter.Steps Step
+            public global::MonitorWebAccess.Performance.ReportWritter.Steps Step
             {
                 get
                 {
@@ -594,6 +593,9 @@ namespace MonitorWebAccess.Performance
                 // abort, so the culture and temp directory cleanup happen.
                 m_Worker.Abort();
                 m_Worker.Join();
+                // Stopped inside SqlClient, the worker leaves a reply unread on its connection,
+                // which Mono's SqlClient would pool again for the next caller: none is reused.
+                System.Data.SqlClient.SqlConnection.ClearAllPools();
             }
         }
 
@@ -1239,7 +1241,7 @@ namespace MonitorWebAccess.Performance
         {
             // Unique file names inside the per-write temp directory, so counters never overwrite
             // each other.
-            return m_WorkingDirectory + '\\' + Guid.NewGuid().ToString();
+            return m_WorkingDirectory + Path.DirectorySeparatorChar + Guid.NewGuid().ToString();
         }
 
         protected void checkInputData()

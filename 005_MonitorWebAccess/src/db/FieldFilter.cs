@@ -58,7 +58,7 @@ namespace MonitorWebAccess.db
           return "<=";
 
         case Comparation.Like:
-          return "like";
+          return " like ";
 
         case Comparation.NotEqual:
           return "<>";
@@ -92,8 +92,7 @@ namespace MonitorWebAccess.db
       // after it.
       builder.Append(' ');
       builder.Append(m_FieldName);
-      // No spaces go around the operator, so "like" relies on the field name and parameter name
-      // being joined directly, giving e.g. " name like@fltrParam0 ".
+      // No spaces go around the operator; "like" carries its own, giving e.g. " name like @fltrParam0 ".
       builder.Append(m_Comparation);
       builder.Append(paramName);
       builder.Append(' ');
