@@ -20,7 +20,7 @@ class Program
 
     class ExampleServer : MonitorServer
     {
-        public ExampleServer() : base(Catalog) { }
+        public ExampleServer() : base(Program.Catalog) { }
     }
 
     static SqlConnection s_Connection;
