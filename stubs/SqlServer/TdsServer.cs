@@ -28,8 +28,10 @@ namespace SqlServerStandIn
 		public TdsServer(int port, string mariaDbConnectionString)
 		{
 			m_Listener = new TcpListener(IPAddress.Loopback, port);
+			// One MariaDB connection per session, unpooled: KILL of a session's spid must not reach
+			// an idle pooled connection that another session takes next.
 			m_MariaDb = new MySqlConnectionStringBuilder(string.IsNullOrEmpty(mariaDbConnectionString) ? DefaultMariaDb : mariaDbConnectionString)
-			{ AllowUserVariables = true, Database = "" }.ConnectionString;
+			{ AllowUserVariables = true, Database = "", Pooling = false }.ConnectionString;
 		}
 
 		public int Port
