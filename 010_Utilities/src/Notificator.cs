@@ -254,7 +254,8 @@ namespace Utilities
 			RUNNING,
 			SUCCESS,
 			WARNING,
-			ERROR
+			ERROR,
+			OUT = RUNNING, SUCCESSFUL = SUCCESS, mtSUCCESS = SUCCESS, mtERROR = ERROR, mtWARNING = WARNING
 		}
 
 		public MessageType LastMessageType 

@@ -10,7 +10,7 @@ namespace SampleData
     /// A small inventory built the way the collector builds one, through DataSetCreator,
     /// DataSetAux and DataSetOptions: datacenter dc-1 with cluster cl-1, hosts host-1 and host-2,
     /// VMs vm-1..vm-3 (vm-1 has a snapshot), datastores ds-local (host-1 only) and ds-shared (both
-    /// hosts), vSwitch0 with network net-vm and VMkernel port vmk0, and a history of two
+    /// hosts), vSwitch0 with network net-vm (on host-1) and VMkernel port vmk0, and a history of two
     /// collections in which vm-1's memory changed and vm-3 was added. The root is VI object vc.
     /// Build() returns it; WriteVmr(path[, reportIds]) writes it as a .vmr file.
     /// </summary>
@@ -69,6 +69,7 @@ namespace SampleData
             Link(aux, "vmnic0", "vswitch0", VIObjectType.PhysicalNic, VIObjectType.HostVirtualSwitch);
             Link(aux, "vswitch0", "vmk0", VIObjectType.HostVirtualSwitch, VIObjectType.VMKernel);
             Link(aux, "vswitch0", "net-vm", VIObjectType.HostVirtualSwitch, VIObjectType.Network);
+            Link(aux, "host-1", "net-vm", VIObjectType.HostSystem, VIObjectType.Network);
             Link(aux, "vmk0", "net-vm", VIObjectType.VMKernel, VIObjectType.Network);
 
             Vm(aux, "vm-1", "host-1", "ds-local", "4096", "Yes");
@@ -163,7 +164,8 @@ namespace SampleData
         /// <summary>
         /// Collection 1 saw vc, dc-1, cl-1, host-1, host-2, vm-1 (4096 MB) and vm-2; collection 2
         /// saw vm-1 with 8192 MB and the new vm-3. Each object's parent is a _LINK_ property whose
-        /// value is the parent key, as DataSetHelper reads it.
+        /// value is the parent key, as DataSetHelper reads it. As the collector writes them, the
+        /// history rows carry an empty name suffix where the property has none.
         /// </summary>
         private static void AddHistory(DataSetCreator creator, DataSetVi ds)
         {
@@ -191,7 +193,7 @@ namespace SampleData
                 if (objects[i, 3] != null)
                 {
                     string link = "_LINK_" + objects[i, 1] + "_";
-                    creator.AddPropertyHistory(++propId, id, null, created, created, false, -1, link, null, objects[i, 3]);
+                    creator.AddPropertyHistory(++propId, id, null, created, created, false, -1, link, "", objects[i, 3]);
                 }
             }
             AddPropertyHistory(creator, ++propId, 6, 1, 1, VIPropType.Memory_MB, "4096");
@@ -206,7 +208,7 @@ namespace SampleData
         private static void AddPropertyHistory(DataSetCreator creator, int id, int objectId, int created, int modified, VIPropType type, string value)
         {
             DataSetViProp prop = DataSetViProp.GetProp(type);
-            creator.AddPropertyHistory(id, objectId, null, created, modified, false, (int)type, prop.ReportName, prop.ReportNameSuffix, value);
+            creator.AddPropertyHistory(id, objectId, null, created, modified, false, (int)type, prop.ReportName, prop.ReportNameSuffix ?? "", value);
         }
 
         private static void AddSummary(DataSetVi.DataTableObjectTypeSummaryDataTable summary, VIObjectType type, int count)

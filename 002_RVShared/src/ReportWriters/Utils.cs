@@ -326,6 +326,19 @@ namespace ReportWriters
         }
         
         /// <summary>
+        /// Hands a written report to the desktop, which opens it with its program. Mono's shell
+        /// execute never reaches xdg-open for a document on Linux, so there xdg-open is started
+        /// itself; a missing xdg-open throws Win32Exception, as a missing handler does on Windows.
+        /// </summary>
+        public static void OpenDocument(string fileName)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start(new ProcessStartInfo("xdg-open", "\"" + fileName + "\"") { UseShellExecute = false });
+            else
+                Process.Start(fileName);
+        }
+
+        /// <summary>
         /// Resolves the folder next to the program that runs (its application base), not next to
         /// this assembly, so it follows whichever program loaded the add-in. The process's main
         /// module would be the runtime itself under Mono.

@@ -79,10 +79,11 @@ namespace ReportWriters
                 // инициализируем базовый шрифт
                 fnt1 = new iTextSharp.text.Font(bf, size, style);
             }
-            catch (System.ArgumentException)
+            catch (Exception e) when (e is System.ArgumentException || e is System.IO.IOException)
             {
                 // If the font file cannot be loaded, the built-in Times Roman is used with the
-                // same size and style. Callers always get a usable font.
+                // same size and style. Callers always get a usable font. (Under Mono the system
+                // directory is empty and the file is not found.)
                 fnt1 = new iTextSharp.text.Font(iTextSharp.text.Font.TIMES_ROMAN, size, style);
             }
             return fnt1;
@@ -346,7 +347,7 @@ namespace ReportWriters
 
                 paragraph = new iTextSharp.text.Paragraph("Summary \n", GetFont(14, (int)iTextSharp.text.Font.ITALIC));
                 paragraph.Add(table.writtenDownTable); // summary
-                paragraph.Add(iTextSharp.text.Chunk.NEWLINE);
+                paragraph.Add(iTextSharp.text.Chunk.Newline);
                 paragraph.Add(table1.writtenDownTable); // OS
                 doc.Add(paragraph);
 
@@ -481,7 +482,7 @@ namespace ReportWriters
                 // The writer is bound to the document before Open. The file is created or
                 // truncated here, so a failure later leaves a file that the catch blocks delete.
                 if (reportFormat == RTFPDFFormat.RTF)
-                    iTextSharp.text.rtf.RtfWriter.GetInstance(myDoc, new FileStream(strFileOutputPath, FileMode.Create));
+                    iTextSharp.text.rtf.RtfWriter2.GetInstance(myDoc, new FileStream(strFileOutputPath, FileMode.Create));
                 else
                     iTextSharp.text.pdf.PdfWriter.GetInstance(myDoc, new System.IO.FileStream(strFileOutputPath, System.IO.FileMode.Create));
 
@@ -769,7 +770,7 @@ namespace ReportWriters
                     WritingToDocument(myDoc, list.ToArray(), ++chapterNumber);
                     // Progress for the writing phase is advanced once per chapter list, out of
                     // 100.
-                    writingRate = Utils.IncRate(summaryList.Count, i1++, writingRate, 100);
+                    writingRate = Utilities.Utils.IncRate(summaryList.Count, i1++, writingRate, 100);
                     m_Notificator.FireRunning(writingRate);
                 }
 
@@ -782,7 +783,7 @@ namespace ReportWriters
                     // The finished file is opened with its associated program only if no
                     // cancellation was recorded.
                     if(!bCancel)
-                    System.Diagnostics.Process.Start(strFileOutputPath);
+                    Utils.OpenDocument(strFileOutputPath);
                 }
                 catch (System.ComponentModel.Win32Exception e)
                 {
@@ -1636,7 +1637,7 @@ namespace ReportWriters
                                     cell = new iTextSharp.text.Cell(new iTextSharp.text.Phrase(table.dataTable.Rows[rt][ct].ToString(), tableTitleFont));
 
                                 //special title properties
-                                cell.BackgroundColor = iTextSharp.text.Color.LIGHT_GRAY;
+                                cell.BackgroundColor = iTextSharp.text.BaseColor.LightGray;
                                 cell.HorizontalAlignment = iTextSharp.text.Rectangle.ALIGN_CENTER;
                             }
                             //all others (non title) rows
@@ -1803,7 +1804,7 @@ namespace ReportWriters
                     
                     // The table takes 100% of the page width, so the relative widths below only
                     // share out that space.
-                    table.writtenDownTable.WidthPercentage = 100;
+                    table.writtenDownTable.Width = 100;
 
 
                     float[] widths = new float[columnWidths.Length];

@@ -4,7 +4,7 @@ using DataSets;
 using CarlosAg.ExcelXmlWriter;
 using Utilities;
 using System.IO;
-using ReportHistory;
+using static ReportWriters.ReportHistory;
 
 namespace ReportWriters
 {
@@ -129,7 +129,7 @@ namespace ReportWriters
 
             // AnalyzeDataSet fills lsCMObjects, and every worksheet below reads that shared list,
             // so it must run first.
-            ReportHistory.ReportHistory.AnalyzeDataSet(ds, mContext, lsCMObjects, true);
+            ReportHistory.AnalyzeDataSet(ds, mContext, lsCMObjects, true);
 
             // Create report worksheets
             string root = DataSetOptions.GetRootNameFromDatatable(ds);
@@ -139,7 +139,7 @@ namespace ReportWriters
             CreateVMWorksheet(lsCMObjects, workBook, root);
             CreateStorageWorksheet(lsCMObjects, workBook, root);
             // correct dataset by adding artificial data
-            ReportHistory.ReportHistory.CorrectDataSet(ds, mContext, lsCMObjects);
+            ReportHistory.CorrectDataSet(ds, mContext, lsCMObjects);
             CreateDataWorksheet(lsCMObjects, ds.DataTableDates, workBook);                                    
 
             // save excel file
@@ -150,7 +150,7 @@ namespace ReportWriters
 
             // This opens the saved file with the application associated with its extension, before
             // success is reported.
-            System.Diagnostics.Process.Start(fileName);
+            Utils.OpenDocument(fileName);
             notificator.FireSuccess("Successfully generated");
         }
 
@@ -162,14 +162,14 @@ namespace ReportWriters
         {
             // Section 1. Formating and modification summary
             Worksheet worksheet = workBook.Worksheets.Add("Summary");
-            ReportHistory.ReportHistory.AddWorksheetTitle(worksheet, mContext, "Change Management Report", root, true);
+            ReportHistory.AddWorksheetTitle(worksheet, mContext, "Change Management Report", root, true);
 
             // Analyzing diff report by locations
-            ReportHistory.ReportHistory.AnalyzeObjectByLocation(lsCMObjects, mContext);
+            ReportHistory.AnalyzeObjectByLocation(lsCMObjects, mContext);
 
             // Write summary information in Excel report
-            ReportHistory.ReportHistory.WriteVirtualMachineSummaryTable(lsCMObjects, worksheet, mContext);
-            ReportHistory.ReportHistory.WriteStorageSummaryTable(lsCMObjects, worksheet, mContext);
+            ReportHistory.WriteVirtualMachineSummaryTable(lsCMObjects, worksheet, mContext);
+            ReportHistory.WriteStorageSummaryTable(lsCMObjects, worksheet, mContext);
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace ReportWriters
             VIObjectType[] objectTypes = new VIObjectType[] { VIObjectType.VirtualMachine };
             
             // set title
-            ReportHistory.ReportHistory.AddWorksheetTitle(worksheet, mContext, "Virtual Machines Change Management Report", root, true);
+            ReportHistory.AddWorksheetTitle(worksheet, mContext, "Virtual Machines Change Management Report", root, true);
 
             WriteAddedObjects(lsCMObjects, objectTypes, worksheet);
             WriteDeletedObjects(lsCMObjects, objectTypes, worksheet);
@@ -200,7 +200,7 @@ namespace ReportWriters
             VIObjectType[] objectTypes = new VIObjectType[] { VIObjectType.Datastore, VIObjectType.RAWDisk };
                     
             // set title
-            ReportHistory.ReportHistory.AddWorksheetTitle(worksheet, mContext, "Storage Change Management Report", root, true);
+            ReportHistory.AddWorksheetTitle(worksheet, mContext, "Storage Change Management Report", root, true);
 
             WriteAddedObjects(lsCMObjects, objectTypes, worksheet);
             WriteDeletedObjects(lsCMObjects, objectTypes, worksheet);
@@ -269,8 +269,8 @@ namespace ReportWriters
                     if (propDet.PrevValue != null)
                     {
                         // convert the value
-                        ReportHistory.ReportHistory.ConvertXmlValue(propDet.PrevValue.Value, out prevValue, out type);
-                        ReportHistory.ReportHistory.GetXmlCellStyle(type, out style);
+                        ReportHistory.ConvertXmlValue(propDet.PrevValue.Value, out prevValue, out type);
+                        ReportHistory.GetXmlCellStyle(type, out style);
                         cell = row.Cells.Add(prevValue, type, style);
                     }
                     else
@@ -293,8 +293,8 @@ namespace ReportWriters
                     if (propDet.NewValue != null)
                     {
                         // convert the value
-                        ReportHistory.ReportHistory.ConvertXmlValue(propDet.NewValue.Value, out prevValue, out type);
-                        ReportHistory.ReportHistory.GetXmlCellStyle(type, out style);
+                        ReportHistory.ConvertXmlValue(propDet.NewValue.Value, out prevValue, out type);
+                        ReportHistory.GetXmlCellStyle(type, out style);
                         cell = row.Cells.Add(prevValue, type, style);
                     }
                     else

@@ -75,7 +75,7 @@ namespace ReportWriters
                     {
                         File.Copy(temporaryReportNameHtml, currentReportNameXls);
 
-                        Process.Start(currentReportNameXls);
+                        Utils.OpenDocument(currentReportNameXls);
                     }
                     finally
                     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Cyleno.Vmr;
 using System.Text;
 using System.IO;
-using Cyleno.RVShared.Assurance;
+using RVShared;
 using Utilities;
 using System.Xml.XPath;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Cyleno.Vmr.VmrReader;
+using static Cyleno.Vmr.VmrReader;
 using Utilities;
 using Microsoft.Office.Interop.Excel;
 using System.IO;

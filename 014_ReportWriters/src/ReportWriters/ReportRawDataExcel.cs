@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 
 using Utilities;
-using Utils;
+using static ReportWriters.Utils;
 using DataSets;
 
 using CarlosAg.ExcelXmlWriter;
@@ -60,7 +60,7 @@ namespace ReportWriters {
 					File.Move(file_path_name, i_TargetFileName);
 				try {
 					// open report in Excel and notify the user that the custom template cannot be used
-					Process.Start(i_TargetFileName);
+					Utils.OpenDocument(i_TargetFileName);
 				} catch (Win32Exception e3) {
 					m_Notificator.FireWarning(e3.Message);
 				}

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Data;
 
-using VmrFile;
+using Cyleno.Vmr;
 
 using Utilities;
 

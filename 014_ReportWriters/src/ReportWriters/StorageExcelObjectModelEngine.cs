@@ -5,7 +5,7 @@ using System.IO;
 
 using Microsoft.Office.Interop.Excel;
 
-using Utils;
+using static ReportWriters.Utils;
 using Utilities;
 
 namespace ReportWriters {

@@ -2418,7 +2418,7 @@ namespace ReportWriters
                 File.Move(sFileName, m_rep_path_info.InventoryReport_FileName);
                 try
                 {
-                    System.Diagnostics.Process.Start(m_rep_path_info.InventoryReport_FileName);
+                    Utils.OpenDocument(m_rep_path_info.InventoryReport_FileName);
                 }
                 catch (System.ComponentModel.Win32Exception e2)
                 {
@@ -2480,7 +2480,7 @@ namespace ReportWriters
                 File.Move(sFileName, m_rep_path_info.StorageMatrix_FileName);
                 try
                 {
-                    System.Diagnostics.Process.Start(m_rep_path_info.StorageMatrix_FileName);
+                    Utils.OpenDocument(m_rep_path_info.StorageMatrix_FileName);
                 }
                 catch (System.ComponentModel.Win32Exception e2)
                 {

@@ -5,7 +5,7 @@ using System.Runtime.Remoting.Lifetime;
 using Microsoft.Office.Interop.Visio;
 
 using Utilities;
-using VmrFile;
+using Cyleno.Vmr;
 using RVShared;
 
 namespace VisioReport
@@ -98,9 +98,13 @@ namespace VisioReport
                 IntPtr visioWnd = new IntPtr(visApp.WindowHandle);
 
                 // Minimizes, then hides, the window so that the user sees nothing until generation
-                // succeeds.
-                CloseWindow(visioWnd);
-                ShowWindow(visioWnd, 0);
+                // succeeds. A host without a window (handle 0) has nothing to hide, and Mono on
+                // Linux has no User32 to call.
+                if (visioWnd != IntPtr.Zero)
+                {
+                    CloseWindow(visioWnd);
+                    ShowWindow(visioWnd, 0);
+                }
 
                 try
                 {
@@ -135,7 +139,8 @@ namespace VisioReport
                         
                         Logger.LogString("Open Icon.");
                         // open Visio window to bring it to front
-                        OpenIcon(visioWnd);
+                        if (visioWnd != IntPtr.Zero)
+                            OpenIcon(visioWnd);
 
                         m_Notificator.FireSuccess(SUCCESSFULLY_GENERATED);
                     }
