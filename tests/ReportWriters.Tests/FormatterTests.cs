@@ -23,7 +23,7 @@ namespace ReportWriters.Tests
     public class FormatterTests : IDisposable
     {
         static readonly XNamespace SS = "urn:schemas-microsoft-com:office:spreadsheet";
-        static readonly string Desktop = Path.Combine(Path.GetTempPath(), "rw-desktop-" + Guid.NewGuid().ToString("N"));
+        static readonly string Desktop = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "desktop");
 
         readonly string mDir = Path.Combine(Path.GetTempPath(), "rw-tests-" + Guid.NewGuid().ToString("N"));
         readonly List<Notificator.Message> mMessages = new List<Notificator.Message>();
@@ -36,6 +36,7 @@ namespace ReportWriters.Tests
         static FormatterTests()
         {
             Directory.CreateDirectory(Desktop);
+            File.Delete(Path.Combine(Desktop, "xdg-open.log"));
             string script = Path.Combine(Desktop, "xdg-open");
             File.WriteAllText(script, "#!/bin/sh\necho \"$1\" >> \"$0.log\"\n");
             Process.Start("chmod", "+x " + script).WaitForExit();
