@@ -6,7 +6,8 @@ namespace Utilities
     {
         Success = 0,
         Warning = 1,
-        Error = 2
+        Error = 2,
+        Succeed = Success, Failed = Error
     }
 
     public enum State

@@ -91,7 +91,7 @@ namespace DataSets.Tests
             Assert.Equal(new[] { "cl-1" }, DataSetUtils.GetParentObjects(host, "ClusterComputeResource").Select(r => r.Key));
             DataSetVi.DataTableObjectsRow shared = ds.DataTableObjects.FindByKey("ds-shared");
             Assert.Equal(new[] { "host-1", "host-2" }, DataSetUtils.GetParentObjects(shared, "HostSystem").Select(r => r.Key).OrderBy(k => k));
-            Assert.Empty(DataSetUtils.GetChildObjects(shared, "VirtualMachine"));
+            Assert.Empty(DataSetUtils.GetParentObjects(shared, "VirtualMachine"));
         }
 
         [Fact]

@@ -11,7 +11,8 @@ namespace SampleData
     /// DataSetAux and DataSetOptions: datacenter dc-1 with cluster cl-1, hosts host-1 and host-2,
     /// VMs vm-1..vm-3 (vm-1 has a snapshot), datastores ds-local (host-1 only) and ds-shared (both
     /// hosts), vSwitch0 with network net-vm (on host-1) and VMkernel port vmk0, and a history of two
-    /// collections in which vm-1's memory changed and vm-3 was added. The root is VI object vc.
+    /// collections in which vm-1's memory changed and vm-3 was added. The root is VI object vc. Each VM
+    /// is a child of its host, datastore and network; the Visio reports show VMs.
     /// Build() returns it; WriteVmr(path[, reportIds]) writes it as a .vmr file.
     /// </summary>
     public static class Sample
@@ -101,6 +102,7 @@ namespace SampleData
             DataSetOptions.RootNameToDatatable(ds, "vc.example.local");
             DataSetOptions.RootObjectKeyToDatatable(ds, "vc");
             DataSetOptions.UseCalloutsToDatatable(ds, true);
+            DataSetOptions.ShowVMToDatatable(ds, true);
             DataSetOptions.HistoryStartDateToDatatable(ds, FirstCollection);
             DataSetOptions.HistoryEndDateToDatatable(ds, SecondCollection);
 
@@ -114,7 +116,14 @@ namespace SampleData
         /// </summary>
         public static void WriteVmr(string path, params string[] reportIds)
         {
-            DataSetVi ds = Build();
+            WriteVmr(Build(), path, reportIds);
+        }
+
+        /// <summary>
+        /// The same for a sample that the caller has changed.
+        /// </summary>
+        public static void WriteVmr(DataSetVi ds, string path, params string[] reportIds)
+        {
             if (reportIds != null && reportIds.Length > 0)
             {
                 foreach (DataRow row in ds.DataTableReports.Select().Concat(ds.DataTableTypes.Select()))
@@ -157,8 +166,8 @@ namespace SampleData
             aux.AddProperty(key, VIPropType.Has_snapshots, hasSnapshots, true);
             aux.AddProperty(key, VIPropType.HasLocalDevices, "false", false);
             Link(aux, host, key, VIObjectType.HostSystem, VIObjectType.VirtualMachine);
-            Link(aux, key, datastore, VIObjectType.VirtualMachine, datastore == "ds-local" ? VIObjectType.Storage : VIObjectType.SharedStorage);
-            Link(aux, key, "net-vm", VIObjectType.VirtualMachine, VIObjectType.Network);
+            Link(aux, datastore, key, datastore == "ds-local" ? VIObjectType.Storage : VIObjectType.SharedStorage, VIObjectType.VirtualMachine);
+            Link(aux, "net-vm", key, VIObjectType.Network, VIObjectType.VirtualMachine);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using VisioReport.DataSets;
+using DataSets;
 
 namespace VisioReport
 {

@@ -10,6 +10,7 @@ using Cyleno.Common;
 using System.Collections.Specialized;
 using Microsoft.Office.Interop.Visio;
 using Utilities;
+using Log = Cyleno.Common.Log;
 
 namespace VisioReport
 {
@@ -155,8 +156,8 @@ namespace VisioReport
 
         /// <summary>
         /// The first matching check wins. The vMotion, storage and configuration reports return
-        /// early. The network report only rewrites its filter and then falls through to
-        /// InfrastructureReport, as does any other ID.
+        /// early, the configuration report after rewriting its filter. The network report only
+        /// rewrites its filter and then falls through to InfrastructureReport, as does any other ID.
         /// </summary>
         private static void WorkUpReport(DataSetVi dsVi, DataRow report_row, string reportFileName)
         {
@@ -177,6 +178,7 @@ namespace VisioReport
             }
             if (DataSetUtils.IsConfigurationReport(reportID))
             {
+                ChangeConfigurationReportFilter(dsVi);
                 ConfigurationReport configurationReport = new ConfigurationReport(dsVi);
                 configurationReport.Generate((DataSetVi.DataTableReportsRow)report_row, reportID, reportFileName);
                 return;
@@ -376,21 +378,21 @@ namespace VisioReport
 	        VIObjectType.HostVirtualSwitch,
 	        VIObjectType.PhysicalNic,
 	        VIObjectType.Network,
-	        VIObjectType.VmKernel,             
+	        VIObjectType.VMKernel,             
 	        VIObjectType.ServiceConsole
         };
 
         private static VIConnType[] NetworkConnFilter = new VIConnType[]
         {
             new VIConnType(VIObjectType.HostSystem, VIObjectType.VirtualMachine),
-	        new VIConnType(VIObjectType.HostVirtualSwitch, VIObjectType.VmKernel),
+	        new VIConnType(VIObjectType.HostVirtualSwitch, VIObjectType.VMKernel),
 	        new VIConnType(VIObjectType.HostVirtualSwitch, VIObjectType.ServiceConsole),
 	        new VIConnType(VIObjectType.PhysicalNic, VIObjectType.HostVirtualSwitch),
 	        new VIConnType(VIObjectType.HostSystem, VIObjectType.PhysicalNic),
 	        new VIConnType(VIObjectType.HostSystem, VIObjectType.HostSystem),
 	        new VIConnType(VIObjectType.HostSystem, VIObjectType.HostVirtualSwitch),
 	        new VIConnType(VIObjectType.ServiceConsole, VIObjectType.Network),
-	        new VIConnType(VIObjectType.VmKernel, VIObjectType.Network),
+	        new VIConnType(VIObjectType.VMKernel, VIObjectType.Network),
 	        new VIConnType(VIObjectType.VirtualMachine, VIObjectType.HostSystem),
 	        new VIConnType(VIObjectType.VirtualMachine, VIObjectType.PhysicalNic),
 	        new VIConnType(VIObjectType.VirtualMachine, VIObjectType.HostVirtualSwitch)

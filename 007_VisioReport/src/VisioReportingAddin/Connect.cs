@@ -8,6 +8,7 @@ using Cyleno.Vmr;
 using RVShared;
 using Utilities;
 using Cyleno.Common;
+using Log = Cyleno.Common.Log;
 using DataSets;
 using VisioReport;
 

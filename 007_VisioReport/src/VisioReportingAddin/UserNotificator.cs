@@ -3,6 +3,7 @@ using System.Text;
 using Utilities;
 using Cyleno.Messaging;
 using Cyleno.Common;
+using Log = Cyleno.Common.Log;
 using RVShared;
 using ReportWriters;
 using VisioReport;

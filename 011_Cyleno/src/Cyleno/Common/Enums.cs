@@ -17,7 +17,8 @@ namespace Cyleno.Common
         Normal = 3,
         AboveNormal = 4,
         HighDetailed = 5,
-        UltimateDetailed = 6
+        UltimateDetailed = 6,
+        Information = Normal
     }
     public enum Severity
     {
