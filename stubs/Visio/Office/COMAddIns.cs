@@ -148,11 +148,19 @@ namespace Microsoft.Office.Core
             }
             foreach (Type type in types)
             {
-                if (type == null || !type.IsClass || type.IsAbstract || !typeof(IDTExtensibility2).IsAssignableFrom(type))
-                    continue;
-                ProgIdAttribute attr = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
-                if (attr != null && string.Equals(attr.Value, progId, StringComparison.OrdinalIgnoreCase))
-                    return type;
+                // A type whose fields or bases name an assembly that is not there cannot be looked
+                // into, and so is not the add-in (e.g. a test adapter beside the program).
+                try
+                {
+                    if (type == null || !type.IsClass || type.IsAbstract || !typeof(IDTExtensibility2).IsAssignableFrom(type))
+                        continue;
+                    ProgIdAttribute attr = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
+                    if (attr != null && string.Equals(attr.Value, progId, StringComparison.OrdinalIgnoreCase))
+                        return type;
+                }
+                catch (Exception e) when (e is TypeLoadException || e is FileNotFoundException)
+                {
+                }
             }
             return null;
         }
