@@ -1,5 +1,4 @@
 using System;
-using DataSetLib;
 using System.IO;
 
 namespace GUIUtils
@@ -64,8 +63,8 @@ namespace GUIUtils
             public static string GetDefaultReportFolder()
             {
                 // A trailing separator is trimmed before appending, so the result never holds a
-                // doubled backslash and always ends in one.
-                return Environment.GetFolderPath(Environment.SpecialFolder.Personal).TrimEnd(Path.DirectorySeparatorChar) + "\\My Cyleno Reports\\"; 
+                // doubled separator and always ends in one.
+                return Environment.GetFolderPath(Environment.SpecialFolder.Personal).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar + "My Cyleno Reports" + Path.DirectorySeparatorChar; 
             }
         }
 

@@ -146,6 +146,9 @@ namespace ReportViewer
             // the first copy; the mutex is never acquired, and it lives until the Close call at
             // the end of Main.
             System.Threading.Mutex mutex = new System.Threading.Mutex(false, REPORT_VIEWER_MUTEX, out bCreatedNew);
+            // Where the named mutex is not shared between processes (Mono), the IPC port, which
+            // only the running copy holds, tells a second start.
+            bCreatedNew = bCreatedNew && LocalRemoting.TryOpenServer();
             if (bCreatedNew)
             {
                 Logger.LogString("Mutex was created.");

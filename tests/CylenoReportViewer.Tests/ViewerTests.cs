@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DataSets;
+using GUIUtils;
+using ReportViewer;
+using ReportViewer.Options;
+using SampleData;
+using Utilities;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CylenoReportViewer.Tests
+{
+    /// <summary>
+    /// The viewer's jobs through TaskManagementEngine and the forms, as MainForm joins them. The
+    /// engine, its queue, Notificator.MsgEvent and GUIVIAPI.Config are process-wide, so the tests
+    /// run one at a time.
+    /// </summary>
+    public class ViewerTests : IDisposable
+    {
+        static readonly string Root = Path.Combine(Path.GetTempPath(), "viewer-tests-" + Process.GetCurrentProcess().Id);
+        readonly string m_Reports = Path.Combine(Root, Guid.NewGuid().ToString("N"));
+        readonly List<Notificator.Message> m_Messages = new List<Notificator.Message>();
+        readonly ManualResetEvent m_Completed = new ManualResetEvent(false);
+        bool m_Cancel;
+
+        static ViewerTests()
+        {
+            // The formatters hand each written report to the desktop (xdg-open): a silent one here.
+            string desktop = Path.Combine(Root, "desktop");
+            Directory.CreateDirectory(desktop);
+            File.WriteAllText(Path.Combine(desktop, "xdg-open"), "#!/bin/sh\n");
+            Process.Start("chmod", "+x " + Path.Combine(desktop, "xdg-open")).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", desktop + ":" + Environment.GetEnvironmentVariable("PATH"));
+        }
+
+        public ViewerTests()
+        {
+            Directory.CreateDirectory(m_Reports);
+            GUIVIAPI.Config.m_ReportsFolder = m_Reports + Path.DirectorySeparatorChar;
+            GUIVIAPI.Config.m_ReportTitle = string.Empty;
+            Notificator.MsgEvent += onMessage;
+            TaskManagementEngine.Instance().AllTaskCompletedEv += onCompleted;
+        }
+
+        public void Dispose()
+        {
+            Notificator.MsgEvent -= onMessage;
+            TaskManagementEngine.Instance().AllTaskCompletedEv -= onCompleted;
+        }
+
+        void onMessage(Notificator.Message msg, out bool cancel)
+        {
+            lock (m_Messages)
+                m_Messages.Add(new Notificator.Message(msg.ID) { Type = msg.Type, MsgString = msg.MsgString });
+            cancel = m_Cancel && msg.Type == Notificator.MessageType.RUNNING;
+        }
+
+        void onCompleted()
+        {
+            m_Completed.Set();
+        }
+
+        string sample(params string[] reportIds)
+        {
+            string path = Path.Combine(m_Reports, "sample.vmr");
+            Sample.WriteVmr(path, reportIds);
+            return path;
+        }
+
+        /// <summary>Opens the file as File > Open does and waits for the queue to drain.</summary>
+        void generate(string file)
+        {
+            TaskManagementEngine.Instance().AddTasksFromFile(file);
+            Assert.True(m_Completed.WaitOne(TimeSpan.FromMinutes(2)), "the queue did not finish");
+        }
+
+        Notificator.Message[] final(Notificator.MessageType type)
+        {
+            lock (m_Messages)
+                return m_Messages.Where(m => m.Type == type).ToArray();
+        }
+
+        string[] reports()
+        {
+            return Directory.GetFiles(m_Reports, "*", SearchOption.AllDirectories).Select(Path.GetFileName).ToArray();
+        }
+
+        [Fact]
+        public void AFileQueuesOneTaskPerReportSetAndWritesTheReportsUnderTheDate()
+        {
+            string file = sample(DataSetOptions.InventoryWordReportId, DataSetOptions.InventoryPDFReportId,
+                DataSetOptions.VisioReportNetworkId, DataSetOptions.VisioReportVMotionId, DataSetOptions.PermissionsExcelReportID);
+            generate(file);
+
+            // The two Visio reports belong to one built-in set, so they make one task.
+            Assert.Equal(4, final(Notificator.MessageType.PENDING).Length);
+            Assert.Equal(2, final(Notificator.MessageType.SUCCESS).Length);
+            Assert.Contains(final(Notificator.MessageType.ERROR), m => m.MsgString.StartsWith("Unknown report type."));
+            string date = DateTime.Now.ToString(ReportWriters.Utils.DateFormatPattern);
+            Assert.True(File.Exists(Path.Combine(m_Reports, date, "Inventory Report (PDF)_" + date + ".pdf")));
+            Assert.Contains("Inventory Report (Microsoft Word)_" + date + ".rtf", reports());
+            Assert.Equal(file, ReportViewer.Properties.Settings.Default.LastFiles.Cast<string>().Last());
+        }
+
+        [Fact]
+        public void ABrokenFileIsAnErrorRowAndLeavesTheRecentFiles()
+        {
+            string file = Path.Combine(m_Reports, "broken.vmr");
+            File.WriteAllText(file, "not a report");
+
+            Exception error = Assert.ThrowsAny<Exception>(() => TaskManagementEngine.Instance().AddTasksFromFile(file));
+            Assert.StartsWith("Wrong format.", error.Message);
+            Assert.Contains(final(Notificator.MessageType.ERROR), m => m.MsgString == error.Message);
+            Assert.DoesNotContain(file, ReportViewer.Properties.Settings.Default.LastFiles.Cast<string>());
+        }
+
+        [Fact]
+        public void AReportOfNoKnownTypeIsRefusedBeforeAnyTask()
+        {
+            DataSetVi ds = Sample.Build();
+            ds.DataTableReports.Rows.Add("CustomReport", "Custom report");
+            string file = Path.Combine(m_Reports, "custom.vmr");
+            new Cyleno.Vmr.VmrWritter().Write(ds, file);
+
+            Assert.Throws<InvalidOperationException>(() => TaskManagementEngine.Instance().AddTasksFromFile(file));
+            Assert.Empty(final(Notificator.MessageType.PENDING));
+        }
+
+        [Fact]
+        public void CancelEndsTheRunningTaskWithAWarningAndNoReport()
+        {
+            m_Cancel = true;
+            generate(sample(DataSetOptions.InventoryWordReportId));
+
+            Assert.Equal(CancelException.DEFAULT_MESSAGE, Assert.Single(final(Notificator.MessageType.WARNING)).MsgString);
+            Assert.Empty(final(Notificator.MessageType.SUCCESS));
+            Assert.DoesNotContain(reports(), f => f.EndsWith(".rtf"));
+        }
+
+        [Fact]
+        public void OptionsReachTheNextGeneration()
+        {
+            OptionsForm options = new OptionsForm();
+            options.txtReportsFolder.Text = m_Reports;
+            options.txtReportTitle.Text = "Lab inventory";
+            options.cbDateFormat.SelectedItem = "yyyy-MM-dd";
+            options.btnOK_Click(null, EventArgs.Empty);
+            try
+            {
+                generate(sample(DataSetOptions.InventoryWordReportId));
+            }
+            finally
+            {
+                GUIVIAPI.Config.DateFormatPattern = ReportWriters.Utils.DefaultDatePattern;
+            }
+
+            string date = DateTime.Now.ToString("yyyy-MM-dd");
+            string rtf = File.ReadAllText(Path.Combine(m_Reports, date, "Inventory Report (Microsoft Word)_" + date + ".rtf"));
+            Assert.Contains("Lab inventory", rtf);
+        }
+
+        [Fact]
+        public void TheWindowHidesToTheTrayOnCloseAndSavesItsSettingsOnExit()
+        {
+            GUIVIAPI.Config.sendToTray = true;
+            MainForm form = new MainForm(string.Empty);
+            try
+            {
+                form.Show();
+                form.Close();
+                Assert.False(form.IsDisposed);
+                Assert.False(form.Visible);
+
+                GUIVIAPI.Config.m_ReportTitle = "Saved title";
+                ToolStripMenuItem exit = (ToolStripMenuItem)typeof(MainForm).GetField("exitToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                exit.PerformClick();
+                Assert.True(form.IsDisposed);
+                ReportViewer.Properties.Settings.Default.Reload();
+                Assert.Equal("Saved title", ReportViewer.Properties.Settings.Default.ReportsTitle);
+            }
+            finally
+            {
+                // The window lives as long as the program; here the next tests must not reach it.
+                Notificator.MsgEvent -= (Notificator.MsgEventHandler)Delegate.CreateDelegate(typeof(Notificator.MsgEventHandler), form, "MainForm_MsgEvent");
+                TaskManagementEngine.Instance().AllTaskCompletedEv -= (TaskManagementEngine.AllTaskCompletedEvHandler)Delegate.CreateDelegate(typeof(TaskManagementEngine.AllTaskCompletedEvHandler), form, "MainForm_AllTaskCompletedEv");
+                GUIVIAPI.Config.sendToTray = false;
+                if (!form.IsDisposed)
+                    form.Dispose();
+            }
+        }
+
+        [Fact]
+        public void TheDetailsDialogShowsTheTaskLog()
+        {
+            MainForm.MessageItemDetail detail = new MainForm.MessageItemDetail("7");
+            detail.FileName = "/tmp/x.vmr";
+            detail.WriteLine("Starting generation");
+            detail.WriteLine("Starting generation");
+            detail.WriteLine("Creating table Networks");
+            using (FrmTaskDetails dialog = new FrmTaskDetails(detail))
+            {
+                string log = dialog.Controls.Find("txtLog", false)[0].Text;
+                Assert.Single(log.Split('\n'), l => l.Contains("Starting generation"));
+                Assert.Contains("Creating table Networks", log);
+            }
+        }
+
+        [Fact]
+        public void ASecondStartHandsItsFileToTheRunningViewer()
+        {
+            // Each start runs with its own home, so its settings and reports land in the test's folder.
+            string home = Path.Combine(m_Reports, "home");
+            Directory.CreateDirectory(home);
+            string file = sample(DataSetOptions.InventoryPDFReportId);
+            using (Process first = start(home, ""))
+            {
+                try
+                {
+                    Thread.Sleep(5000);
+                    using (Process second = start(home, "\"" + file + "\""))
+                        Assert.True(second.WaitForExit(30000));
+                    string folder = Path.Combine(home, "My Cyleno Reports");
+                    for (int i = 0; i < 120 && !(Directory.Exists(folder) && Directory.GetFiles(folder, "*.pdf", SearchOption.AllDirectories).Any()); i++)
+                        Thread.Sleep(500);
+                    Assert.False(first.HasExited);
+                    Assert.NotEmpty(Directory.GetFiles(folder, "*.pdf", SearchOption.AllDirectories));
+                }
+                finally
+                {
+                    if (!first.HasExited)
+                        first.Kill();
+                }
+            }
+        }
+
+        static Process start(string home, string arguments)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CylenoReportViewer.exe") + "\" " + arguments);
+            info.UseShellExecute = false;
+            info.EnvironmentVariables["HOME"] = home;
+            return Process.Start(info);
+        }
+    }
+}
