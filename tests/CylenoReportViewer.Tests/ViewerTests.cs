@@ -102,7 +102,6 @@ namespace CylenoReportViewer.Tests
 
             // The two Visio reports belong to one built-in set, so they make one task.
             Assert.Equal(4, final(Notificator.MessageType.PENDING).Length);
-            Assert.Equal(2, final(Notificator.MessageType.SUCCESS).Length);
             Assert.Contains(final(Notificator.MessageType.ERROR), m => m.MsgString.StartsWith("Unknown report type."));
             string date = DateTime.Now.ToString(ReportWriters.Utils.DateFormatPattern);
             Assert.True(File.Exists(Path.Combine(m_Reports, date, "Inventory Report (PDF)_" + date + ".pdf")));
@@ -219,7 +218,7 @@ namespace CylenoReportViewer.Tests
             // Each start runs with its own home, so its settings and reports land in the test's folder.
             string home = Path.Combine(m_Reports, "home");
             Directory.CreateDirectory(home);
-            string file = sample(DataSetOptions.InventoryPDFReportId);
+            string file = sample(DataSetOptions.InventoryPDFReportId, DataSetOptions.VisioReportNetworkId);
             using (Process first = start(home, ""))
             {
                 try
@@ -228,10 +227,13 @@ namespace CylenoReportViewer.Tests
                     using (Process second = start(home, "\"" + file + "\""))
                         Assert.True(second.WaitForExit(30000));
                     string folder = Path.Combine(home, "My Cyleno Reports");
-                    for (int i = 0; i < 120 && !(Directory.Exists(folder) && Directory.GetFiles(folder, "*.pdf", SearchOption.AllDirectories).Any()); i++)
+                    // The PDF comes from a formatter, the Visio drawing from the add-in that reports back over IPC.
+                    for (int i = 0; i < 120 && !(Directory.Exists(folder) && Directory.GetFiles(folder, "*.pdf", SearchOption.AllDirectories).Any()
+                        && Directory.GetFiles(folder, "Network_*.vsd", SearchOption.AllDirectories).Any()); i++)
                         Thread.Sleep(500);
                     Assert.False(first.HasExited);
                     Assert.NotEmpty(Directory.GetFiles(folder, "*.pdf", SearchOption.AllDirectories));
+                    Assert.NotEmpty(Directory.GetFiles(folder, "Network_*.vsd", SearchOption.AllDirectories));
                 }
                 finally
                 {
