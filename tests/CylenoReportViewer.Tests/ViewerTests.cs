@@ -239,6 +239,7 @@ namespace CylenoReportViewer.Tests
                 {
                     if (!first.HasExited)
                         first.Kill();
+                    first.WaitForExit();
                 }
             }
         }
