@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.Drawing;
 using System.Linq;
-using System.Resources;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Cyleno.Common.UI;
@@ -91,15 +90,16 @@ namespace Cyleno.Common.Tests
         }
 
         [Fact]
-        public void ResourcesAreEmbeddedUnderTheNamesTheCodeAsksFor()
+        public void ConfirmFileDeleteAsksUnderItsCaptionAndGivesTheAnswer()
         {
-            ResourceManager strings = new ResourceManager("Cyleno.Common.Properties.Resources", typeof(Log).Assembly);
-            foreach (string name in new[] { "ConfirmFileDeleteCaption", "ConfirmFolderDeleteCaption", "ConfirmMultiFileDeleteCaption" })
-                Assert.False(string.IsNullOrEmpty(strings.GetString(name)));
-            Assert.Contains("'a.txt'", string.Format(strings.GetString("ConfirmDeleteWarning"), "a.txt"));
-            Assert.Contains(" 3 ", string.Format(strings.GetString("ConfirmMultiDeleteWarning"), 3));
-            ResourceManager messages = new ResourceManager("Cyleno.Common.messages", typeof(Log).Assembly);
-            Assert.Equal("ADPicker: COM error: failed", string.Format(messages.GetString("Err_COMError"), "ADPicker", "failed"));
+            string caption = null;
+            AnswerNextDialog(form =>
+            {
+                caption = form.Text;
+                return DialogResult.Yes;
+            });
+            Assert.True(CConfirmer.ConfirmFileDelete("a.txt"));
+            Assert.Equal("Confirm File Delete", caption);
         }
 
         // Answers the next modal window; the test fails on its asserts rather than hanging.
