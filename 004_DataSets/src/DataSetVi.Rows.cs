@@ -44,21 +44,10 @@ namespace DataSets {
                 set { this[this.tableDataTableObjects.ValueColumn] = value; }
             }
 
-            public bool IsTypeNull() {
-                return this.IsNull(this.tableDataTableObjects.TypeColumn);
-            }
-
-            public bool IsValueNull() {
-                return this.IsNull(this.tableDataTableObjects.ValueColumn);
-            }
-
             public DataTablePropertiesRow[] GetDataTablePropertiesRows() {
                 return ((DataTablePropertiesRow[])(this.GetChildRows(this.Table.ChildRelations["DataTableObjects_DataTableProperties"])));
             }
 
-            public DataTableConnectorsRow[] GetDataTableConnectorsRows() {
-                return ((DataTableConnectorsRow[])(this.GetChildRows(this.Table.ChildRelations["DataTableObjects_DataTableConnectors"])));
-            }
         }
 
         /// <summary>
@@ -129,10 +118,6 @@ namespace DataSets {
                 return this.IsNull(this.tableDataTableProperties.LabelColumn);
             }
 
-            public DataTableObjectsRow DataTableObjectsRow {
-                get { return ((DataTableObjectsRow)(this.GetParentRow(this.Table.ParentRelations["DataTableObjects_DataTableProperties"]))); }
-                set { this.SetParentRow(value, this.Table.ParentRelations["DataTableObjects_DataTableProperties"]); }
-            }
         }
 
         public partial class DataTableConnectorsRow {
@@ -190,17 +175,6 @@ namespace DataSets {
                 set { this[this.tableDataTableConnectors.PurposeColumn] = value; }
             }
 
-            public int Color {
-                get {
-                    try {
-                        return ((int)(this[this.tableDataTableConnectors.ColorColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new StrongTypingException("The value for column \'Color\' in table \'DataTableConnectors\' is DBNull.", e);
-                    }
-                }
-                set { this[this.tableDataTableConnectors.ColorColumn] = value; }
-            }
         }
 
         public partial class ObjectAuditPropertyMapRow {

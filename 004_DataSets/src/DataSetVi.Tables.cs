@@ -146,7 +146,6 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
         public partial class DataTableObjectsDataTable : DataTable, global::System.Collections.IEnumerable {
             private DataColumn columnKey;
             private DataColumn columnType;
@@ -170,17 +169,6 @@ namespace DataSets {
             public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
 
             public DataTableObjectsRow this[int index] { get { return ((DataTableObjectsRow)(this.Rows[index])); } }
-
-            public void AddDataTableObjectsRow(DataTableObjectsRow row) {
-                this.Rows.Add(row);
-            }
-
-            public DataTableObjectsRow AddDataTableObjectsRow(string Key, string Type, string Value) {
-                DataTableObjectsRow rowDataTableObjectsRow = ((DataTableObjectsRow)(this.NewRow()));
-                rowDataTableObjectsRow.ItemArray = new object[] { Key, Type, Value };
-                this.Rows.Add(rowDataTableObjectsRow);
-                return rowDataTableObjectsRow;
-            }
 
             public DataTableObjectsRow FindByKey(string Key) {
                 return ((DataTableObjectsRow)(this.Rows.Find(new object[] { Key })));
@@ -211,8 +199,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class DataTablePropertiesDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class DataTablePropertiesDataTable : DataTable {
             private DataColumn columnKey;
             private DataColumn columnObjectKey;
             private DataColumn columnPropKey;
@@ -233,31 +220,13 @@ namespace DataSets {
 
             public DataColumn ObjectKeyColumn { get { return this.columnObjectKey; } }
 
-            public DataColumn PropKeyColumn { get { return this.columnPropKey; } }
-
-            public DataColumn NameBaseColumn { get { return this.columnNameBase; } }
-
             public DataColumn LabelColumn { get { return this.columnLabel; } }
 
             public DataColumn ValueColumn { get { return this.columnValue; } }
 
             public DataColumn ShowInCalloutColumn { get { return this.columnShowInCallout; } }
 
-            public DataColumn PropertyIDColumn { get { return this.columnPropertyID; } }
-
             public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public DataTablePropertiesRow this[int index] { get { return ((DataTablePropertiesRow)(this.Rows[index])); } }
-
-            public void AddDataTablePropertiesRow(DataTablePropertiesRow row) {
-                this.Rows.Add(row);
-            }
-
-            public DataTablePropertiesRow FindByKey(string Key) {
-                return ((DataTablePropertiesRow)(this.Rows.Find(new object[] { Key })));
-            }
 
             public DataTablePropertiesRow NewDataTablePropertiesRow() {
                 return ((DataTablePropertiesRow)(this.NewRow()));
@@ -294,8 +263,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class DataTableConnectorsDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class DataTableConnectorsDataTable : DataTable {
             private DataColumn columnKey;
             private DataColumn columnChildKey;
             private DataColumn columnType;
@@ -318,16 +286,6 @@ namespace DataSets {
             public DataColumn PurposeColumn { get { return this.columnPurpose; } }
 
             public DataColumn ColorColumn { get { return this.columnColor; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public DataTableConnectorsRow this[int index] { get { return ((DataTableConnectorsRow)(this.Rows[index])); } }
-
-            public void AddDataTableConnectorsRow(DataTableConnectorsRow row) {
-                this.Rows.Add(row);
-            }
 
             public DataTableConnectorsRow NewDataTableConnectorsRow() {
                 return ((DataTableConnectorsRow)(this.NewRow()));
@@ -356,8 +314,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class DataTableTypesDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class DataTableTypesDataTable : DataTable {
             private DataColumn columnReportId;
             private DataColumn columnTypeId;
 
@@ -371,20 +328,6 @@ namespace DataSets {
             public DataColumn ReportIdColumn { get { return this.columnReportId; } }
 
             public DataColumn TypeIdColumn { get { return this.columnTypeId; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public DataTableTypesRow this[int index] { get { return ((DataTableTypesRow)(this.Rows[index])); } }
-
-            public void AddDataTableTypesRow(DataTableTypesRow row) {
-                this.Rows.Add(row);
-            }
-
-            public DataTableTypesRow NewDataTableTypesRow() {
-                return ((DataTableTypesRow)(this.NewRow()));
-            }
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {
                 return new DataTableTypesRow(builder);
@@ -404,7 +347,6 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
         public partial class DataTableReportsDataTable : DataTable, global::System.Collections.IEnumerable {
             private DataColumn columnReportId;
             private DataColumn columnLabel;
@@ -430,20 +372,6 @@ namespace DataSets {
 
             public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
 
-            public DataTableReportsRow this[int index] { get { return ((DataTableReportsRow)(this.Rows[index])); } }
-
-            public void AddDataTableReportsRow(DataTableReportsRow row) {
-                this.Rows.Add(row);
-            }
-
-            public DataTableReportsRow FindByReportId(string ReportId) {
-                return ((DataTableReportsRow)(this.Rows.Find(new object[] { ReportId })));
-            }
-
-            public DataTableReportsRow NewDataTableReportsRow() {
-                return ((DataTableReportsRow)(this.NewRow()));
-            }
-
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {
                 return new DataTableReportsRow(builder);
             }
@@ -467,8 +395,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class DataTableCommonInformationDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class DataTableCommonInformationDataTable : DataTable {
             private DataColumn columnProperty;
             private DataColumn columnValue;
 
@@ -483,29 +410,11 @@ namespace DataSets {
 
             public DataColumn ValueColumn { get { return this.columnValue; } }
 
-            public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public DataTableCommonInformationRow this[int index] { get { return ((DataTableCommonInformationRow)(this.Rows[index])); } }
-
-            public void AddDataTableCommonInformationRow(DataTableCommonInformationRow row) {
-                this.Rows.Add(row);
-            }
-
             public DataTableCommonInformationRow AddDataTableCommonInformationRow(string Property, string Value) {
                 DataTableCommonInformationRow rowDataTableCommonInformationRow = ((DataTableCommonInformationRow)(this.NewRow()));
                 rowDataTableCommonInformationRow.ItemArray = new object[] { Property, Value };
                 this.Rows.Add(rowDataTableCommonInformationRow);
                 return rowDataTableCommonInformationRow;
-            }
-
-            public DataTableCommonInformationRow FindByProperty(string Property) {
-                return ((DataTableCommonInformationRow)(this.Rows.Find(new object[] { Property })));
-            }
-
-            public DataTableCommonInformationRow NewDataTableCommonInformationRow() {
-                return ((DataTableCommonInformationRow)(this.NewRow()));
             }
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {
@@ -527,8 +436,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class DataTableExtendsDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class DataTableExtendsDataTable : DataTable {
             private DataColumn columnType;
             private DataColumn columnSize;
             private DataColumn columnReportId;
@@ -548,12 +456,6 @@ namespace DataSets {
             public DataColumn ReportIdColumn { get { return this.columnReportId; } }
 
             public DataColumn NameColumn { get { return this.columnName; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public DataTableExtendsRow this[int index] { get { return ((DataTableExtendsRow)(this.Rows[index])); } }
 
             public void AddDataTableExtendsRow(DataTableExtendsRow row) {
                 this.Rows.Add(row);
@@ -584,8 +486,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class DataTableDatesDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class DataTableDatesDataTable : DataTable {
             private DataColumn columnID;
             private DataColumn columnDate;
 
@@ -600,15 +501,7 @@ namespace DataSets {
 
             public DataColumn DateColumn { get { return this.columnDate; } }
 
-            public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
             public DataTableDatesRow this[int index] { get { return ((DataTableDatesRow)(this.Rows[index])); } }
-
-            public void AddDataTableDatesRow(DataTableDatesRow row) {
-                this.Rows.Add(row);
-            }
 
             public DataTableDatesRow FindByID(int ID) {
                 return ((DataTableDatesRow)(this.Rows.Find(new object[] { ID })));
@@ -637,7 +530,6 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
         public partial class DataTableObjectsHistoryDataTable : DataTable, global::System.Collections.IEnumerable {
             private DataColumn columnID;
             private DataColumn columnObjectKey;
@@ -671,10 +563,6 @@ namespace DataSets {
 
             public DataTableObjectsHistoryRow this[int index] { get { return ((DataTableObjectsHistoryRow)(this.Rows[index])); } }
 
-            public void AddDataTableObjectsHistoryRow(DataTableObjectsHistoryRow row) {
-                this.Rows.Add(row);
-            }
-
             public DataTableObjectsHistoryRow NewDataTableObjectsHistoryRow() {
                 return ((DataTableObjectsHistoryRow)(this.NewRow()));
             }
@@ -704,7 +592,6 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
         public partial class DataTablePropertiesHistoryDataTable : DataTable, global::System.Collections.IEnumerable {
             private DataColumn columnID;
             private DataColumn columnObjectID;
@@ -744,15 +631,7 @@ namespace DataSets {
 
             public DataColumn ValueColumn { get { return this.columnValue; } }
 
-            public int Count { get { return this.Rows.Count; } }
-
             public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public DataTablePropertiesHistoryRow this[int index] { get { return ((DataTablePropertiesHistoryRow)(this.Rows[index])); } }
-
-            public void AddDataTablePropertiesHistoryRow(DataTablePropertiesHistoryRow row) {
-                this.Rows.Add(row);
-            }
 
             public DataTablePropertiesHistoryRow NewDataTablePropertiesHistoryRow() {
                 return ((DataTablePropertiesHistoryRow)(this.NewRow()));
@@ -791,8 +670,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class ObjectsInReportsDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class ObjectsInReportsDataTable : DataTable {
             private DataColumn columnReportID;
             private DataColumn columnObjectType;
 
@@ -806,20 +684,6 @@ namespace DataSets {
             public DataColumn ReportIDColumn { get { return this.columnReportID; } }
 
             public DataColumn ObjectTypeColumn { get { return this.columnObjectType; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public ObjectsInReportsRow this[int index] { get { return ((ObjectsInReportsRow)(this.Rows[index])); } }
-
-            public void AddObjectsInReportsRow(ObjectsInReportsRow row) {
-                this.Rows.Add(row);
-            }
-
-            public ObjectsInReportsRow NewObjectsInReportsRow() {
-                return ((ObjectsInReportsRow)(this.NewRow()));
-            }
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {
                 return new ObjectsInReportsRow(builder);
@@ -838,8 +702,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class ConnectorsInReportsDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class ConnectorsInReportsDataTable : DataTable {
             private DataColumn columnReportID;
             private DataColumn columnParentObjectType;
             private DataColumn columnChildObjectType;
@@ -859,20 +722,6 @@ namespace DataSets {
             public DataColumn ChildObjectTypeColumn { get { return this.columnChildObjectType; } }
 
             public DataColumn ColorColumn { get { return this.columnColor; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public ConnectorsInReportsRow this[int index] { get { return ((ConnectorsInReportsRow)(this.Rows[index])); } }
-
-            public void AddConnectorsInReportsRow(ConnectorsInReportsRow row) {
-                this.Rows.Add(row);
-            }
-
-            public ConnectorsInReportsRow NewConnectorsInReportsRow() {
-                return ((ConnectorsInReportsRow)(this.NewRow()));
-            }
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {
                 return new ConnectorsInReportsRow(builder);
@@ -895,7 +744,6 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
         public partial class DataTableObjectTypeSummaryDataTable : DataTable, global::System.Collections.IEnumerable {
             private DataColumn columnRootKey;
             private DataColumn columnRootName;
@@ -917,19 +765,7 @@ namespace DataSets {
 
             public DataColumn CountColumn { get { return this.columnCount; } }
 
-            public int Count { get { return this.Rows.Count; } }
-
             public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public DataTableObjectTypeSummaryRow this[int index] { get { return ((DataTableObjectTypeSummaryRow)(this.Rows[index])); } }
-
-            public void AddDataTableObjectTypeSummaryRow(DataTableObjectTypeSummaryRow row) {
-                this.Rows.Add(row);
-            }
-
-            public DataTableObjectTypeSummaryRow NewDataTableObjectTypeSummaryRow() {
-                return ((DataTableObjectTypeSummaryRow)(this.NewRow()));
-            }
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {
                 return new DataTableObjectTypeSummaryRow(builder);
@@ -952,8 +788,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class ObjectAuditDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class ObjectAuditDataTable : DataTable {
             private DataColumn columnName;
             private DataColumn columnStatus;
             private DataColumn columnIsEvent;
@@ -988,12 +823,6 @@ namespace DataSets {
             public DataColumn DescriptionColumn { get { return this.columnDescription; } }
 
             public DataColumn ObjectIDColumn { get { return this.columnObjectID; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public ObjectAuditRow this[int index] { get { return ((ObjectAuditRow)(this.Rows[index])); } }
 
             public void AddObjectAuditRow(ObjectAuditRow row) {
                 this.Rows.Add(row);
@@ -1034,8 +863,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class ObjectAuditPropertyMapDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class ObjectAuditPropertyMapDataTable : DataTable {
             private DataColumn columnID;
             private DataColumn columnObjectAuditDescription;
             private DataColumn columnPropertyID;
@@ -1055,16 +883,6 @@ namespace DataSets {
             public DataColumn PropertyIDColumn { get { return this.columnPropertyID; } }
 
             public DataColumn ObjectTypeIDColumn { get { return this.columnObjectTypeID; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public ObjectAuditPropertyMapRow this[int index] { get { return ((ObjectAuditPropertyMapRow)(this.Rows[index])); } }
-
-            public void AddObjectAuditPropertyMapRow(ObjectAuditPropertyMapRow row) {
-                this.Rows.Add(row);
-            }
 
             public ObjectAuditPropertyMapRow NewObjectAuditPropertyMapRow() {
                 return ((ObjectAuditPropertyMapRow)(this.NewRow()));
@@ -1091,8 +909,7 @@ namespace DataSets {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "2.0.0.0")]
-        [global::System.Serializable()]
-        public partial class ChainDataTable : DataTable, global::System.Collections.IEnumerable {
+        public partial class ChainDataTable : DataTable {
             private DataColumn columnChainID;
             private DataColumn columnParentType;
             private DataColumn columnChildType;
@@ -1109,16 +926,6 @@ namespace DataSets {
             public DataColumn ParentTypeColumn { get { return this.columnParentType; } }
 
             public DataColumn ChildTypeColumn { get { return this.columnChildType; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public virtual global::System.Collections.IEnumerator GetEnumerator() { return this.Rows.GetEnumerator(); }
-
-            public ChainRow this[int index] { get { return ((ChainRow)(this.Rows[index])); } }
-
-            public void AddChainRow(ChainRow row) {
-                this.Rows.Add(row);
-            }
 
             public ChainRow NewChainRow() {
                 return ((ChainRow)(this.NewRow()));

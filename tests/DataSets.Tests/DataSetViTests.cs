@@ -33,13 +33,12 @@ namespace DataSets.Tests
             DataSetVi.DataTableObjectsRow[] hosts = (DataSetVi.DataTableObjectsRow[])back.DataTableObjects.Select("Type = 'HostSystem'");
             Assert.Equal(2, hosts.Length);
             Assert.Equal(ds.DataTableTypes.Select("ReportId = 'VisioReportNetwork'").Length,
-                back.DataTableReports.FindByReportId(DataSetOptions.VisioReportNetworkId).GetDataTableTypesRows().Length);
+                ((DataSetVi.DataTableReportsRow)back.DataTableReports.Rows.Find(DataSetOptions.VisioReportNetworkId)).GetDataTableTypesRows().Length);
             Assert.Equal("Sample infrastructure", DataSetOptions.GetReportCaptionFromDatatable(back));
             Assert.True(DataSetOptions.GetUseCalloutsFromDatatable(back));
             Assert.Equal(Sample.SecondCollection, back.DataTableDates.FindByID(2).Date);
             Assert.Equal("vm-3", back.DataTableDates.FindByID(2).GetDataTableObjectsHistoryRowsByDataTableDates_DataTableObjectsHistory().Single().ObjectKey);
-            DataSetVi.DataTableExtendsRow extend = back.DataTableExtends[0];
-            Assert.Equal(new object[] { 7L, 1234L, "CustomReport_x", "blob" }, extend.ItemArray);
+            Assert.Equal(new object[] { 7L, 1234L, "CustomReport_x", "blob" }, back.DataTableExtends.Rows[0].ItemArray);
             Assert.Contains(back.DataTableObjectTypeSummary.Cast<DataSetVi.DataTableObjectTypeSummaryRow>(),
                 r => (VIObjectType)r.ObjectType == VIObjectType.virtualmachine && r.Count == 2);
         }
@@ -56,7 +55,7 @@ namespace DataSets.Tests
             Guid trend = Guid.NewGuid();
             string id = DataSetOptions.CustomReportToDataSet(ds, "Trend", trend);
             Assert.Equal(trend, DataSetOptions.GetReportType(ds, id));
-            Assert.Equal("Trend", ds.DataTableReports.FindByReportId(id).Label);
+            Assert.Equal("Trend", ((DataSetVi.DataTableReportsRow)ds.DataTableReports.Rows.Find(id)).Label);
 
             Assert.Throws<InvalidOperationException>(() => DataSetOptions.GetReportType(ds, "NoSuchReport"));
             ds.DataTableCommonInformation.AddDataTableCommonInformationRow("Other_Type", "not a guid");

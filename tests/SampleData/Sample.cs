@@ -222,12 +222,7 @@ namespace SampleData
 
         private static void AddSummary(DataSetVi.DataTableObjectTypeSummaryDataTable summary, VIObjectType type, int count)
         {
-            DataSetVi.DataTableObjectTypeSummaryRow row = summary.NewDataTableObjectTypeSummaryRow();
-            row.RootKey = "vc";
-            row.RootName = "vc.example.local";
-            row.ObjectType = (int)type;
-            row.Count = count;
-            summary.AddDataTableObjectTypeSummaryRow(row);
+            summary.Rows.Add("vc", "vc.example.local", (int)type, count);
         }
     }
 }
