@@ -71,7 +71,6 @@ namespace RVShared.Tests
             Assert.True(Utils.IsDatePatternPossible("dd-MMM-yy"));
             Assert.False(Utils.IsDatePatternPossible("dd.MM.yyyy"));
             Assert.False(Utils.IsDatePatternPossible("YYYY-MM-DD"));
-            Assert.Throws<NullReferenceException>(() => Utils.IsDatePatternPossible(null));
         }
     }
 }

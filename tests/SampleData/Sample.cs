@@ -31,20 +31,20 @@ namespace SampleData
             Obj(aux, "cl-1", VIObjectType.ClusterComputeResource, "Cluster");
             aux.AddProperty("cl-1", VIPropType.HA, "True", true);
             aux.AddProperty("cl-1", VIPropType.DRS, "True", true);
-            Link(aux, "vc", "dc-1", VIObjectType.VI, VIObjectType.Datacenter);
-            Link(aux, "dc-1", "cl-1", VIObjectType.Datacenter, VIObjectType.ClusterComputeResource);
+            aux.AddConnector("vc", "dc-1", VIObjectType.VI, VIObjectType.Datacenter);
+            aux.AddConnector("dc-1", "cl-1", VIObjectType.Datacenter, VIObjectType.ClusterComputeResource);
 
             Obj(aux, "ds-local", VIObjectType.Storage, "local-1");
             Obj(aux, "ds-shared", VIObjectType.SharedStorage, "shared-1");
             Datastore(aux, "ds-local", "VMFS", "100", "80");
             Datastore(aux, "ds-shared", "NFS", "500", "50");
             aux.AddProperty("ds-shared", VIPropType.Multiple_Host_Access, "True", false);
-            Link(aux, "vc", "ds-local", VIObjectType.VI, VIObjectType.Storage);
-            Link(aux, "vc", "ds-shared", VIObjectType.VI, VIObjectType.SharedStorage);
+            aux.AddConnector("vc", "ds-local", VIObjectType.VI, VIObjectType.Storage);
+            aux.AddConnector("vc", "ds-shared", VIObjectType.VI, VIObjectType.SharedStorage);
 
             Obj(aux, "net-vm", VIObjectType.Network, "VM Network");
             aux.AddProperty("net-vm", VIPropType.VLANID, "10", true);
-            Link(aux, "vc", "net-vm", VIObjectType.VI, VIObjectType.Network);
+            aux.AddConnector("vc", "net-vm", VIObjectType.VI, VIObjectType.Network);
 
             foreach (string host in new[] { "host-1", "host-2" })
             {
@@ -54,31 +54,31 @@ namespace SampleData
                 aux.AddProperty(host, VIPropType.Model, "X100", false);
                 aux.AddProperty(host, VIPropType.Processors, "2", false);
                 aux.AddProperty(host, VIPropType.memorySize, "65536", false);
-                Link(aux, "vc", host, VIObjectType.VI, VIObjectType.HostSystem);
-                Link(aux, "cl-1", host, VIObjectType.ClusterComputeResource, VIObjectType.HostSystem);
-                Link(aux, host, "ds-shared", VIObjectType.HostSystem, VIObjectType.SharedStorage);
+                aux.AddConnector("vc", host, VIObjectType.VI, VIObjectType.HostSystem);
+                aux.AddConnector("cl-1", host, VIObjectType.ClusterComputeResource, VIObjectType.HostSystem);
+                aux.AddConnector(host, "ds-shared", VIObjectType.HostSystem, VIObjectType.SharedStorage);
             }
-            Link(aux, "host-1", "ds-local", VIObjectType.HostSystem, VIObjectType.Storage);
+            aux.AddConnector("host-1", "ds-local", VIObjectType.HostSystem, VIObjectType.Storage);
 
             Obj(aux, "vswitch0", VIObjectType.HostVirtualSwitch, "vSwitch0");
             Obj(aux, "vmnic0", VIObjectType.PhysicalNic, "vmnic0");
             Obj(aux, "vmk0", VIObjectType.VMKernel, "vmk0");
             aux.AddProperty("vmk0", VIPropType.IP_Address, "10.0.0.11", true);
             aux.AddProperty("vmk0", VIPropType.VMotion_Enabled, "True", true);
-            Link(aux, "host-1", "vswitch0", VIObjectType.HostSystem, VIObjectType.HostVirtualSwitch);
-            Link(aux, "host-1", "vmnic0", VIObjectType.HostSystem, VIObjectType.PhysicalNic);
-            Link(aux, "vmnic0", "vswitch0", VIObjectType.PhysicalNic, VIObjectType.HostVirtualSwitch);
-            Link(aux, "vswitch0", "vmk0", VIObjectType.HostVirtualSwitch, VIObjectType.VMKernel);
-            Link(aux, "vswitch0", "net-vm", VIObjectType.HostVirtualSwitch, VIObjectType.Network);
-            Link(aux, "host-1", "net-vm", VIObjectType.HostSystem, VIObjectType.Network);
-            Link(aux, "vmk0", "net-vm", VIObjectType.VMKernel, VIObjectType.Network);
+            aux.AddConnector("host-1", "vswitch0", VIObjectType.HostSystem, VIObjectType.HostVirtualSwitch);
+            aux.AddConnector("host-1", "vmnic0", VIObjectType.HostSystem, VIObjectType.PhysicalNic);
+            aux.AddConnector("vmnic0", "vswitch0", VIObjectType.PhysicalNic, VIObjectType.HostVirtualSwitch);
+            aux.AddConnector("vswitch0", "vmk0", VIObjectType.HostVirtualSwitch, VIObjectType.VMKernel);
+            aux.AddConnector("vswitch0", "net-vm", VIObjectType.HostVirtualSwitch, VIObjectType.Network);
+            aux.AddConnector("host-1", "net-vm", VIObjectType.HostSystem, VIObjectType.Network);
+            aux.AddConnector("vmk0", "net-vm", VIObjectType.VMKernel, VIObjectType.Network);
 
             Vm(aux, "vm-1", "host-1", "ds-local", "4096", "Yes");
             Vm(aux, "vm-2", "host-1", "ds-shared", "2048", "No");
             Vm(aux, "vm-3", "host-2", "ds-shared", "1024", "No");
             Obj(aux, "snap-1", VIObjectType.Snapshot, "before-upgrade");
             aux.AddPropertyEx("snap-1", null, VIPropType.SnapshotFileName, 1, "vm-1-000001.vmdk", false);
-            Link(aux, "vm-1", "snap-1", VIObjectType.VirtualMachine, VIObjectType.Snapshot);
+            aux.AddConnector("vm-1", "snap-1", VIObjectType.VirtualMachine, VIObjectType.Snapshot);
 
             DataSetOptions.VisioStorageReportToDataSet(ds, DataSetReport.VisioStorageFilter);
             DataSetOptions.VisioNetworkReportToDataSet(ds, DataSetReport.VisioNetworkFilter);
@@ -141,11 +141,6 @@ namespace SampleData
             aux.AddProperty(key, VIPropType.MoRef, key, false);
         }
 
-        private static void Link(DataSetAux aux, string parent, string child, VIObjectType parentType, VIObjectType childType)
-        {
-            aux.AddConnector(parent, child, parentType, childType);
-        }
-
         private static void Datastore(DataSetAux aux, string key, string fsType, string capacityGB, string freeGB)
         {
             aux.AddProperty(key, VIPropType.FS_type, fsType, true);
@@ -165,9 +160,9 @@ namespace SampleData
             aux.AddProperty(key, VIPropType.Connection_State, "connected", false);
             aux.AddProperty(key, VIPropType.Has_snapshots, hasSnapshots, true);
             aux.AddProperty(key, VIPropType.HasLocalDevices, "false", false);
-            Link(aux, host, key, VIObjectType.HostSystem, VIObjectType.VirtualMachine);
-            Link(aux, datastore, key, datastore == "ds-local" ? VIObjectType.Storage : VIObjectType.SharedStorage, VIObjectType.VirtualMachine);
-            Link(aux, "net-vm", key, VIObjectType.Network, VIObjectType.VirtualMachine);
+            aux.AddConnector(host, key, VIObjectType.HostSystem, VIObjectType.VirtualMachine);
+            aux.AddConnector(datastore, key, datastore == "ds-local" ? VIObjectType.Storage : VIObjectType.SharedStorage, VIObjectType.VirtualMachine);
+            aux.AddConnector("net-vm", key, VIObjectType.Network, VIObjectType.VirtualMachine);
         }
 
         /// <summary>
