@@ -215,7 +215,7 @@ namespace CylenoReportViewer.Tests
         [Fact]
         public void ASecondStartHandsItsFileToTheRunningViewer()
         {
-            // Each start runs with its own home, so its settings and reports land in the test's folder.
+            // Each start runs with its own home, so its settings, reports and IPC port stay in the test's folder.
             string home = Path.Combine(m_Reports, "home");
             Directory.CreateDirectory(home);
             string file = sample(DataSetOptions.InventoryPDFReportId, DataSetOptions.VisioReportNetworkId);
@@ -223,9 +223,16 @@ namespace CylenoReportViewer.Tests
             {
                 try
                 {
-                    Thread.Sleep(5000);
+                    // The window starts its log once it serves the IPC port.
+                    for (int i = 0; i < 300 && !File.Exists(Path.Combine(home, ".local/share/Cyleno/DalvaTra/report_viewer.log")); i++)
+                        Thread.Sleep(100);
                     using (Process second = start(home, "\"" + file + "\""))
-                        Assert.True(second.WaitForExit(30000));
+                    {
+                        bool handedOver = second.WaitForExit(30000);
+                        if (!handedOver)
+                            second.Kill();
+                        Assert.True(handedOver);
+                    }
                     string folder = Path.Combine(home, "My Cyleno Reports");
                     // The PDF comes from a formatter, the Visio drawing from the add-in that reports back over IPC.
                     for (int i = 0; i < 120 && !(Directory.Exists(folder) && Directory.GetFiles(folder, "*.pdf", SearchOption.AllDirectories).Any()
@@ -249,6 +256,9 @@ namespace CylenoReportViewer.Tests
             ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CylenoReportViewer.exe") + "\" " + arguments);
             info.UseShellExecute = false;
             info.EnvironmentVariables["HOME"] = home;
+            // Mono keeps the IPC port as a socket in the temp folder: this one is the test's own, so
+            // a viewer running elsewhere on the machine is not reached.
+            info.EnvironmentVariables["TMPDIR"] = home;
             return Process.Start(info);
         }
     }
