@@ -80,9 +80,17 @@ namespace ReportViewer
                 {
                     Logger.LogString("Attempt: " + i.ToString());
                     // DynamicInvoke wraps exceptions from the invoked method in
-                    // TargetInvocationException, so such failures land in the general catch and
-                    // are not retried.
-                    method.DynamicInvoke(args);
+                    // TargetInvocationException. A RemotingException inside (e.g. the running copy
+                    // has not registered its services yet) is unwrapped so that it is retried;
+                    // other failures land in the general catch and are not retried.
+                    try
+                    {
+                        method.DynamicInvoke(args);
+                    }
+                    catch (System.Reflection.TargetInvocationException exc) when (exc.InnerException is System.Runtime.Remoting.RemotingException)
+                    {
+                        throw exc.InnerException;
+                    }
                     Logger.LogString("Method called successfully.");
                     break;
                 }
