@@ -200,7 +200,7 @@ namespace VisioReport.Tests
 
             Drawing network = Generate(ds, DataSetOptions.VisioReportNetworkId)["Network"];
 
-            Assert.Single(network.Masters.Values.Where(m => m == "Virtual Network"));
+            Assert.Single(network.Masters.Values, m => m == "Virtual Network");
             Assert.Subset(network.Links, new HashSet<string> { "vmk0>net-vm", "vmk1>net-vm" });
         }
 
