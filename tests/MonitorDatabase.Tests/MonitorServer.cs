@@ -9,7 +9,7 @@ namespace MonitorDatabase.Tests
     /// <summary>
     /// The SQL Server that the tests log in to: the stand-in of .ci/run when SQLSERVER_DATASOURCE
     /// names it (127.0.0.1,port), else one started here. A fresh database holds db.sql, deployed
-    /// batch by batch as SetupHelper does (Catalog, or the catalog given).
+    /// batch by batch as SetupHelper does (Catalog, or the catalog given; none when that is null).
     /// </summary>
     public class MonitorServer : IDisposable
     {
@@ -25,10 +25,11 @@ namespace MonitorDatabase.Tests
 
         protected MonitorServer(string catalog)
         {
-            // Integrated security goes through gss-ntlmssp, which takes the user from this file.
+            // Integrated security goes through gss-ntlmssp, which takes the user from this file,
+            // one of this process's own: test assemblies running side by side don't rewrite it.
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("NTLM_USER_FILE")))
             {
-                string users = Path.Combine(Path.GetTempPath(), "monitor-tests-ntlm-users");
+                string users = Path.GetTempFileName();
                 File.WriteAllText(users, "WORKGROUP:" + Environment.UserName + ":secret\n");
                 Environment.SetEnvironmentVariable("NTLM_USER_FILE", users);
             }
@@ -39,6 +40,8 @@ namespace MonitorDatabase.Tests
                 m_Server.Start();
                 DataSource = "127.0.0.1," + m_Server.Port;
             }
+            if (catalog == null)
+                return;
             CreateDatabase(catalog);
             using (SqlConnection connection = Open(catalog))
                 Deploy(connection);

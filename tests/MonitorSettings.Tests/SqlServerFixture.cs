@@ -1,35 +1,16 @@
-using System;
 using System.Data.SqlClient;
-using System.IO;
-using SqlServerStandIn;
+using MonitorDatabase.Tests;
 
 namespace MonitorSettings.Tests
 {
     /// <summary>
-    /// The SQL Server stand-in of .ci/run (SQLSERVER_DATASOURCE), else one started here; logins
-    /// use integrated security, whose user gss-ntlmssp and SetupHelper take from NTLM_USER_FILE.
+    /// The SQL Server of MonitorDatabase.Tests (the stand-in of .ci/run, else one started here),
+    /// with no database of its own: each test makes the one it needs.
     /// </summary>
-    public sealed class SqlServerFixture : IDisposable
+    public sealed class SqlServerFixture : MonitorServer
     {
-        private readonly TdsServer m_Server;
-
-        public readonly string DataSource;
-
-        public SqlServerFixture()
+        public SqlServerFixture() : base(null)
         {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("NTLM_USER_FILE")))
-            {
-                string users = Path.Combine(Path.GetTempPath(), "monitor-settings-tests-ntlm-users");
-                File.WriteAllText(users, "WORKGROUP:" + Environment.UserName + ":secret\n");
-                Environment.SetEnvironmentVariable("NTLM_USER_FILE", users);
-            }
-            DataSource = Environment.GetEnvironmentVariable("SQLSERVER_DATASOURCE");
-            if (string.IsNullOrEmpty(DataSource))
-            {
-                m_Server = new TdsServer(0, Environment.GetEnvironmentVariable("SQLSERVER_MARIADB"));
-                m_Server.Start();
-                DataSource = "127.0.0.1," + m_Server.Port;
-            }
         }
 
         /// <summary>
@@ -37,19 +18,9 @@ namespace MonitorSettings.Tests
         /// </summary>
         public void Execute(string database, params string[] statements)
         {
-            using (SqlConnection connection = new SqlConnection("Data Source=" + DataSource + ";Initial Catalog=" + database + ";Integrated Security=SSPI"))
-            {
-                connection.Open();
+            using (SqlConnection connection = Open(database))
                 foreach (string statement in statements)
                     new SqlCommand(statement, connection).ExecuteNonQuery();
-            }
-        }
-
-        public void Dispose()
-        {
-            SqlConnection.ClearAllPools();
-            if (m_Server != null)
-                m_Server.Dispose();
         }
     }
 }
