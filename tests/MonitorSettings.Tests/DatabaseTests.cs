@@ -39,6 +39,10 @@ namespace MonitorSettings.Tests
         [Fact]
         public void CreateListRegisterAndDropTheMonitorDatabase()
         {
+            // Registered under a key of the test's own: the machine's registration stays, and no
+            // other run of the tests meets this one.
+            string root = @"SOFTWARE\MonitorSettings.Tests " + Guid.NewGuid().ToString("N");
+            DBSettings.REG_MONITOR_KEY_PATH = root + @"\";
             DBSettings settings = connect("settings_create");
             Assert.Equal(0, settings.checkDB());
 
@@ -55,6 +59,8 @@ namespace MonitorSettings.Tests
             }
             Assert.True(settings.unregisterDB());
             Assert.Null(Registry.LocalMachine.OpenSubKey(DBSettings.REG_MONITOR_KEY_PATH + "db_config"));
+            Registry.LocalMachine.DeleteSubKey(root);
+            Registry.CurrentUser.DeleteSubKey(root);
 
             Assert.True(settings.DropDB());
             Assert.DoesNotContain("settings_create", databases(settings));
