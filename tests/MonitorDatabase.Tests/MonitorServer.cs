@@ -60,7 +60,7 @@ namespace MonitorDatabase.Tests
                 m_Server.Dispose();
         }
 
-        public void CreateDatabase(string name)
+        private void CreateDatabase(string name)
         {
             using (SqlConnection master = Open("master"))
             {
@@ -82,7 +82,7 @@ namespace MonitorDatabase.Tests
         /// <summary>
         /// The batches of DBSettings.ReadTSQLScript: lines up to each line that is "GO" in any case.
         /// </summary>
-        public static List<string> ScriptBatches(string[] lines)
+        private static List<string> ScriptBatches(string[] lines)
         {
             List<string> batches = new List<string>();
             string entry = string.Empty;
