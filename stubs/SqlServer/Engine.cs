@@ -36,7 +36,9 @@ namespace SqlServerStandIn
 
 		/// <summary>
 		/// A session that ends rolls its open transaction back, as SQL Server does when a client
-		/// leaves; else the pooled MariaDB connection would keep it, and its locks, open.
+		/// leaves; else the pooled MariaDB connection would keep it, and its locks, open. A KILLed
+		/// session's connection is gone, and its transaction with it: the rollback fails, whichever
+		/// way (a MariaDB error, a closed socket).
 		/// </summary>
 		public void Dispose()
 		{
@@ -45,7 +47,7 @@ namespace SqlServerStandIn
 				if (m_Transaction != 0)
 					nonQuery("ROLLBACK");
 			}
-			catch (MySqlException)
+			catch (Exception)
 			{
 			}
 			m_Db.Dispose();

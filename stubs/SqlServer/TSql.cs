@@ -71,7 +71,11 @@ namespace SqlServerStandIn
 		private const string Objects = "SELECT TABLE_NAME AS name, CRC32(TABLE_NAME) & 2147483647 AS id, IF(TABLE_TYPE = 'VIEW', 'V', 'U') AS xtype FROM information_schema.TABLES WHERE TABLE_SCHEMA = DATABASE() "
 			+ "UNION ALL SELECT ROUTINE_NAME, CRC32(ROUTINE_NAME) & 2147483647, IF(ROUTINE_TYPE = 'PROCEDURE', 'P', 'FN') FROM information_schema.ROUTINES WHERE ROUTINE_SCHEMA = DATABASE()";
 
-		private const string Databases = "(SELECT SCHEMA_NAME AS name, CAST(IF(SCHEMA_NAME = 'master', 1, 5 + CRC32(SCHEMA_NAME) % 30000) AS INT) AS database_id FROM information_schema.SCHEMATA "
+		/// <summary>
+		/// The databases as sys.databases has them: database_id is 1 for master, else a hash of the
+		/// name over the int range, so that two databases hardly ever share one (KILL by DB_ID).
+		/// </summary>
+		private const string Databases = "(SELECT SCHEMA_NAME AS name, CAST(IF(SCHEMA_NAME = 'master', 1, 5 + CRC32(SCHEMA_NAME) % 2147483643) AS INT) AS database_id FROM information_schema.SCHEMATA "
 			+ "WHERE SCHEMA_NAME NOT IN ('information_schema', 'mysql', 'performance_schema', 'sys'))";
 
 		/// <summary>
