@@ -111,12 +111,12 @@ class Program
         string target = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Path.GetTempPath(), "trend.vmr");
         using (MonitorServer server = new ExampleServer())
         {
-            using (s_Connection = server.Open(Catalog))
+            using (s_Connection = server.Open(server.Database))
                 Fill(start, end);
 
             // MW1: the trend report, as the web page asks for it.
             IReportWriterComWrapper report = new ReportWriterComWrapper();
-            report.Init(server.DataSource, Catalog);
+            report.Init(server.DataSource, server.Database);
             report.Type = 1;
             report.AddNode(105);
             report.AddNode(106);
@@ -144,7 +144,7 @@ class Program
             Console.WriteLine("Trend report written to " + target);
 
             // MW2: the database as the web page shows it.
-            using (MonitorWebAccess.MonitorWebAccess access = new MonitorWebAccess.MonitorWebAccess(server.DataSource, Catalog))
+            using (MonitorWebAccess.MonitorWebAccess access = new MonitorWebAccess.MonitorWebAccess(server.DataSource, server.Database))
             {
                 foreach (Host host in access.Hosts.Load())
                     Console.WriteLine("Monitored host {0}: {1} entities", host.GetInfo().Name, host.GetInfrastructure().Count);

@@ -21,7 +21,7 @@ namespace MonitorDatabase.Tests
         [Fact]
         public void ScriptRunAgainKeepsTheRowsAndRestoresADroppedTable()
         {
-            using (SqlConnection connection = m_Server.Open(MonitorServer.Catalog))
+            using (SqlConnection connection = m_Server.Open(m_Server.Database))
             {
                 new SqlCommand("insert into [Actions] ([actionID]) values (900)", connection).ExecuteNonQuery();
                 new SqlCommand("DROP TABLE [dbo].[Triggers]", connection).ExecuteNonQuery();

@@ -8,16 +8,19 @@ namespace MonitorDatabase.Tests
 {
     /// <summary>
     /// The SQL Server that the tests log in to: the stand-in of .ci/run when SQLSERVER_DATASOURCE
-    /// names it (127.0.0.1,port), else one started here. A fresh database holds db.sql, deployed
-    /// batch by batch as SetupHelper does (Catalog, or the catalog given; none when that is null).
+    /// names it (127.0.0.1,port), else one started here. A fresh Database holds db.sql, deployed
+    /// batch by batch as SetupHelper does (named after Catalog, or the catalog given; none when
+    /// that is null).
     /// </summary>
     public class MonitorServer : IDisposable
     {
         public const string Catalog = "monitor_tests";
 
         private readonly TdsServer m_Server;
+        private readonly HashSet<string> m_Databases = new HashSet<string>();
 
         public readonly string DataSource;
+        public readonly string Database;
 
         public MonitorServer() : this(Catalog)
         {
@@ -42,9 +45,21 @@ namespace MonitorDatabase.Tests
             }
             if (catalog == null)
                 return;
-            CreateDatabase(catalog);
-            using (SqlConnection connection = Open(catalog))
+            Database = Name(catalog);
+            CreateDatabase(Database);
+            using (SqlConnection connection = Open(Database))
                 Deploy(connection);
+        }
+
+        /// <summary>
+        /// What a database is called on this server: runs side by side, each with a stand-in of
+        /// its own, share MariaDB, so the stand-in's port follows the name. Dispose drops it.
+        /// </summary>
+        public string Name(string database)
+        {
+            string name = database + "_" + DataSource.Substring(DataSource.LastIndexOf(',') + 1);
+            m_Databases.Add(name);
+            return name;
         }
 
         public static void Deploy(SqlConnection connection)
@@ -53,9 +68,26 @@ namespace MonitorDatabase.Tests
                 new SqlCommand(batch, connection).ExecuteNonQuery();
         }
 
+        /// <summary>
+        /// Drops the databases named here, ending their sessions first: a write cancelled midway
+        /// leaves its session in a transaction, which would hold the drop.
+        /// </summary>
         public void Dispose()
         {
             SqlConnection.ClearAllPools();
+            using (SqlConnection master = Open("master"))
+                foreach (string name in m_Databases)
+                {
+                    SqlCommand select = new SqlCommand("SELECT spid FROM sysprocesses WHERE dbid = DB_ID(@name)", master);
+                    select.Parameters.AddWithValue("@name", name);
+                    List<long> sessions = new List<long>();
+                    using (SqlDataReader reader = select.ExecuteReader())
+                        while (reader.Read())
+                            sessions.Add(Convert.ToInt64(reader[0]));
+                    foreach (long spid in sessions)
+                        new SqlCommand("KILL " + spid, master).ExecuteNonQuery();
+                    new SqlCommand("DROP DATABASE IF EXISTS [" + name + "]", master).ExecuteNonQuery();
+                }
             if (m_Server != null)
                 m_Server.Dispose();
         }

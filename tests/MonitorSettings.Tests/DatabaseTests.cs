@@ -43,19 +43,20 @@ namespace MonitorSettings.Tests
             // other run of the tests meets this one.
             string root = @"SOFTWARE\MonitorSettings.Tests " + Guid.NewGuid().ToString("N");
             DBSettings.REG_MONITOR_KEY_PATH = root + @"\";
-            DBSettings settings = connect("settings_create");
+            string name = m_Server.Name("settings_create");
+            DBSettings settings = connect(name);
             Assert.Equal(0, settings.checkDB());
 
             Assert.True(settings.CreateDB());
             Assert.Equal(DBSettings.CurrentMonitorVersion, settings.checkDB());
-            Assert.Contains("settings_create", databases(settings));
+            Assert.Contains(name, databases(settings));
             Assert.DoesNotContain("master", databases(settings));
 
             Assert.True(settings.registerDB());
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(DBSettings.REG_MONITOR_KEY_PATH + "db_config"))
             {
                 Assert.Equal(m_Server.DataSource, key.GetValue("host"));
-                Assert.Equal("settings_create", key.GetValue("db_name"));
+                Assert.Equal(name, key.GetValue("db_name"));
             }
             Assert.True(settings.unregisterDB());
             Assert.Null(Registry.LocalMachine.OpenSubKey(DBSettings.REG_MONITOR_KEY_PATH + "db_config"));
@@ -63,16 +64,17 @@ namespace MonitorSettings.Tests
             Registry.CurrentUser.DeleteSubKey(root);
 
             Assert.True(settings.DropDB());
-            Assert.DoesNotContain("settings_create", databases(settings));
+            Assert.DoesNotContain(name, databases(settings));
             Assert.Equal(0, settings.checkDB());
         }
 
         [Fact]
         public void AnOlderVersionIsUpgraded()
         {
-            DBSettings settings = connect("settings_upgrade");
+            string name = m_Server.Name("settings_upgrade");
+            DBSettings settings = connect(name);
             settings.CreateDB();
-            m_Server.Execute("settings_upgrade", "DROP PROCEDURE [dbo].[sp_veeamdbver]", "CREATE PROCEDURE [dbo].[sp_veeamdbver] AS SELECT 400 AS [version]");
+            m_Server.Execute(name, "DROP PROCEDURE [dbo].[sp_veeamdbver]", "CREATE PROCEDURE [dbo].[sp_veeamdbver] AS SELECT 400 AS [version]");
             Assert.Equal(400, settings.checkDB());
 
             Assert.True(settings.updateDB());
@@ -82,9 +84,10 @@ namespace MonitorSettings.Tests
         [Fact]
         public void ADatabaseWithoutTheMonitorTablesIsNotAMonitorDatabaseUntilReplaced()
         {
-            DBSettings settings = connect("settings_other");
-            m_Server.Execute("master", "CREATE DATABASE [settings_other]");
-            m_Server.Execute("settings_other", "CREATE TABLE [Alarms] ([id] int)", "CREATE TABLE [Actions] ([id] int)");
+            string name = m_Server.Name("settings_other");
+            DBSettings settings = connect(name);
+            m_Server.Execute("master", "CREATE DATABASE [" + name + "]");
+            m_Server.Execute(name, "CREATE TABLE [Alarms] ([id] int)", "CREATE TABLE [Actions] ([id] int)");
             Assert.Equal(-1, settings.checkDB());
 
             settings.DropDB();
@@ -95,11 +98,12 @@ namespace MonitorSettings.Tests
         [Fact]
         public void IntegrityFixRestoresADroppedTableAndProcedure()
         {
-            DBSettings settings = connect("settings_integrity");
+            string name = m_Server.Name("settings_integrity");
+            DBSettings settings = connect(name);
             settings.CreateDB();
             Assert.True(settings.CheckIntegriry());
 
-            m_Server.Execute("settings_integrity", "DROP TABLE [dbo].[Triggered_Alarms]", "DROP PROCEDURE [dbo].[sp_veeamdbver]");
+            m_Server.Execute(name, "DROP TABLE [dbo].[Triggered_Alarms]", "DROP PROCEDURE [dbo].[sp_veeamdbver]");
             Assert.False(settings.CheckIntegriry());
             Assert.Equal(-1, settings.checkDB());
 
@@ -111,9 +115,10 @@ namespace MonitorSettings.Tests
         [Fact]
         public void ErrorsOfTheHelperCarryItsStatusText()
         {
-            DBSettings settings = connect("settings_missing");
+            string name = m_Server.Name("settings_missing");
+            DBSettings settings = connect(name);
             Exception check = Assert.Throws<Exception>(() => settings.CheckIntegriry());
-            Assert.Contains("settings_missing", check.Message);
+            Assert.Contains(name, check.Message);
 
             Assert.Throws<InvalidOperationException>(() => new DBSettings().FixIntegrity());
         }

@@ -22,13 +22,12 @@ namespace MonitorWebAccess.Tests
     /// </summary>
     public class WebAccessServer : MonitorServer
     {
-        public const string Database = "monitor_web_tests";
         public static readonly DateTime Start = new DateTime(2024, 3, 1, 10, 0, 0, DateTimeKind.Utc);
         public static readonly DateTime End = Start.AddHours(1);
         public static readonly DateTime Now = DateTime.UtcNow;
         private readonly SqlConnection m_Connection;
 
-        public WebAccessServer() : base(Database)
+        public WebAccessServer() : base("monitor_web_tests")
         {
             m_Connection = Open(Database);
             SqlCommand addHost = new SqlCommand("sp_addhost", m_Connection) { CommandType = System.Data.CommandType.StoredProcedure };
@@ -111,7 +110,7 @@ namespace MonitorWebAccess.Tests
         public MonitorWebAccessTests(WebAccessServer server)
         {
             m_Server = server;
-            m_Access = new MonitorWebAccess(server.DataSource, WebAccessServer.Database);
+            m_Access = new MonitorWebAccess(server.DataSource, server.Database);
             Directory.CreateDirectory(m_Dir);
         }
 
@@ -132,7 +131,7 @@ namespace MonitorWebAccess.Tests
         private IReportWriterComWrapper report(int type, string target, params long[] nodes)
         {
             IReportWriterComWrapper report = new ReportWriterComWrapper();
-            report.Init(m_Server.DataSource, WebAccessServer.Database);
+            report.Init(m_Server.DataSource, m_Server.Database);
             report.Type = type;
             foreach (long node in nodes)
                 report.AddNode(node);
