@@ -112,7 +112,7 @@ namespace Microsoft.SqlServer.Management.Smo
 			return this[name] != null;
 		}
 
-		public void Refresh()
+		internal void Refresh()
 		{
 			m_Databases = null;
 		}

@@ -12,7 +12,7 @@ namespace SqlServerStandIn
 	/// </summary>
 	internal sealed class TdsWriter
 	{
-		public const byte Done_ = 0xFD, DoneProc = 0xFE, DoneInProc = 0xFF, ErrorToken = 0xAA, InfoToken = 0xAB;
+		public const byte Done_ = 0xFD, DoneProc = 0xFE, DoneInProc = 0xFF, ErrorToken = 0xAA;
 		public const int DoneMore = 0x1, DoneError = 0x2, DoneCount = 0x10, DoneAttention = 0x20;
 		public const int CmdSelect = 0xC1, CmdInsert = 0xC3;
 
