@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using DataSets;
 using GUIUtils;
 using ReportViewer;
@@ -29,6 +31,7 @@ namespace CylenoReportViewer.Tests
         readonly string m_Reports = Path.Combine(Root, Guid.NewGuid().ToString("N"));
         readonly List<Notificator.Message> m_Messages = new List<Notificator.Message>();
         readonly ManualResetEvent m_Completed = new ManualResetEvent(false);
+        readonly ManualResetEvent m_Hold = new ManualResetEvent(true);
         bool m_Cancel;
 
         static ViewerTests()
@@ -107,6 +110,39 @@ namespace CylenoReportViewer.Tests
             Assert.True(File.Exists(Path.Combine(m_Reports, date, "Inventory Report (PDF)_" + date + ".pdf")));
             Assert.Contains("Inventory Report (Microsoft Word)_" + date + ".rtf", reports());
             Assert.Equal(file, ReportViewer.Properties.Settings.Default.LastFiles.Cast<string>().Last());
+        }
+
+        [Fact]
+        public void ChangeManagementAndRawDataOfOneFileAreTheSameInEitherOrder()
+        {
+            string[] changes = DataSetOptions.ChangeManagementExcelReportSet.ReportIDs.ToArray();
+            string[] raw = DataSetOptions.RowDataExcelReportSet.ReportIDs.ToArray();
+            Assert.Equal(historyCells("changes-first", changes.Concat(raw)), historyCells("raw-first", raw.Concat(changes)));
+        }
+
+        /// <summary>
+        /// The cells of the change management and raw data reports of one file, whose report rows,
+        /// and so the viewer's tasks, come in the given order.
+        /// </summary>
+        string[] historyCells(string folder, IEnumerable<string> reportIds)
+        {
+            DataSetVi ds = Sample.Build();
+            foreach (string id in reportIds)
+            {
+                DataRow row = ds.DataTableReports.Select().First(r => (string)r["ReportId"] == id);
+                object[] values = row.ItemArray;
+                ds.DataTableReports.Rows.Remove(row);
+                ds.DataTableReports.Rows.Add(values);
+            }
+            folder = Path.Combine(m_Reports, folder);
+            Sample.WriteVmr(ds, folder + ".vmr", reportIds.ToArray());
+            GUIVIAPI.Config.m_ReportsFolder = folder + Path.DirectorySeparatorChar;
+            m_Completed.Reset();
+            generate(folder + ".vmr");
+            XNamespace ss = "urn:schemas-microsoft-com:office:spreadsheet";
+            return new[] { "Change Managment Report*", "Raw data analysis report_datasource*" }
+                .Select(pattern => Directory.GetFiles(folder, pattern, SearchOption.AllDirectories).Single())
+                .SelectMany(file => XDocument.Load(file).Descendants(ss + "Data").Select(d => d.Value)).ToArray();
         }
 
         [Fact]

@@ -37,7 +37,11 @@ namespace ReportWriters
                     "Failed in generating report because report ids array is null or empty."
                 );
 
-            Generate(notificator, m_File.DataSet, i_TargetFileName);
+            // CorrectDataSet rewrites link values, so the report works on its own copy of the
+            // file's data set, which the file's other tasks share.
+            DataSetVi ds = new DataSetVi();
+            ds.Merge(m_File.DataSet);
+            Generate(notificator, ds, i_TargetFileName);
         }
 
         /// <summary>

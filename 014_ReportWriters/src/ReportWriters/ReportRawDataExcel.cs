@@ -43,9 +43,13 @@ namespace ReportWriters {
 
 			Logger.LogString("Raw Data Source File: " + file_path_name);
 
+			// CorrectDataSet rewrites link values, so the report works on its own copy of the
+			// file's data set, which the file's other tasks share.
+			DataSetVi ds = new DataSetVi();
+			ds.Merge(m_File.DataSet);
 			// The intermediate file sits next to the target file so the fallback move below stays
 			// in the same folder.
-			Generate(m_File.DataSet, file_path_name);
+			Generate(ds, file_path_name);
 
 			try {
 				RawDataExcelObjectModelEngine RDEXObjModEngine = new RawDataExcelObjectModelEngine(m_ReportName, m_Notificator);
