@@ -117,11 +117,9 @@ namespace MonitorSettings
             ServersListBox.Enabled = false;
             Update();
             StopEnumerateThread();
+            instances = null;
             enumThread = new Thread(StartEnumerateThread);
             enumThread.Start();
-            // This runs right after Start, so it can clear instances after the worker has already
-            // set it; updateInstances then shows an empty list.
-            instances = null;
         }
 
         protected override void Dispose(bool disposing)

@@ -8,7 +8,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using CommonTools;
-using CommonTools.Caching;
 using Cyleno.Common;
 using Cyleno.Common.UI;
 using Cyleno.Common.UI.Controls;
@@ -108,11 +107,6 @@ static class Program
         Process self = ProcessEx.FindProcessById(Process.GetCurrentProcess().Id);
         Console.WriteLine("ProcessEx: found {0}; id -1 gives {1}", self.ProcessName, ProcessEx.FindProcessById(-1) == null ? "null" : "a process");
 
-        CacheItemRemovedCallback removed = delegate(string key, CachableObject value, CacheItemRemovedReason reason)
-        {
-            Console.WriteLine("Caching: {0} left the cache ({1})", key, reason);
-        };
-        removed("inventory", new CachableObject(), CacheItemRemovedReason.Expired);
     }
 
     // CL2

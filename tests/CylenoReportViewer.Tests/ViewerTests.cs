@@ -63,6 +63,9 @@ namespace CylenoReportViewer.Tests
         {
             lock (m_Messages)
                 m_Messages.Add(new Notificator.Message(msg.ID) { Type = msg.Type, MsgString = msg.MsgString });
+            // A held task waits here, generating, until the test lets it go on.
+            if (msg.Type == Notificator.MessageType.RUNNING && msg.ID != "closed")
+                m_Hold.WaitOne();
             cancel = m_Cancel && msg.Type == Notificator.MessageType.RUNNING;
         }
 
@@ -202,33 +205,88 @@ namespace CylenoReportViewer.Tests
             Assert.Contains("Lab inventory", rtf);
         }
 
+        /// <summary>
+        /// The window's jobs in one test, as it registers the viewer's remoting services once a
+        /// process: progress rows, the tray, and the close confirmation while generating.
+        /// </summary>
         [Fact]
-        public void TheWindowHidesToTheTrayOnCloseAndSavesItsSettingsOnExit()
+        public void TheWindowKeepsRowsInQueuedOrderHidesToTheTrayAndClosesAnywayWhileGenerating()
         {
             GUIVIAPI.Config.sendToTray = true;
             MainForm form = new MainForm(string.Empty);
             try
             {
+                // The window's settings name the reports folder: the test's own stays.
+                GUIVIAPI.Config.m_ReportsFolder = m_Reports + Path.DirectorySeparatorChar;
                 form.Show();
+                // Six files' rows, queued while the first task is held, stay in queued order.
+                m_Hold.Reset();
+                string[] ids = new[] { DataSetOptions.InventoryWordReportSet, DataSetOptions.InventoryPDFReportSet, DataSetOptions.InventoryExcelReportSet,
+                    DataSetOptions.StorageCapacityExcelReportSet, DataSetOptions.ChangeManagementExcelReportSet, DataSetOptions.RowDataExcelReportSet }
+                    .SelectMany(set => set.ReportIDs).ToArray();
+                foreach (string name in new[] { "a", "b", "c", "d", "e", "f" })
+                {
+                    Sample.WriteVmr(Path.Combine(m_Reports, name + ".vmr"), ids);
+                    TaskManagementEngine.Instance().AddTasksFromFile(Path.Combine(m_Reports, name + ".vmr"));
+                }
+                ListView rows = (ListView)form.Controls.Find("lvTasks", true)[0];
+                string[] queued = rows.Items.Cast<ListViewItem>().Select(r => r.Name).ToArray();
+                Assert.Equal(36, queued.Length);
+                Assert.Equal(queued.OrderBy(int.Parse), queued);
+                // The file name column, clicked twice, sorts descending.
+                MethodInfo click = typeof(MainForm).GetMethod("lvTasks_ColumnClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                click.Invoke(form, new object[] { rows, new ColumnClickEventArgs(4) });
+                click.Invoke(form, new object[] { rows, new ColumnClickEventArgs(4) });
+                Assert.EndsWith("f.vmr", rows.Items[0].SubItems[4].Text);
+                Assert.EndsWith("a.vmr", rows.Items[35].SubItems[4].Text);
+                typeof(MainForm).GetMethod("btnCancel_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                drain();
+
                 form.Close();
                 Assert.False(form.IsDisposed);
                 Assert.False(form.Visible);
 
+                // Exit while a task is generating: Close anyway? is answered OK.
+                m_Hold.Reset();
+                TaskManagementEngine.Instance().AddTasksFromFile(sample(DataSetOptions.InventoryWordReportId));
                 GUIVIAPI.Config.m_ReportTitle = "Saved title";
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 };
+                answer.Tick += delegate
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToArray())
+                        open.DialogResult = DialogResult.OK;
+                };
+                answer.Start();
                 ToolStripMenuItem exit = (ToolStripMenuItem)typeof(MainForm).GetField("exitToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
                 exit.PerformClick();
+                answer.Stop();
                 Assert.True(form.IsDisposed);
                 ReportViewer.Properties.Settings.Default.Reload();
                 Assert.Equal("Saved title", ReportViewer.Properties.Settings.Default.ReportsTitle);
+                // The task's next message no longer reaches the closed window.
+                bool cancel;
+                Notificator.FireMsgEvent(new Notificator.Message("closed") { Type = Notificator.MessageType.RUNNING }, out cancel);
             }
             finally
             {
                 // The window lives as long as the program; here the next tests must not reach it.
                 Notificator.MsgEvent -= (Notificator.MsgEventHandler)Delegate.CreateDelegate(typeof(Notificator.MsgEventHandler), form, "MainForm_MsgEvent");
                 TaskManagementEngine.Instance().AllTaskCompletedEv -= (TaskManagementEngine.AllTaskCompletedEvHandler)Delegate.CreateDelegate(typeof(TaskManagementEngine.AllTaskCompletedEvHandler), form, "MainForm_AllTaskCompletedEv");
+                drain();
                 GUIVIAPI.Config.sendToTray = false;
                 if (!form.IsDisposed)
                     form.Dispose();
+            }
+        }
+
+        /// <summary>Lets a held task go on and the window take the queue's messages until it is empty.</summary>
+        void drain()
+        {
+            m_Hold.Set();
+            while (TaskManagementEngine.IsGenerating)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
             }
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Specialized;
+using System.Threading;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
 
@@ -66,6 +68,23 @@ namespace MonitorSettings.Tests
             Assert.True(settings.DropDB());
             Assert.DoesNotContain(name, databases(settings));
             Assert.Equal(0, settings.checkDB());
+        }
+
+        [Fact]
+        public void BrowseListsTheServersEachTimeItOpens()
+        {
+            for (int opening = 0; opening < 20; opening++)
+                using (SQLInstances browse = new SQLInstances())
+                {
+                    browse.Show();
+                    ListBox servers = (ListBox)browse.Controls.Find("ServersListBox", true)[0];
+                    for (int i = 0; i < 500 && !servers.Enabled; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(10);
+                    }
+                    Assert.True(servers.Enabled, "opening " + (opening + 1) + " left the list empty");
+                }
         }
 
         [Fact]

@@ -133,7 +133,6 @@ namespace ReportViewer
             VisioReport.VisioStarter.InitializeRemoting(LocalRemoting.RemotingConfig);
 
 			lvColumnSorter = new ListViewColumnSorter();
-            this.lvTasks.ListViewItemSorter = lvColumnSorter;
 
 			this.LoadProps();
 
@@ -512,6 +511,10 @@ namespace ReportViewer
 					// Running tasks see the cancel request at their next message, through bCancel.
 					endProgress = true;
 				}
+				// The form is really closing: running tasks no longer report to it.
+				Utilities.Notificator.MsgEvent -= new Utilities.Notificator.MsgEventHandler(MainForm_MsgEvent);
+				TaskManagementEngine.Instance().AllTaskCompletedEv -= new TaskManagementEngine.AllTaskCompletedEvHandler(MainForm_AllTaskCompletedEv);
+				TaskManagementEngine.Instance().StartGeneration -= new TaskManagementEngine.StartGenerationEvHandler(MainForm_StartGeneration);
 				// Settings are saved before the IPC channel closes. An exception in either is only
 				// logged, so the form still closes.
 				saveProps();
@@ -666,6 +669,7 @@ namespace ReportViewer
             }
 
             // Perform the sort with these new sort options.
+            this.lvTasks.ListViewItemSorter = lvColumnSorter;
             this.lvTasks.Sort();
         }
 
