@@ -64,7 +64,7 @@ namespace CylenoReportViewer.Tests
             lock (m_Messages)
                 m_Messages.Add(new Notificator.Message(msg.ID) { Type = msg.Type, MsgString = msg.MsgString });
             // A held task waits here, generating, until the test lets it go on.
-            if (msg.Type == Notificator.MessageType.RUNNING && msg.ID != "closed")
+            if (msg.Type == Notificator.MessageType.RUNNING)
                 m_Hold.WaitOne();
             cancel = m_Cancel && msg.Type == Notificator.MessageType.RUNNING;
         }
@@ -226,8 +226,9 @@ namespace CylenoReportViewer.Tests
                     .SelectMany(set => set.ReportIDs).ToArray();
                 foreach (string name in new[] { "a", "b", "c", "d", "e", "f" })
                 {
-                    Sample.WriteVmr(Path.Combine(m_Reports, name + ".vmr"), ids);
-                    TaskManagementEngine.Instance().AddTasksFromFile(Path.Combine(m_Reports, name + ".vmr"));
+                    string file = Path.Combine(m_Reports, name + ".vmr");
+                    Sample.WriteVmr(file, ids);
+                    TaskManagementEngine.Instance().AddTasksFromFile(file);
                 }
                 ListView rows = (ListView)form.Controls.Find("lvTasks", true)[0];
                 string[] queued = rows.Items.Cast<ListViewItem>().Select(r => r.Name).ToArray();
@@ -265,7 +266,7 @@ namespace CylenoReportViewer.Tests
                 Assert.Equal("Saved title", ReportViewer.Properties.Settings.Default.ReportsTitle);
                 // The task's next message no longer reaches the closed window.
                 bool cancel;
-                Notificator.FireMsgEvent(new Notificator.Message("closed") { Type = Notificator.MessageType.RUNNING }, out cancel);
+                Notificator.FireMsgEvent(new Notificator.Message("closed") { Type = Notificator.MessageType.SUCCESS }, out cancel);
             }
             finally
             {
