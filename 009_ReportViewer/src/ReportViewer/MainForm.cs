@@ -520,6 +520,7 @@ namespace ReportViewer
 				saveProps();
 
                 m_IpcRemoting.Close();
+                RepViewerNotification.Visible = false;
 			}
 			catch (Exception ex)
 			{
