@@ -188,7 +188,7 @@ namespace DataSets
         /// <summary>
         /// Setting this value leaves any numbers skipped before it with no entry in the table.
         /// </summary>
-        PermissionGroup = 161,
+        PermissionGroup = 162,
         PermissionPrincipal,
         PermissionPropagate,
         PermissionRoleId,
@@ -492,7 +492,7 @@ namespace DataSets
                     InitProp(VIPropType.CDDVDDriveLabel, "CD/DVD drive", "label");
                     InitProp(VIPropType.CDDVDDriveSummary, "CD/DVD drive", "summary");
 
-                    InitProp(VIPropType.CDDVDDriveSummary, "Group", null);
+                    InitProp(VIPropType.PermissionGroup, "Group", null);
                     InitProp(VIPropType.PermissionPrincipal, "Principal", null);
                     InitProp(VIPropType.PermissionPropagate, "Propagate", null);
                     InitProp(VIPropType.PermissionRoleId, "RoleId", null);
