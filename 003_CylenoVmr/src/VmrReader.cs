@@ -116,7 +116,10 @@ namespace Cyleno.Vmr
          m_RealFileName = i_FileName;
          // Each reader registers itself under its own m_ID with a count of one; AddRef and Release
          // adjust this count and the last Release closes the reader.
-         m_ReferenceCounter.Add(m_ID, new Reference(m_ID));
+         lock (m_ReferenceCounter)
+         {
+            m_ReferenceCounter.Add(m_ID, new Reference(m_ID));
+         }
          openFile();
 
          calcDataSetLen(m_File);
@@ -258,7 +261,10 @@ namespace Cyleno.Vmr
       
       public VmrReader AddRef()
       {
-         m_ReferenceCounter[m_ID].Inc();
+         lock (m_ReferenceCounter)
+         {
+            m_ReferenceCounter[m_ID].Inc();
+         }
          return this;
       }
 
@@ -268,12 +274,15 @@ namespace Cyleno.Vmr
       /// </summary>
       public void Release()
       {
-         Reference refCount = m_ReferenceCounter[m_ID];
-         refCount.Dec();
-         if (refCount.IsNull())
+         lock (m_ReferenceCounter)
          {
-            m_ReferenceCounter.Remove(m_ID);
-            Close();
+            Reference refCount = m_ReferenceCounter[m_ID];
+            refCount.Dec();
+            if (refCount.IsNull())
+            {
+               m_ReferenceCounter.Remove(m_ID);
+               Close();
+            }
          }
       }
 
