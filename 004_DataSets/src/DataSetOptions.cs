@@ -43,7 +43,8 @@ namespace DataSets
         public static ReportSet VisioReportSet = new ReportSet(VisioReportGUID,
             "Infrastructure Report (Microsoft Visio)",
             new string[] { VisioReportStorageId, VisioReportNetworkId,
-                    VisioReportConfigurationId, VisioReportVMotionId, VisioReportStorageFreeSpaceId});
+                    VisioReportConfigurationId, VisioReportVMotionId, VisioReportStorageFreeSpaceId,
+                    VisioReportPermissionsId});
      
         // Inventory Excel Report    
         public static string InventoryExcelReportId = "InventoryExcelReport";
