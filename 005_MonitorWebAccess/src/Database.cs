@@ -12,8 +12,9 @@ namespace MonitorWebAccess
 	{
 		public Database( string i_ConnectionString )
 		{
-			// The connection string is stored here, but m_Connection was built with null.
+			// The connection string is stored here and handed to the shared connection.
 			m_ConnectionString = i_ConnectionString;
+			m_Connection = new Connection(m_ConnectionString);
 		}
 
 		/// <summary>
@@ -376,9 +377,9 @@ namespace MonitorWebAccess
 
 		private string m_ConnectionString = string.Empty;
 		/// <summary>
-		/// Created with a null connection string, while m_ConnectionString is not passed on.
+		/// Created in the constructor from m_ConnectionString.
 		/// </summary>
-		private	Connection m_Connection = new Connection(null);
+		private	Connection m_Connection;
         private HostTable m_HostTable = null;
         private Reports.EventReportTable m_SoapEventReport = null;
         private Reports.EventReportTable m_ManagementIPLostReport = null;
