@@ -34,10 +34,20 @@ public class EntityTable : db.Table<Entity>
 		if(hier.Count == 0)
 			throw new DatabaseCorruptedException();
 			
-		// Roots are passed too; they find no parent and are skipped. Children attach only if their
-		// parent was attached earlier, so an entry listed before its parent is silently dropped.
-		foreach(EntityUI ui in i_List)
-			addChildToHierarchy(hier, ui);
+		// Roots are passed too; they find no parent and are skipped. Entries whose parent is not
+		// attached yet are retried in further passes until a pass attaches nothing.
+		List<EntityUI> pending = new List<EntityUI>(i_List);
+		for(int before = -1; pending.Count != before; )
+		{
+			before = pending.Count;
+			List<EntityUI> rest = new List<EntityUI>();
+			foreach(EntityUI ui in pending)
+			{
+				if(!addChildToHierarchy(hier, ui))
+					rest.Add(ui);
+			}
+			pending = rest;
+		}
 			
 		return hier;
 	}
