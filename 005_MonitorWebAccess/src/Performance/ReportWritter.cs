@@ -995,9 +995,9 @@ namespace MonitorWebAccess.Performance
 
             IList<KeyValuePair<DateTime, DateTime>> gaps = new List<KeyValuePair<DateTime, DateTime>>();
             Boolean first = true;
-            // Placeholder only. With no heartbeats, t stays at the current local time and the end
+            // Placeholder only. With no heartbeats, t stays at the period start and the end
             // check below is measured against it.
-            DateTime t = DateTime.Now;
+            DateTime t = m_StartDateUtc.Value;
             foreach (ServiceHeartbeat heartbeat in heartbeats)
             {
                 if (first)
