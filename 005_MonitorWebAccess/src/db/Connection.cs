@@ -11,11 +11,13 @@ namespace MonitorWebAccess.db
 	public class Connection
 	{
 		protected SqlConnection			m_Connection;
+		private string					m_ConnectionString;
 		protected int					m_OpenCounter = 0;
 		protected Stack<Transaction>	m_TransactionStack = new Stack<Transaction>();
 
 		internal Connection(string i_ConnectionString )
 		{
+			m_ConnectionString = i_ConnectionString;
 			m_Connection = new SqlConnection(i_ConnectionString);
 		}
 
@@ -25,6 +27,10 @@ namespace MonitorWebAccess.db
 			{
 				++m_OpenCounter;
 				return;
+			}
+			if (m_Connection == null)
+			{
+				m_Connection = new SqlConnection(m_ConnectionString);
 			}
 			m_Connection.Open();
 			++m_OpenCounter;
@@ -44,8 +50,8 @@ namespace MonitorWebAccess.db
 			{
 				m_Connection.Close();
 				m_Connection.Dispose();
-				// After this, a later Open calls Open on a null reference, so the instance cannot
-				// be reopened.
+				// After this, a later Open creates a new connection from the stored connection
+				// string.
 				m_Connection = null;
 			}
 		}
