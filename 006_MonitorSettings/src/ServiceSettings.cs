@@ -238,6 +238,7 @@ namespace MonitorSettings
             {
                 try
                 {
+                    m_controller.Refresh();
                     switch (m_controller.Status)
                     {
                         case ServiceControllerStatus.StopPending:
@@ -410,7 +411,9 @@ namespace MonitorSettings
                     par[6] = userName;
                 }
                 par[7] = Password;
-                mo.InvokeMethod("Change", par);
+                object ret = mo.InvokeMethod("Change", par);
+                if (Convert.ToUInt32(ret) != 0)
+                    return false;
             }
 
             if (userName != "LocalSystem")
