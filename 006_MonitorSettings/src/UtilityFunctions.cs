@@ -71,7 +71,7 @@ namespace MonitorSettings
         private static extern uint LsaOpenPolicy(ref LSA_UNICODE_STRING SystemName, ref LSA_OBJECT_ATTRIBUTES ObjectAttributes, int DesiredAccess, out IntPtr PolicyHandle);
 
         [DllImport("advapi32.dll", EntryPoint = "LsaAddAccountRights", SetLastError = true)]
-        private static extern long LsaAddAccountRights(IntPtr PolicyHandle, IntPtr AccountSid, LSA_UNICODE_STRING[] UserRights, long CountOfRights);
+        private static extern uint LsaAddAccountRights(IntPtr PolicyHandle, IntPtr AccountSid, LSA_UNICODE_STRING[] UserRights, uint CountOfRights);
 
         [DllImport("advapi32")]
         public static extern void FreeSid(IntPtr pSid);
@@ -83,16 +83,16 @@ namespace MonitorSettings
         private static extern bool IsValidSid(IntPtr pSid);
 
         [DllImport("advapi32.dll")]
-        private static extern long LsaClose(IntPtr ObjectHandle);
+        private static extern uint LsaClose(IntPtr ObjectHandle);
 
         [DllImport("kernel32.dll")]
         private static extern int GetLastError();
 
         [DllImport("advapi32.dll")]
-        private static extern long LsaNtStatusToWinError(long status);
+        private static extern uint LsaNtStatusToWinError(uint status);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern long LsaEnumerateAccountRights(IntPtr PolicyHandle, IntPtr AccountSid, out IntPtr UserRightsPtr, out long CountOfRights);
+        private static extern uint LsaEnumerateAccountRights(IntPtr PolicyHandle, IntPtr AccountSid, out IntPtr UserRightsPtr, out uint CountOfRights);
 
         /// <summary>
         /// Returns false instead of throwing when the role check fails.
@@ -170,13 +170,13 @@ namespace MonitorSettings
                     // "SeServiceLogonRight" (19 chars) gives Length 38 and MaximumLength 40.
                     userRights[0].Length = (ushort)(privilegeName.Length * 2);
                     userRights[0].MaximumLength = (ushort)((privilegeName.Length + 1) * 2);
-                    long addStatus = LsaAddAccountRights(policyHandle, sid, userRights, 1L);
+                    uint addStatus = LsaAddAccountRights(policyHandle, sid, userRights, 1u);
                     result = LsaNtStatusToWinError(addStatus);
                     // The policy handle is closed only when the open succeeded, since otherwise
                     // there is none.
                     LsaClose(policyHandle);
                 }
-                FreeSid(sid);
+                Marshal.FreeHGlobal(sid);
             }
             return result;
         }
@@ -214,7 +214,7 @@ namespace MonitorSettings
             status = LsaNtStatusToWinError(openStatus);
             if (status == 0L)
             {
-                long countOfRights = 0L;
+                uint countOfRights = 0u;
                 LsaEnumerateAccountRights(policyHandle, sid, out IntPtr userRightsPtr, out countOfRights);
                 // The rights come back as a contiguous array of LSA_UNICODE_STRING, walked by
                 // adding the struct size each step.
