@@ -122,10 +122,10 @@ namespace VisioReport
         /// <returns></returns>
         private Visio.Cell GetShapesCenter(Visio.Shape shape)
         {
-            // Despite the name, only PinY is returned. Gluing CtlX to it ties the control point to
-            // the object's pin.
+            // Despite the name, only PinX is returned. Gluing CtlX to it ties the control point to
+            // the object's horizontal pin.
             return shape.get_CellsSRC((short)Visio.VisSectionIndices.visSectionObject, 
-                (short)Visio.VisRowIndices.visRowXFormOut, (short)Visio.VisCellIndices.visXFormPinY);
+                (short)Visio.VisRowIndices.visRowXFormOut, (short)Visio.VisCellIndices.visXFormPinX);
         }
 
         /// <summary>
