@@ -404,10 +404,10 @@ namespace VisioReport
                 newOrientation = 2;
             }
 
-            // Pages smaller than the paper are raised to the full paper size. The landscape check
-            // runs after the portrait one and can overwrite the portrait result. Orientation is
+            // Pages smaller than the paper are raised to the full paper size. The portrait check
+            // applies only to portrait orientation; the landscape check runs after it. Orientation is
             // not changed here.
-            if (newPageWidth <= m_PaperSize.Portrait.Width)
+            if (newOrientation == 1 && newPageWidth <= m_PaperSize.Portrait.Width)
             {
                 if (newPageHeight <= m_PaperSize.Portrait.Height)
                 {
