@@ -89,6 +89,7 @@ namespace VisioReport
                 // Closing and clearing the page list on every path means the next Generate call
                 // starts with no pages, so CreatePage reuses the new document's first page again.
                 m_MainDocument.Close();
+                m_MainDocument = null;
                 m_Pages.Clear();
             }
         }
@@ -585,11 +586,12 @@ namespace VisioReport
                                         vmotionHosts.Add(storeHost);
                                     }
                                 }
-                                // The same vmConf object is updated and resubmitted once for each
-                                // store, so the host list and the count compared in AddVMConfig
-                                // reflect the store handled last.
-                                vmConf.VMotionHosts = vmotionHosts;
-                                clusterConf.AddVMConfig(vmConf);
+                                // A separate config is submitted for each store, so AddVMConfig
+                                // keeps the one with the most migration hosts.
+                                VMConfig storeConf = new VMConfig(vm, host);
+                                storeConf.Stores = vmConf.Stores;
+                                storeConf.VMotionHosts = vmotionHosts;
+                                clusterConf.AddVMConfig(storeConf);
                             }
                         }
                     }
