@@ -196,11 +196,18 @@ namespace ReportViewer
 		{
 			while (true)
 			{
-				// The loop ends once the queue is empty. Tasks enqueued after this check but
-				// before the flag is cleared are not picked up by this thread.
-				if (m_TaskQueue.Count == 0)
-					break;
-				ReportTaskBase oTask = m_TaskQueue.Dequeue();
+				// The loop ends once the queue is empty. The flag is cleared under the same lock,
+				// so tasks enqueued after this check start a new generation thread.
+				ReportTaskBase oTask;
+				lock (m_SyncLock)
+				{
+					if (m_TaskQueue.Count == 0)
+					{
+						m_IsGenerating = false;
+						break;
+					}
+					oTask = m_TaskQueue.Dequeue();
+				}
 				oTask.Generate();
 			}
 
@@ -209,7 +216,6 @@ namespace ReportViewer
 			
 			// The flag is cleared before the completion event fires, so a handler that adds more
 			// files starts a new generation thread.
-			m_IsGenerating = false;
 			// The event is raised on the background generation thread, not on the UI thread.
 			if (m_Instance.AllTaskCompletedEv != null)
 				m_Instance.AllTaskCompletedEv();
@@ -262,7 +268,10 @@ namespace ReportViewer
 			// formatter finishes, and AddTasksFromFile drops its own reference at the end, so the
 			// file stays open until the last queued set is generated.
 			ReportTask tsk = new ReportTask(sID, i_File.AddRef(), reportSet, m_ReportFactory);
-			m_TaskQueue.Enqueue(tsk);
+			lock (m_SyncLock)
+			{
+				m_TaskQueue.Enqueue(tsk);
+			}
 			m_AllTasks.Add(sID, tsk);
 
 			m_iLastID++;
