@@ -56,6 +56,8 @@ namespace Utilities
     public SoftwareProductMSOfficeApp(string AppKey, string AppExeFileName, SoftwareProducts SoftwareProducts) :
         base("Microsoft", Utils.StringJoin("Office", " ", AppKey), null, null, SoftwareProducts)
     {
+      m_MSOAppKey = AppKey;
+      m_MSOAppExeFileName = AppExeFileName;
     }
 
     /// <summary>
@@ -339,7 +341,7 @@ namespace Utilities
             string MSOVersion = prodAss.ProductName;
             // Drops a leading "Microsoft" plus the following space (nine letters and one space,
             // hence 10). "Microsoft Office Excel" becomes "Office Excel".
-            string ProductName = (prodAss.ProductName.ToLower().Substring(0, 9) == "microsoft" ? prodAss.ProductName.Substring(10) : prodAss.ProductName);
+            string ProductName = (prodAss.ProductName.Length >= 10 && prodAss.ProductName.ToLower().Substring(0, 9) == "microsoft" ? prodAss.ProductName.Substring(10) : prodAss.ProductName);
 
             Version MSOAppVersion;
             SoftwareProductMSOffice.RefineMSOVersion(OfficeApp.m_VersionFoundString, out MSOAppVersion, ref MSOVersion, ref ProductName);
