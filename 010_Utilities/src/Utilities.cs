@@ -215,7 +215,7 @@ namespace Utilities
 			using (MemoryStream stream = new MemoryStream()) 
 			{
 				ser.Serialize(stream, theObj);
-				theResult = stream.GetBuffer();
+				theResult = stream.ToArray();
 			}
 
 			return theResult;
