@@ -109,7 +109,7 @@ namespace CommonTools
             }
             catch (Exception ex)
             {
-                String message = string.Format("Cannot write into log file {0}: {1}", _fileInfo.FullName, ex.Message);
+                String message = string.Format("Cannot write into log file {0}: {1}", filePath, ex.Message);
                 // Only the first failure in a row reaches the event log; any success resets the
                 // flag.
                 if (!logFailure)
@@ -117,6 +117,7 @@ namespace CommonTools
                     EventLog.WriteEvent("CylenoLog", new EventInstance(1, 0, EventLogEntryType.Error), message);
                     logFailure = true;
                 }
+                return;
             }
 
             if (!writeHeader)
@@ -160,9 +161,11 @@ namespace CommonTools
                                                           SearchOption.TopDirectoryOnly);
 
             List<String> oldLogs = new List<string>(Files);
-            // Ordinal sort puts name10 before name2, so past nine files the order does not follow
-            // age.
-            oldLogs.Sort();
+            // Shorter names sort first, so name2 comes before name10 and the order follows age.
+            oldLogs.Sort(delegate(string a, string b)
+                         {
+                             return a.Length != b.Length ? a.Length.CompareTo(b.Length) : string.CompareOrdinal(a, b);
+                         });
 
             for (Int32 i = oldLogs.Count - 1; i >= 0; i--)
             {
