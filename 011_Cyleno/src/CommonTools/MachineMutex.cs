@@ -69,8 +69,10 @@ namespace CommonTools
                 {
                     if (waitForRelease)
                     {
-                        // WaitOne also returns true for a mutex left abandoned by a dead owner.
-                        bool gotIt = co_Mutex.WaitOne(waitSec * 1000, false);
+                        // WaitOne throws for a mutex left abandoned by a dead owner; the mutex is then held.
+                        bool gotIt;
+                        try { gotIt = co_Mutex.WaitOne(waitSec * 1000, false); }
+                        catch (AbandonedMutexException) { gotIt = true; }
                         if (!gotIt)
                             throw new CommonException("Failed to wait mutex {0}{1}: timeout {2} sec exceeded", subSys, name, waitSec.ToString());
                     }
