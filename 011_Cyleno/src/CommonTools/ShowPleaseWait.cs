@@ -21,10 +21,9 @@ namespace CommonTools
             _message = message;
             _form = form;
 
-            wait = new PleaseWait(_message, _form);
-
             thread = new System.Threading.Thread(Thread_func);
             thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
         }
 
@@ -33,10 +32,9 @@ namespace CommonTools
             _message = "";
             _form = form;
 
-            wait = new PleaseWait(_message, _form);
-
             thread = new System.Threading.Thread(Thread_func);
             thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
         }
 
@@ -51,6 +49,7 @@ namespace CommonTools
 
         public void Thread_func()
         {
+            wait = new PleaseWait(_message, _form);
             // Dispose during this pause skips the loop entirely, so the form is never shown.
             System.Threading.Thread.Sleep(2000);
             while (!isDispose)
@@ -60,6 +59,7 @@ namespace CommonTools
                 wait.Visible = true;
                 System.Threading.Thread.Sleep(40);
                 wait.Refresh();
+                Application.DoEvents();
             }
             wait.Hide();
             wait.Dispose();
