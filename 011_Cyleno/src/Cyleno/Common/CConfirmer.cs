@@ -32,7 +32,7 @@ namespace Cyleno.Common
 		}
 
 		/// <summary>
-		/// Unlike the file variants, no default button is given here.
+		/// Like the file variants, "No" is the default button here.
 		/// </summary>
 		public static bool ConfirmFolderDelete(string folderName)
 		{
@@ -40,7 +40,8 @@ namespace Cyleno.Common
 				string.Format(Resources.ConfirmDeleteWarning, folderName),
 				Resources.ConfirmFolderDeleteCaption,
 				MessageBoxButtons.YesNo,
-				MessageBoxIcon.Warning);
+				MessageBoxIcon.Warning,
+				MessageBoxDefaultButton.Button2);
 
 			return result == DialogResult.Yes;
 		}
