@@ -157,9 +157,8 @@ namespace Cyleno.Common.UI
 			// 0x02), unlike the constructors, which pick one.
 			m_Scope.flType = 0x03; //DSOP_SCOPE_TYPE_TARGET_COMPUTER | DSOP_SCOPE_TYPE_UPLEVEL_JOINED_DOMAIN;
 			m_Scope.flScope = 0x01; //DSOP_SCOPE_FLAG_STARTING_SCOPE;
-			// Here the downlevel flag is written without the high bit, so DownlevelFilter reads
-			// back a different value than it does after construction.
-			m_Scope.FilterFlags.flDownlevel = 0x00000001; //DSOP_DOWNLEVEL_FILTER_USERS
+			// The downlevel flag is written with its high bit set, as in the constructors.
+			m_Scope.FilterFlags.flDownlevel = -2147483647; //DSOP_DOWNLEVEL_FILTER_USERS
 			m_Scope.FilterFlags.Uplevel.flBothModes = 0x00000002; //DSOP_FILTER_USERS
 			m_Scope.FilterFlags.Uplevel.flMixedModeOnly = 0x00000002; //DSOP_FILTER_USERS
 			m_Scope.FilterFlags.Uplevel.flNativeModeOnly = 0x00000002; //DSOP_FILTER_USERS
@@ -205,7 +204,14 @@ namespace Cyleno.Common.UI
 			{
 				// Initialize runs again only after an option changed, so a picker that was already
 				// set up keeps its state.
-				m_Picker.Initialize(ref m_Options);
+				unsafe
+				{
+					fixed(dsopScopeInitInfo* Ptr = &m_Scope)
+					{
+						m_Options.aDsScopeInfos = Ptr;
+						m_Picker.Initialize(ref m_Options);
+					}
+				}
 				m_MustInit = false;
 			}
 
@@ -244,9 +250,9 @@ namespace Cyleno.Common.UI
 					Obj.GetData(ref Format, ref medium);
 					//	Get a pointer to the content
 					IntPtr Ptr = UnmanagedCode.GlobalLock(medium.hGlobal);
-					// The buffer starts with the element count; entries of 24 bytes follow from
-					// offset 8, with the name at +0, the ADsPath at +4, the class at +8 and the
-					// UPN at +12.
+					// The buffer starts with the element count; entries of six pointer-sized fields
+					// follow from offset 8, with the name, ADsPath, class and UPN in the first four
+					// fields.
 					if (Ptr != IntPtr.Zero)
 					{
 						//	The first parameter is the count of elemnets
@@ -259,18 +265,18 @@ namespace Cyleno.Common.UI
 							switch(m_ReturnFormat)
 							{
 								case adPickerReturnFormat.ADsPath:
-									m_dsObject[i] = Marshal.PtrToStringUni(Marshal.ReadIntPtr(Ptr, 12+(i*24)));
+									m_dsObject[i] = Marshal.PtrToStringUni(Marshal.ReadIntPtr(Ptr, 8+IntPtr.Size+(i*6*IntPtr.Size)));
 									break;
 								case adPickerReturnFormat.Class:
-									m_dsObject[i] = Marshal.PtrToStringUni(Marshal.ReadIntPtr(Ptr, 16+(i*24)));
+									m_dsObject[i] = Marshal.PtrToStringUni(Marshal.ReadIntPtr(Ptr, 8+(2*IntPtr.Size)+(i*6*IntPtr.Size)));
 									break;
 								case adPickerReturnFormat.Name:
-									m_dsObject[i] = Marshal.PtrToStringUni(Marshal.ReadIntPtr(Ptr, 8+(i*24)));
+									m_dsObject[i] = Marshal.PtrToStringUni(Marshal.ReadIntPtr(Ptr, 8+(i*6*IntPtr.Size)));
 									break;
 								case adPickerReturnFormat.Object:
 									// For Object the ADsPath is bound to an IADs; if binding
 									// fails, the path string stays in the array.
-									m_dsObject[i] = Marshal.PtrToStringUni(Marshal.ReadIntPtr(Ptr, 12+(i*24)));
+									m_dsObject[i] = Marshal.PtrToStringUni(Marshal.ReadIntPtr(Ptr, 8+IntPtr.Size+(i*6*IntPtr.Size)));
 									try
 									{
 										Guid IID = UnmanagedCode.IID_IADs;
@@ -282,7 +288,7 @@ namespace Cyleno.Common.UI
 									}
 									break;
 								case adPickerReturnFormat.UPN:
-									m_dsObject[i] = Marshal.PtrToStringUni(Marshal.ReadIntPtr(Ptr, 20+(i*24)));
+									m_dsObject[i] = Marshal.PtrToStringUni(Marshal.ReadIntPtr(Ptr, 8+(3*IntPtr.Size)+(i*6*IntPtr.Size)));
 									break;
 							}
 						}
