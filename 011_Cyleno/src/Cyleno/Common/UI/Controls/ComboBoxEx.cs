@@ -63,6 +63,8 @@ namespace Cyleno.Common.UI.Controls
             // The flag blocks reentry caused by the temporary SelectedIndex writes below.
             if (!m_internalSwapValues)
             {
+                if (m_prevIndex >= Items.Count)
+                    m_prevIndex = -1;
                 IndexCancelEventArgs icea = new IndexCancelEventArgs(m_prevIndex, SelectedIndex);
                 m_internalSwapValues = true;
                 // The old index is restored before handlers run, so they still see the old
@@ -106,6 +108,8 @@ namespace Cyleno.Common.UI.Controls
             {
                 // The previous item is looked up by the stored index, so it depends on Items not
                 // being reordered after the last accepted change.
+                if (m_prevIndex >= Items.Count)
+                    m_prevIndex = -1;
                 object prev = m_prevIndex == -1 ? null : Items[m_prevIndex];
                 ItemCancelEventArgs icea = new ItemCancelEventArgs(prev, SelectedItem);
                 m_internalSwapValues = true;
