@@ -46,7 +46,7 @@ namespace Cyleno.Common.UI.Internals
 		public static extern IntPtr GlobalLock(IntPtr hMem);
 		[DllImport("kernel32.dll")]
 		public static extern Int32 GlobalUnlock(IntPtr hMem);
-		[DllImport("ole32.dll", PreserveSig=false)]
+		[DllImport("ole32.dll")]
 		public static extern void ReleaseStgMedium(ref stgMedium medium);
 		/// <summary>
 		/// Failures surface as exceptions. The opened object comes back as IUnknown.
