@@ -10,11 +10,13 @@ namespace PerfHelperAPI
     {
         public string LoadText(string i_Url)
         {
-            WebClient webClient = new WebClient();
+            using (WebClient webClient = new WebClient())
             // StreamReader picks the text encoding from a byte order mark when one is present and
             // otherwise uses UTF-8.
-            StreamReader sReader = new StreamReader(webClient.OpenRead(i_Url));
-            return sReader.ReadToEnd();
+            using (StreamReader sReader = new StreamReader(webClient.OpenRead(i_Url)))
+            {
+                return sReader.ReadToEnd();
+            }
         }
     }
 }
