@@ -10,7 +10,7 @@ namespace Cyleno.VimSoap
 	{
 		#region Fields
 
-		internal const string type_name = "ClusterResourcePool";
+		internal const string type_name = "ResourcePool";
 		internal const string prop_name = "name";
 		internal const string prop_parent = "parent";
 
