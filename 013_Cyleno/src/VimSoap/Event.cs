@@ -227,7 +227,9 @@ namespace Cyleno.VimSoap
         {
             int nStart = 0;
             int nEnd = 0;
-            // A null i_Source throws here; initSubstringArrays catches it and empties all formats.
+            // A null i_Source has no placeholders and adds nothing to the map.
+            if (null == i_Source)
+                return;
             while ((nStart = i_Source.IndexOf('{', nStart)) > -1)
             {
                 // A '{' with no later '}' stops the scan, but the pairs already added stay in the
