@@ -163,9 +163,12 @@ namespace Cyleno.VimSoap
         protected PerfHelperAPI.ICylenoEvent vim2CylenoEvent(VimApi.Event i_VimEvent)
         {
             string typeEvent = i_VimEvent.GetType().Name;
-            // The indexer throws KeyNotFoundException when the event's type name has no
-            // description, for example types that EventManager left out as internal.
-            return new Event(i_VimEvent, m_Service.EntityCache, m_Type2DetailMap[typeEvent], m_Service.ServerToLocalTimeDiff);
+            // An event whose type name has no description, for example types that EventManager
+            // left out as internal, gets an empty detail.
+            VimApi.EventDescriptionEventDetail detail;
+            if (!m_Type2DetailMap.TryGetValue(typeEvent, out detail))
+                detail = new VimApi.EventDescriptionEventDetail();
+            return new Event(i_VimEvent, m_Service.EntityCache, detail, m_Service.ServerToLocalTimeDiff);
         }
         #endregion
         #region Protected members
