@@ -501,10 +501,10 @@ namespace Cyleno.VimSoap.Performance
 
 			foreach (MonitoringObject monObject in i_Objects)
 			{
-				// The conversion sits inside the loop but does not depend on the object, so every
+				// The bounds are already in server time and do not depend on the object, so every
 				// spec gets the same window.
-				DateTime startTime = m_Service.ToServerTime(i_StartTime);
-				DateTime endTime = m_Service.ToServerTime(i_EndTime);
+				DateTime startTime = i_StartTime;
+				DateTime endTime = i_EndTime;
 
 				updateMonitoringObjectInfo(monObject, startTime, endTime, i_PrefferedInterval);
 
