@@ -187,9 +187,8 @@ namespace Cyleno.VimSoap.Performance
 
             // Create property spec, whose type and path make up one term.
             PropertySpec propertySpec = new PropertySpec();
-            // all is true, so every property of the performance manager is requested even though
-            // pathSet names only perfCounter.
-            propertySpec.all = true;
+            // all is false, so only the properties named in pathSet (perfCounter) are requested.
+            propertySpec.all = false;
             propertySpec.type = m_VimPerfManager.type;
             propertySpec.pathSet = new String[] { "perfCounter" };
 
