@@ -101,9 +101,9 @@ namespace Cyleno.Visoap
          }
          catch(System.Exception e)
          {
-            // If the VimService constructor itself threw, m_service is still null here and this
-            // line throws a NullReferenceException that hides the original error.
-            m_service.Dispose();
+            // If the VimService constructor itself threw, m_service may still be null here.
+            if (m_service != null)
+               m_service.Dispose();
 
             //cleanup
             m_svcContent = null;
