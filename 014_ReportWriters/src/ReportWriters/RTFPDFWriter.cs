@@ -1809,7 +1809,7 @@ namespace ReportWriters
 
                     float[] widths = new float[columnWidths.Length];
                     for(int i = 0; i<columnWidths.Length; i++) 
-                        widths[i] = columnWidths[i] % summ; //modify componentWidth value to set right table width
+                        widths[i] = columnWidths[i] / summ; //modify componentWidth value to set right table width
                     table.writtenDownTable.Widths = widths;
                 }
                 catch (Exception)
