@@ -373,6 +373,10 @@ namespace ReportWriters
                         // is still written.
                         continue;
                     }
+                    catch (ArgumentException)
+                    {
+                        continue;
+                    }
                 }
             }
 
@@ -424,6 +428,10 @@ namespace ReportWriters
                         }
                     }
                     catch (InvalidCastException)
+                    {
+                        continue;
+                    }
+                    catch (ArgumentException)
                     {
                         continue;
                     }
@@ -483,6 +491,10 @@ namespace ReportWriters
                     {
                         continue;
                     }
+                    catch (ArgumentException)
+                    {
+                        continue;
+                    }
                 }
             }
 
@@ -535,6 +547,10 @@ namespace ReportWriters
                         }
                     }
                     catch (InvalidCastException)
+                    {
+                        continue;
+                    }
+                    catch (ArgumentException)
                     {
                         continue;
                     }
