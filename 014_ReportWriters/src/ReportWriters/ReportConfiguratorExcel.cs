@@ -70,6 +70,8 @@ namespace ReportWriters
                         // instead.
                         ExcelObjectModelEngine.ConvertXmlFileToXlsAndGetWorkbook(excelApp, temporaryReportNameHtml, currentReportNameXls);
                         excelApp.Visible = true;
+                        // The visible instance stays open for the user.
+                        excelApp = null;
                     }
                     catch (Exception)
                     {
@@ -82,7 +84,7 @@ namespace ReportWriters
                         // The temporary file is removed whether or not the conversion succeeded.
                         File.Delete(temporaryReportNameHtml);
 
-                        if (excelApp == null)
+                        if (excelApp != null)
                             ExcelObjectModelEngine.DestroyExcelApplication(excelApp);
                     }
 
