@@ -808,10 +808,10 @@ namespace ReportWriters
          }
 
          // A single record has no predecessor to compare with, so it can only be an addition. It
-         // counts when created after the start session.
+         // counts when created after the start session and no later than the end session.
          if (historyProperties.Length < 2)
          {
-             if (historyProperties[0].CreationID > startSessionID)
+             if (historyProperties[0].CreationID > startSessionID && historyProperties[0].CreationID <= endSessionID)
              { // new item has been added - add new element
                  propDetail = new CMObject.PropertyDetail();
                  propDetail.PrevValue = null;
@@ -888,7 +888,7 @@ namespace ReportWriters
                      theContext.m_objTypeCount[obj.RootKey].ObjectTypeCountAfter[objType].objectMoved++;
                }
             }
-            catch (InvalidCastException)
+            catch (ArgumentException)
             {
             }
          }
