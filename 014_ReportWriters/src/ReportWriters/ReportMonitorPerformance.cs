@@ -729,10 +729,11 @@ namespace ReportWriters
             oPivotCharSheet.Name = i_TargetSheetName;
 
             // The source is an R1C1 address covering the used range of the data sheet, for example
-            // "<sheet>!R1C1:R500C5".
+            // "'<sheet>'!R1C1:R500C5".
             StringBuilder sbSource = new StringBuilder();
+            sbSource.Append( '\'' );
             sbSource.Append( i_SourceSheetName );
-            sbSource.Append( "!R1C1:R" );
+            sbSource.Append( "'!R1C1:R" );
             sbSource.Append( oDataSheet.UsedRange.Rows.Count );
             sbSource.Append( "C" );
             sbSource.Append( oDataSheet.UsedRange.Columns.Count );
