@@ -869,8 +869,9 @@ namespace ReportWriters
          }
 
          StringBuilder sb = new StringBuilder();
+         sb.Append('\'');
          sb.Append(i_SourceSheetName);
-         sb.Append(@"!R1C1:R");
+         sb.Append(@"'!R1C1:R");
          sb.Append(dataSheet.UsedRange.Rows.Count.ToString());
          sb.Append(@"C");
          sb.Append(dataSheet.UsedRange.Columns.Count.ToString());
