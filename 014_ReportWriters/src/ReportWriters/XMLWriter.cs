@@ -621,6 +621,11 @@ namespace ReportWriters
 
 					string HostKey = GetHostKeyFromNetworkKey(ObjRow as DataSetVi.DataTableObjectsRow);
 					DataRow HostRow = ObjectTable.Rows.Find(HostKey);
+					if(HostRow == null)
+					{
+						Row1.Cells.Add("N/A", DataType.String, CellStylesLibDefault.NormalRight);
+						continue;
+					}
 					string sHostValie = HostRow["Value"].ToString();
 
 					WorksheetCell cell2 = Row1.Cells.Add(sHostValie, DataType.String, CellStylesLibDefault.LinkRightFirstCell);
