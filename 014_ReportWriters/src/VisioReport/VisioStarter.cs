@@ -117,6 +117,7 @@ namespace VisioReport
                     // is missing.
                     CheckReporterAddIn(visApp);
 
+                    m_ResultMessageType = default(Notificator.MessageType);
                     Logger.LogString("Raising QueueMarkerEvent");
                     // Runs synchronously, and the add-in reports its result through
                     // Notificator.ResultEvent before Run returns.
