@@ -48,6 +48,7 @@ namespace DataSets.Tests
         {
             DataSetVi ds = new DataSetVi();
             Assert.Equal(DataSetOptions.VisioReportGUID, DataSetOptions.GetReportType(ds, DataSetOptions.VisioReportNetworkId));
+            Assert.Equal(DataSetOptions.VisioReportGUID, DataSetOptions.GetReportType(ds, DataSetOptions.VisioReportPermissionsId));
             Assert.Equal(DataSetOptions.InventoryPDFGUID, DataSetOptions.GetReportType(ds, DataSetOptions.InventoryPDFReportId));
             Assert.Contains(DataSetOptions.ReportSets, s => s.ReportType == DataSetOptions.RowDataExcelGUID
                 && s.ReportIDs.SequenceEqual(new[] { DataSetOptions.RowDataExcelReportID }));
@@ -105,6 +106,7 @@ namespace DataSets.Tests
             Assert.Equal(VIObjectType.VirtualMachine, (VIObjectType)Enum.Parse(typeof(VIObjectType), "virtualmachine", true));
             Assert.Equal("Name", DataSetViProp.GetProp(VIPropType.name).NameBase);
             Assert.Equal("MoRef", DataSetViProp.GetProp(VIPropType.moRef).NameBase);
+            Assert.Equal("CD/DVD drive", DataSetViProp.GetProp(VIPropType.CDDVDDriveSummary).ReportName);
             Assert.Equal("Connection_State", VIPropType.connectionState.ToString());
             Assert.Equal("Power_State", VIPropType.powerState.ToString());
             Assert.Equal("Has_snapshots", VIPropType.HasSnapshots.ToString());

@@ -122,6 +122,22 @@ namespace ReportWriters.Tests
         }
 
         [Fact]
+        public void InventoryExcelListsANetworkThatNoHostHolds()
+        {
+            DataSetVi ds = Sample.Build();
+            DataSetAux aux = new DataSetAux(new DataSetCreator(ds), null);
+            aux.AddObject("net-dc", VIObjectType.Network, "DC Network");
+            aux.AddProperty("net-dc", VIPropType.Name, "DC Network", true);
+            aux.AddConnector("vc", "net-dc", VIObjectType.VI, VIObjectType.Network);
+            string vmr = Path.Combine(mDir, "network.vmr");
+            Sample.WriteVmr(ds, vmr, DataSetOptions.InventoryExcelReportId);
+            DataSetOptions.ReportSet set = DataSetOptions.InventoryExcelReportSet;
+            List<string> cells = Cells(Single(Generate(vmr, set.ReportType, set.Name, set.ReportIDs.ToArray()), "Report_"));
+            Assert.Equal(Notificator.MessageType.SUCCESS, LastType);
+            Assert.Contains("DC Network", cells);
+        }
+
+        [Fact]
         public void StorageCapacityExcelHasTheDatastoresInItsMatrixAndPivotReport()
         {
             string[] files = Generate(DataSetOptions.StorageCapacityExcelReportSet);
@@ -145,6 +161,19 @@ namespace ReportWriters.Tests
             Assert.Contains("4096", sheets["Data"]);
             Assert.Contains("8192", sheets["Data"]);
             Assert.Contains(report, Opened(report));
+        }
+
+        [Fact]
+        public void ChangeManagementSkipsAnAddedObjectOfATypeItDoesNotKnow()
+        {
+            DataSetVi ds = Sample.Build();
+            new DataSetCreator(ds).AddObjectHistory(9, "net-opaque", "OpaqueNetwork", 2, 0, "NSX segment");
+            string vmr = Path.Combine(mDir, "opaque.vmr");
+            new VmrWritter().Write(ds, vmr);
+            DataSetOptions.ReportSet set = DataSetOptions.ChangeManagementExcelReportSet;
+            Dictionary<string, List<string>> sheets = Sheets(Single(Generate(vmr, set.ReportType, set.Name, set.ReportIDs.ToArray()), "Change"));
+            Assert.Equal(Notificator.MessageType.SUCCESS, LastType);
+            Assert.Contains("VM-3", sheets["Virtual machines"]);
         }
 
         [Fact]
