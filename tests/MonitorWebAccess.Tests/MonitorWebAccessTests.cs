@@ -18,7 +18,8 @@ namespace MonitorWebAccess.Tests
     /// <summary>
     /// The monitor database of the tests, filled as the collector fills it: a vCenter (host 100,
     /// tables h100_*) with a datacenter, a VM folder, a compute resource, a host, two VMs (one in
-    /// a sub-folder) and a datastore; node IDs grow from parent to child.
+    /// a sub-folder) and a datastore; node IDs grow from parent to child, but for folder web (109) in
+    /// folder apps (110).
     /// </summary>
     public class WebAccessServer : MonitorServer
     {
@@ -44,6 +45,8 @@ namespace MonitorWebAccess.Tests
             Node(106, "sub", 7, 102, null);
             Node(107, "db01", 4, 106, null);
             Node(108, "ds01", 9, 101, null);
+            Node(109, "web", 7, 110, null);
+            Node(110, "apps", 7, 106, null);
             Execute("insert into Devices (deviceID, machineID, subsystem, deviceName) values (1001, 105, 2, 'cpu0'), (1002, 105, 7, 'heartbeat'), (1003, 105, 5, 'scsi0:0'), (1007, 107, 5, 'scsi0:0')");
             Execute("insert into DatastoreReference (datastoreID, nodeID, excluded) values (108, 105, 0), (108, 107, 1)");
 
@@ -206,6 +209,19 @@ namespace MonitorWebAccess.Tests
             Assert.Equal("admin", (string)value(vmr, id, 7));
             Assert.Equal("Web servers", (string)value(vmr, id, 8));
             vmr.Release();
+
+            // A period in which the service wrote no heartbeats is unavailable as a whole.
+            IReportWriterComWrapper earlier = report(1, "earlier.vmr", 105);
+            earlier.AddCounter(PerfData.cnt_CpuUsage);
+            earlier.VmAvailability = true;
+            earlier.StartTime = start.AddDays(-1);
+            earlier.EndTime = WebAccessServer.End.AddDays(-1);
+            Assert.Equal("", finish(earlier.Write()));
+            vmr = new VmrReader(Path.Combine(m_Dir, "earlier.vmr"));
+            id = vmr.DataSet.DataTableReports.Cast<DataSetVi.DataTableReportsRow>().Single().ReportId;
+            Assert.Equal(new[] { new KeyValuePair<DateTime, DateTime>(start.AddDays(-1), WebAccessServer.End.AddDays(-1)) },
+                (IList<KeyValuePair<DateTime, DateTime>>)value(vmr, id, 10));
+            vmr.Release();
         }
 
         [Fact]
@@ -249,7 +265,8 @@ namespace MonitorWebAccess.Tests
             Assert.Equal("vc01", root.Entity.Name);
             EntityHierarchy datacenter = root.Childs.Single();
             Assert.Equal(new[] { "esx01", "web01", "sub", "ds01" }, datacenter.Childs.Select(c => c.Entity.Name));
-            Assert.Equal(new[] { "db01" }, datacenter.Childs[2].Childs.Select(c => c.Entity.Name));
+            Assert.Equal(new[] { "db01", "apps" }, datacenter.Childs[2].Childs.Select(c => c.Entity.Name));
+            Assert.Equal("web", datacenter.Childs[2].Childs[1].Childs.Single().Entity.Name);
             Assert.Equal(101L, datacenter.Childs[1].EntityUI.UIParentID);
         }
 
