@@ -136,7 +136,8 @@ namespace VisioReport.Tests
         /// <summary>
         /// VMs are grouped by the hosts that share their datastores; a VM on a datastore of its
         /// host alone has a group of its own, and one with a snapshot is drawn as a problem VM.
-        /// A VM on local storage alone cannot move and is left out.
+        /// A VM on local storage alone cannot move and is left out; one on several shared datastores
+        /// goes with the datastore that most hosts share.
         /// </summary>
         [Fact]
         public void VMotionGroupsVMsByTheHostsOfTheirSharedDatastores()
@@ -151,11 +152,15 @@ namespace VisioReport.Tests
             aux.AddConnector("host-2", "vm-4", VIObjectType.HostSystem, VIObjectType.VirtualMachine);
             aux.AddConnector("ds-2", "vm-4", VIObjectType.SharedStorage, VIObjectType.VirtualMachine);
             aux.AddConnector("net-vm", "vm-4", VIObjectType.Network, VIObjectType.VirtualMachine);
+            aux.AddObject("vm-5", VIObjectType.VirtualMachine, "VM-5");
+            aux.AddConnector("host-2", "vm-5", VIObjectType.HostSystem, VIObjectType.VirtualMachine);
+            aux.AddConnector("ds-shared", "vm-5", VIObjectType.SharedStorage, VIObjectType.VirtualMachine);
+            aux.AddConnector("ds-2", "vm-5", VIObjectType.SharedStorage, VIObjectType.VirtualMachine);
 
             Drawing vmotion = Generate(ds, DataSetOptions.VisioReportVMotionId)["VMotion"];
 
             Assert.Subset(vmotion.Links, new HashSet<string> { "VMotionConfig_host-1host-2host-1>vm-2", "VMotionConfig_host-1host-2host-2>vm-3",
-                "cl-1>VMotionConfig_host-2", "VMotionConfig_host-2>VMotionConfig_host-2ds-2", "VMotionConfig_host-2host-2>vm-4" });
+                "cl-1>VMotionConfig_host-2", "VMotionConfig_host-2>VMotionConfig_host-2ds-2", "VMotionConfig_host-2host-2>vm-4", "VMotionConfig_host-1host-2host-2>vm-5" });
             Assert.Equal("Problem VM", vmotion.Masters["vm-4"]);
             Assert.Equal("Has snapshot(s): Yes; ", vmotion.Prop("vm-4", "VMotion problem"));
             Assert.Equal("Running VM", vmotion.Masters["vm-2"]);
