@@ -427,8 +427,7 @@ namespace Cyleno.Vmr
             {
                count = (Int32)(m_EndOffset - m_File.Position);
             }
-            Int32 ret = m_File.Read(buffer, offset, count);
-            return ret;
+            return m_File.Read(buffer, offset, count);
          }
 
          public override long Length

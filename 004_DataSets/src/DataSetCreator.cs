@@ -66,8 +66,7 @@ namespace DataSets
                 {
                     DataSetVi.DataTablePropertiesRow drNew = dataSet.DataTableProperties.NewDataTablePropertiesRow();
                     int cnt = dataSet.DataTableProperties.Count + 1;
-                    string scnt = cnt.ToString();
-                    drNew[0] = "Property_" + scnt;
+                    drNew[0] = "Property_" + cnt.ToString();
                     drNew[1] = ObjectKey;
                     drNew[2] = PropKey;
                     drNew[3] = PropNameBase;

@@ -219,10 +219,10 @@ namespace DataSets
         /// For example, "WordReport" gives "WordReport_Type", which is the Property key used for
         /// type lookups.
         /// </summary>
-        private static string GetReportTypePropertyName(string i_ReporttId)
+        private static string GetReportTypePropertyName(string i_ReportId)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(i_ReporttId);
+            sb.Append(i_ReportId);
             sb.Append("_Type");
 
             return sb.ToString();
@@ -258,8 +258,7 @@ namespace DataSets
 
                 // The stored value must be Guid text; anything else makes the Guid constructor
                 // throw.
-                Guid reportType = new Guid(found_rows[0].Value.ToString());
-                return reportType;
+                return new Guid(found_rows[0].Value.ToString());
             }
 
             // This is the first set whose ReportIDs list holds the id. Both Visio sets share
@@ -647,11 +646,11 @@ namespace DataSets
         public static bool IsMultipleRootObjectReport(DataSetVi dsVi)
         {
             bool isMultipleRoot = false;
-            object recrodValue = GetCommonRecordFromDataSet(dsVi, MultipleRootObjectReport);
-            if (recrodValue != null)
+            object recordValue = GetCommonRecordFromDataSet(dsVi, MultipleRootObjectReport);
+            if (recordValue != null)
             {
                 bool parsedValue;
-                if (bool.TryParse(recrodValue.ToString(), out parsedValue))
+                if (bool.TryParse(recordValue.ToString(), out parsedValue))
                 {
                     isMultipleRoot = parsedValue;
                 }
@@ -753,10 +752,10 @@ namespace DataSets
                     return DateTime.Now;
                 }
 
-                long dstempTime = 0;
+                long fileTime = 0;
                 // The Value column is read as a string, and TryParse leaves 0 on failure.
-                long.TryParse((string)dsRow["Value"], out dstempTime);
-                return DateTime.FromFileTime(dstempTime);
+                long.TryParse((string)dsRow["Value"], out fileTime);
+                return DateTime.FromFileTime(fileTime);
             }
             catch(Exception e)
             {
@@ -806,9 +805,9 @@ namespace DataSets
                 {
                     return DateTime.Now;
                 }
-                long dstempTime = 0;
-                long.TryParse((string)dsRow["Value"], out dstempTime);
-                return DateTime.FromFileTime(dstempTime);
+                long fileTime = 0;
+                long.TryParse((string)dsRow["Value"], out fileTime);
+                return DateTime.FromFileTime(fileTime);
             }
             catch (Exception e)
             {

@@ -103,8 +103,7 @@ namespace DataSets
             // InitObjs has filled it once.
             foreach (KeyValuePair<VIObjectType, DataSetViObject> pair in mObjs)
             {
-                DataSetViObject obj = (DataSetViObject)pair.Value;
-                list.Add(obj);
+                list.Add(pair.Value);
             }
             return list;
         }

@@ -86,9 +86,7 @@ namespace ReportWriters
             if (row == null)
                 return string.Empty;
 
-            string collected_path = row["Value"].ToString();
-
-            return collected_path;
+            return row["Value"].ToString();
         }
 
         static public string GetCollectionDateFromDatatable(DataSetVi dsVi)
@@ -98,9 +96,7 @@ namespace ReportWriters
             if (row == null)
                 return string.Empty;
 
-            string collected_date = row["Value"].ToString();
-
-            return collected_date;
+            return row["Value"].ToString();
         }
 
 
@@ -110,9 +106,9 @@ namespace ReportWriters
         static public string FormatCollectionPathAndDateString(DataSetVi dsVi)
         {
             string sCollectedFrom = GetCollectionPathFromDatatable(dsVi);
-            string sData = GetCollectionDateFromDatatable(dsVi);
+            string sDate = GetCollectionDateFromDatatable(dsVi);
 
-            return string.Format("Collected from {0} on {1}", sCollectedFrom, sData);
+            return string.Format("Collected from {0} on {1}", sCollectedFrom, sDate);
         }
 
         public static bool GetLicenseInformationFromDatatable(DataSetVi dsVi, out string theMessage, out string theLink)
@@ -199,11 +195,11 @@ namespace ReportWriters
             return sDate;
         }
 
-        static public string GenerateUniqueFileName(string sDir, string sCaption, string sExt, string sAltExr)
+        static public string GenerateUniqueFileName(string sDir, string sCaption, string sExt, string sAltExt)
         {
             string sDate = GenerateDate(ref sDir);
 
-            return GenerateUniqueFileNameByDate(sDir, sCaption, sExt, sAltExr, sDate);
+            return GenerateUniqueFileNameByDate(sDir, sCaption, sExt, sAltExt, sDate);
         }
 
         /// <summary>
@@ -255,9 +251,7 @@ namespace ReportWriters
 
         static private string CreateName(string sDir, string sCaption, string sExt, string sDate, int iter)
         {
-            string createName = sDir + System.IO.Path.DirectorySeparatorChar + sCaption + "_" + sDate + "_" + iter.ToString() + "." + sExt;
-            
-            return createName;
+            return sDir + System.IO.Path.DirectorySeparatorChar + sCaption + "_" + sDate + "_" + iter.ToString() + "." + sExt;
         }
         
         static public string GenerateFileName_(string reportsFolder, string sExt)
@@ -345,9 +339,7 @@ namespace ReportWriters
         /// </summary>
         public static string GetTemplateFolderPath()
         {
-            string folderPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates");
-
-            return folderPath;
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates");
         }
     }
 }
