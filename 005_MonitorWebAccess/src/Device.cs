@@ -28,7 +28,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                long l_res = (long)Converter.ToInt64(getFieldValue(DeviceScheme.fn_deviceID)).Value;
+                long l_res = Converter.ToInt64(getFieldValue(DeviceScheme.fn_deviceID)).Value;
                 return l_res;
             }
         }
@@ -37,7 +37,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                long l_res = (long)Converter.ToInt64(getFieldValue(DeviceScheme.fn_machineID)).Value;
+                long l_res = Converter.ToInt64(getFieldValue(DeviceScheme.fn_machineID)).Value;
                 return l_res;
             }
             set
@@ -77,7 +77,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                int l_res = (int)Converter.ToInt(getFieldValue(DeviceScheme.fn_subsystem)).Value;
+                int l_res = Converter.ToInt(getFieldValue(DeviceScheme.fn_subsystem)).Value;
                 switch (l_res)
                 {
                     case 0x02:
@@ -190,7 +190,7 @@ namespace MonitorWebAccess
             out ObjectEnum<PerfData> o_PerfData)
         {
             PerfDataTable l_table = getPerfDataTable(i_Type);
-            ISqlFilter l_SqlFilter = new FieldFilter(PerfDataScheme.fn_deviceID, (long)ID);
+            ISqlFilter l_SqlFilter = new FieldFilter(PerfDataScheme.fn_deviceID, ID);
             if (i_SqlFilter != null)
                 l_SqlFilter = new AndFilter(l_SqlFilter, i_SqlFilter);
             ISqlSorter l_Sorter = new FieldSorter(PerfDataScheme.fn_recordTime);
@@ -240,7 +240,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                string l_res = (string)Converter.ToString(getFieldValue(DeviceScheme.fn_deviceName));
+                string l_res = Converter.ToString(getFieldValue(DeviceScheme.fn_deviceName));
                 return l_res;
             }
             set

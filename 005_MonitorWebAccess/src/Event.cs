@@ -20,7 +20,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                long l_res = (long)Converter.ToInt64(getFieldValue(EventScheme.fn_hostID)).Value;
+                long l_res = Converter.ToInt64(getFieldValue(EventScheme.fn_hostID)).Value;
                 return l_res;
             }
         }
@@ -29,7 +29,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                long l_res = (long)Converter.ToInt64(getFieldValue(EventScheme.fn_localEventID)).Value;
+                long l_res = Converter.ToInt64(getFieldValue(EventScheme.fn_localEventID)).Value;
                 return l_res;
             }
         }
@@ -38,7 +38,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                long l_res = (long)Converter.ToInt64(getFieldValue(EventScheme.fn_eventTime)).Value;
+                long l_res = Converter.ToInt64(getFieldValue(EventScheme.fn_eventTime)).Value;
                 // Converted to local time, unlike the UTC record times of performance data.
                 return DateTime.FromFileTime(l_res);
             }
@@ -109,7 +109,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                string l_res = (string)Converter.ToString(getFieldValue(EventScheme.fn_eventType));
+                string l_res = Converter.ToString(getFieldValue(EventScheme.fn_eventType));
                 return l_res;
             }
         }

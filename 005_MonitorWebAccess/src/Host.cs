@@ -21,7 +21,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                long l_res = (long)Converter.ToInt64(getFieldValue(HostScheme.fn_nodeID)).Value;
+                long l_res = Converter.ToInt64(getFieldValue(HostScheme.fn_nodeID)).Value;
                 return l_res;
             }
         }
@@ -74,7 +74,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                string l_res = (string)Converter.ToString(getFieldValue(HostScheme.fn_tableName));
+                string l_res = Converter.ToString(getFieldValue(HostScheme.fn_tableName));
                 return l_res;
             }
         }

@@ -73,7 +73,7 @@ namespace MonitorWebAccess
             {
                 // Record time is stored as a Windows file time; a null column makes the Value
                 // access throw.
-                long l_time = (long)Converter.ToInt64(getFieldValue(PerfDataScheme.fn_recordTime)).Value;
+                long l_time = Converter.ToInt64(getFieldValue(PerfDataScheme.fn_recordTime)).Value;
                 return DBTimeToUTC(l_time);
             }
         }
@@ -102,7 +102,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                long l_res = (long)Converter.ToInt64(getFieldValue(PerfDataScheme.fn_deviceID)).Value;
+                long l_res = Converter.ToInt64(getFieldValue(PerfDataScheme.fn_deviceID)).Value;
                 return l_res;
             }
         }
@@ -120,7 +120,7 @@ namespace MonitorWebAccess
         {
             get
             {
-                long l_Res = (long)Converter.ToInt64(getFieldValue(PerfDataScheme.fn_paramsMask)).Value;
+                long l_Res = Converter.ToInt64(getFieldValue(PerfDataScheme.fn_paramsMask)).Value;
                 return l_Res;
             }
         }

@@ -342,10 +342,10 @@ namespace MonitorSettings
                     // After a failed add the user can enter another account, and the same key is
                     // tried again. Declining or cancelling returns false at once, and members
                     // already added stay added.
-                    bool reap = true;
-                    while (reap)
+                    bool retry = true;
+                    while (retry)
                     {
-                        reap = false;
+                        retry = false;
                         try
                         {
                             if (!HashTarget.ContainsKey(key))
@@ -365,7 +365,7 @@ namespace MonitorSettings
                                     CheckEntry.AuthenticationType = AuthenticationTypes.Secure;
                                     CheckEntry.Username = frm.AccountTextBox.Text;
                                     CheckEntry.Password = frm.PassTextBox.Text;
-                                    reap = true;
+                                    retry = true;
                                 }
                                 else
                                     return false;
@@ -380,10 +380,10 @@ namespace MonitorSettings
                 {
                     // Runs only after every add has succeeded, so a sync that stops during adding
                     // never removes anyone.
-                    bool reap = true;
-                    while (reap)
+                    bool retry = true;
+                    while (retry)
                     {
-                        reap = false;
+                        retry = false;
                         try
                         {
                             if (!HashSource.ContainsKey(key))
@@ -403,7 +403,7 @@ namespace MonitorSettings
                                     CheckEntry.AuthenticationType = AuthenticationTypes.Secure;
                                     CheckEntry.Username = frm.AccountTextBox.Text;
                                     CheckEntry.Password = frm.PassTextBox.Text;
-                                    reap = true;
+                                    retry = true;
                                 }
                                 else
                                     return false;

@@ -140,7 +140,7 @@ namespace MonitorSettings
             sid = Marshal.AllocHGlobal(cbsid);
             if (!LookupAccountName(string.Empty, accountName, sid, ref cbsid, domainName, ref cbdomainLength, ref sidUse))
             {
-                result = (long)GetLastError();
+                result = GetLastError();
             }
             else
             {

@@ -118,9 +118,9 @@ namespace MonitorWebAccess.Performance
 			m_ValueProcessor = i_ValueProcessor;
 			m_NodeList = i_NodeList;
 			m_DataCache = i_DataCache;
-			foreach (var i in m_NodeList)
+			foreach (var node in m_NodeList)
 			{
-				i.LoadDevices(m_Database, m_Subsystem, m_Counter);				
+				node.LoadDevices(m_Database, m_Subsystem, m_Counter);				
 			}
 			initPerfDataTypes();
 		}
@@ -377,7 +377,6 @@ namespace MonitorWebAccess.Performance
 			o_MinWroteTimeUtc = null;
 			foreach (PerfData data in i_PerfEnum)
 			{
-				//bugfix 698c: divecounters in vSphere = 1E+19
 				long value = data.GetValue(i_Counter);
 				// Negative readings are clamped to zero before averaging.
 				if (value < 0 )
@@ -488,9 +487,9 @@ namespace MonitorWebAccess.Performance
 				IList<Device> devices = i_Node.Devices;
 				foreach (var dev in devices)
 				{
-					List<Device> i_SingleDev = new List<Device>(1);
-				    i_SingleDev.Add(dev);
-					writeCountersValue(i_File, i_SingleDev, dev.Name, CalculatorTypes.Clt_NoCalculate, i_Node.TopParent.Name, i_Node.Node.Name);
+					List<Device> singleDevice = new List<Device>(1);
+				    singleDevice.Add(dev);
+					writeCountersValue(i_File, singleDevice, dev.Name, CalculatorTypes.Clt_NoCalculate, i_Node.TopParent.Name, i_Node.Node.Name);
 				}
 			}
 		}

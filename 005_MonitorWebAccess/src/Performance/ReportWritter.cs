@@ -139,12 +139,12 @@ namespace MonitorWebAccess.Performance
                 // Each step's percent slot is split evenly among its iterations. Example: a slot
                 // from 0 to 40 with 8 iterations gives 5 percent per iteration. Iteration 3 at 50
                 // percent then reports 0 + 5*3 + 2.5 = 17.5.
-                float currentIterationStartProgress = (endPercent - startsPercent) / stepInfo.IterationCount;
+                float percentPerIteration = (endPercent - startsPercent) / stepInfo.IterationCount;
 
 
                 float progress = startsPercent +
-                                    currentIterationStartProgress * m_CurrentIteration +
-                                    currentIterationStartProgress * i_Progress / 100;
+                                    percentPerIteration * m_CurrentIteration +
+                                    percentPerIteration * i_Progress / 100;
 
                 raiseStepProgress(progress);
             }
@@ -272,22 +272,22 @@ namespace MonitorWebAccess.Performance
                 // devices from the VMs or hosts linked to the datastore, depending on the counter.
                 // These are reported combined, not per device. Other node types, and that one
                 // counter, use the node's own devices for the subsystem.
-                if (Node.Type == Entity.Types.Datastore && m_Counter != 8589934592L)
+                if (Node.Type == Entity.Types.Datastore && m_Counter != PerfData.cnt_DiskFreeSpace)
                 {
                     m_ReportSeparateDevices = false;
                     switch (m_Counter)
                     {
-                        case 67108864L:
-                        case 134217728L:
-                        case 268435456L:
-                        case 536870912L:
-                        case 34359738368L:
-                        case 68719476736L:
-                        case 1099511627776L:
+                        case PerfData.cnt_DiskReadRate:
+                        case PerfData.cnt_DiskWriteRate:
+                        case PerfData.cnt_DiskReadRequests:
+                        case PerfData.cnt_DiskWriteRequests:
+                        case PerfData.cnt_DiskBusResets:
+                        case PerfData.cnt_DiskCommandsAborted:
+                        case PerfData.cnt_DiskCommandsIssued:
                             m_Devices = DatastoreDeviceIds.LoadVM(i_Database, Node.ID, true);
                             break;
-                        case 137438953472L:
-                        case 274877906944L:
+                        case PerfData.cnt_DiskReadLatency:
+                        case PerfData.cnt_DiskWriteLatency:
                             m_Devices = DatastoreDeviceIds.LoadHost(i_Database, Node.ID, true);
                             break;
                         // Datastore counters outside both lists get no devices.
@@ -863,7 +863,7 @@ namespace MonitorWebAccess.Performance
 
         protected IList<KeyValuePair<DateTime, DateTime>> loadVmUptimeIntervals(NodeReportInfo i_Nri)
         {
-            i_Nri.LoadDevices(m_Database, Device.Subsystems.System, 2147483648L);
+            i_Nri.LoadDevices(m_Database, Device.Subsystems.System, PerfData.cnt_Heartbeat);
 
             List<KeyValuePair<DateTime, DateTime>> res = new List<KeyValuePair<DateTime, DateTime>>();
 
@@ -878,7 +878,7 @@ namespace MonitorWebAccess.Performance
             }
 
             IPerfDataEnum en = new PerfDataEnumClass();
-            en.Counter = 2147483648L;
+            en.Counter = PerfData.cnt_Heartbeat;
             en.StartTimeUtc = m_StartDateUtc.Value;
             en.EndTimeUtc = m_EndDateUtc.Value;
             // Availability is sampled at a fixed 60-second frequency, independent of the report
@@ -1066,13 +1066,13 @@ namespace MonitorWebAccess.Performance
             switch (i_Counter)
             {
                 //cpu
-                case 1L:
-                case 2L:
-                case 4L:
-                case 8L:
-                case 4294967296L:
-                case 32L:
-                case 64L:
+                case PerfData.cnt_CpuSystem:
+                case PerfData.cnt_CpuUsed:
+                case PerfData.cnt_CpuWait:
+                case PerfData.cnt_CpuReady:
+                case PerfData.cnt_AvgCpuReady:
+                case PerfData.cnt_CpuUsage:
+                case PerfData.cnt_CpuUsageMHz:
                     {
                         if (m_CpuCounters.Contains(i_Counter))
                         {
@@ -1083,12 +1083,12 @@ namespace MonitorWebAccess.Performance
                     break;
 
                 //memory
-                case 256L:
-                case 512L:
-                case 1024L:
-                case 2048L:
-                case 4096L:
-                case 8192L:
+                case PerfData.cnt_MemConsumed:
+                case PerfData.cnt_MemBalloon:
+                case PerfData.cnt_MemShared:
+                case PerfData.cnt_MemOverhead:
+                case PerfData.cnt_MemActive:
+                case PerfData.cnt_MemUsage:
                     {
                         if (m_MemCounters.Contains(i_Counter))
                         {
@@ -1099,13 +1099,13 @@ namespace MonitorWebAccess.Performance
                     break;
 
                 //network
-                case 65536L:
-                case 131072L:
-                case 262144L:
-                case 524288L:
-                case 1048576L:
-                case 2097152L:
-                case 4194304L:
+                case PerfData.cnt_NetRx:
+                case PerfData.cnt_NetTx:
+                case PerfData.cnt_NetPacketsRx:
+                case PerfData.cnt_NetPacketsTx:
+                case PerfData.cnt_NetRxRate:
+                case PerfData.cnt_NetTxRate:
+                case PerfData.cnt_NetUsage:
                     {
                         if (m_NetCounters.Contains(i_Counter))
                         {
@@ -1116,19 +1116,19 @@ namespace MonitorWebAccess.Performance
                     break;
 
                 //disk
-                case 16777216L:
-                case 33554432L:
-                case 67108864L:
-                case 134217728L:
-                case 268435456L:
-                case 536870912L:
-                case 1073741824L:
-                case 1099511627776L:
-                case 34359738368L:
-                case 68719476736L:
-                case 137438953472L:
-                case 274877906944L:
-                case 8589934592L:
+                case PerfData.cnt_DiskRead:
+                case PerfData.cnt_DiskWritten:
+                case PerfData.cnt_DiskReadRate:
+                case PerfData.cnt_DiskWriteRate:
+                case PerfData.cnt_DiskReadRequests:
+                case PerfData.cnt_DiskWriteRequests:
+                case PerfData.cnt_DiskUsage:
+                case PerfData.cnt_DiskCommandsIssued:
+                case PerfData.cnt_DiskBusResets:
+                case PerfData.cnt_DiskCommandsAborted:
+                case PerfData.cnt_DiskReadLatency:
+                case PerfData.cnt_DiskWriteLatency:
+                case PerfData.cnt_DiskFreeSpace:
                     {
                         if (m_DiskCounters.Contains(i_Counter))
                         {
@@ -1139,8 +1139,8 @@ namespace MonitorWebAccess.Performance
                     break;
 
                 //swap
-                case 16L:
-                case 128L:
+                case PerfData.cnt_Swapped:
+                case PerfData.cnt_SwapUsed:
                     {
                         if (m_SwapCounters.Contains(i_Counter))
                         {
@@ -1572,60 +1572,60 @@ namespace MonitorWebAccess.Performance
             switch (i_Counter)
             {
                 //CPU
-                case 1L:
-                case 2L:
-                case 4L:
-                case 8L:
+                case PerfData.cnt_CpuSystem:
+                case PerfData.cnt_CpuUsed:
+                case PerfData.cnt_CpuWait:
+                case PerfData.cnt_CpuReady:
                     return null;
-                case 4294967296L:
+                case PerfData.cnt_AvgCpuReady:
                     return new MultValueProcessor(0.01d, false);
-                case 32L:
+                case PerfData.cnt_CpuUsage:
                     return new MultValueProcessor(0.01d, false);
-                case 64L:
+                case PerfData.cnt_CpuUsageMHz:
                     return null;
                 //MEMORY
-                case 256L:
-                case 512L:
-                case 1024L:
-                case 2048L:
-                case 4096L:
+                case PerfData.cnt_MemConsumed:
+                case PerfData.cnt_MemBalloon:
+                case PerfData.cnt_MemShared:
+                case PerfData.cnt_MemOverhead:
+                case PerfData.cnt_MemActive:
                     return new MultValueProcessor(0.0009765625d, false);
-                case 8192L:
+                case PerfData.cnt_MemUsage:
                     return new MultValueProcessor(0.01d, false);
                 //NETWORK
-                case 65536L:
-                case 131072L:
-                case 262144L:
-                case 524288L:
+                case PerfData.cnt_NetRx:
+                case PerfData.cnt_NetTx:
+                case PerfData.cnt_NetPacketsRx:
+                case PerfData.cnt_NetPacketsTx:
                     return null;
-                case 1048576L:
-                case 2097152L:
-                case 4194304L:
+                case PerfData.cnt_NetRxRate:
+                case PerfData.cnt_NetTxRate:
+                case PerfData.cnt_NetUsage:
                     return new MultValueProcessor(0.0009765625d, false);
                 //DISK
-                case 16777216L:
-                case 33554432L:
+                case PerfData.cnt_DiskRead:
+                case PerfData.cnt_DiskWritten:
                     return null;
-                case 67108864L:
-                case 134217728L:
+                case PerfData.cnt_DiskReadRate:
+                case PerfData.cnt_DiskWriteRate:
                     return new MultValueProcessor(0.0009765625d, false);
-                case 268435456L:
-                case 536870912L:
+                case PerfData.cnt_DiskReadRequests:
+                case PerfData.cnt_DiskWriteRequests:
                     return null;
-                case 1073741824L:
+                case PerfData.cnt_DiskUsage:
                     return new MultValueProcessor(0.0009765625d, false);
-                case 1099511627776L:
-                case 34359738368L:
-                case 68719476736L:
-                case 137438953472L:
-                case 274877906944L:
+                case PerfData.cnt_DiskCommandsIssued:
+                case PerfData.cnt_DiskBusResets:
+                case PerfData.cnt_DiskCommandsAborted:
+                case PerfData.cnt_DiskReadLatency:
+                case PerfData.cnt_DiskWriteLatency:
                     return null;
-                case 8589934592L:
+                case PerfData.cnt_DiskFreeSpace:
                     return new MultValueProcessor(9.3132257461547852E-10d, false);
                 //SWAP
-                case 16L:
+                case PerfData.cnt_Swapped:
                     return new MultValueProcessor(0.0009765625d, false);
-                case 128L:
+                case PerfData.cnt_SwapUsed:
                     return null;
                 default:
                     break;
@@ -1639,83 +1639,83 @@ namespace MonitorWebAccess.Performance
             switch (i_Counter)
             {
                 //CPU
-                case 1L:
+                case PerfData.cnt_CpuSystem:
                     return "System (ms)";
-                case 2L:
+                case PerfData.cnt_CpuUsed:
                     return "Used (ms)";
-                case 4L:
+                case PerfData.cnt_CpuWait:
                     return "Wait (ms)";
-                case 8L:
+                case PerfData.cnt_CpuReady:
                     return "Ready (ms)";
-                case 4294967296L:
+                case PerfData.cnt_AvgCpuReady:
                     return "Average Ready (%)";
-                case 32L:
+                case PerfData.cnt_CpuUsage:
                     return "Usage (%)";
-                case 64L:
+                case PerfData.cnt_CpuUsageMHz:
                     return "Usage (MHz)";
 
                 //MEMORY
-                case 256L:
+                case PerfData.cnt_MemConsumed:
                     return "Consumed (MB)";
-                case 512L:
+                case PerfData.cnt_MemBalloon:
                     return "Balloon (MB)";
-                case 1024L:
+                case PerfData.cnt_MemShared:
                     return "Shared (MB)";
-                case 2048L:
+                case PerfData.cnt_MemOverhead:
                     return "Overhead (MB)";
-                case 4096L:
+                case PerfData.cnt_MemActive:
                     return "Active (MB)";
-                case 8192L:
+                case PerfData.cnt_MemUsage:
                     return "Usage (%)";
 
                 //NETWORK
-                case 65536L:
+                case PerfData.cnt_NetRx:
                     return "NetRx";
-                case 131072L:
+                case PerfData.cnt_NetTx:
                     return "NetTx";
-                case 262144L:
+                case PerfData.cnt_NetPacketsRx:
                     return "Packets Received";
-                case 524288L:
+                case PerfData.cnt_NetPacketsTx:
                     return "Packets Transmitted";
-                case 1048576L:
+                case PerfData.cnt_NetRxRate:
                     return "Received Speed (MB/sec)";
-                case 2097152L:
+                case PerfData.cnt_NetTxRate:
                     return "Transmitted Speed (MB/sec)";
-                case 4194304L:
+                case PerfData.cnt_NetUsage:
                     return "Usage (MB/sec)";
 
                 //DISK
-                case 16777216L:
+                case PerfData.cnt_DiskRead:
                     return "DiskRead";
-                case 33554432L:
+                case PerfData.cnt_DiskWritten:
                     return "DiskWritten";
-                case 67108864L:
+                case PerfData.cnt_DiskReadRate:
                     return "Read Speed (MB/sec)";
-                case 134217728L:
+                case PerfData.cnt_DiskWriteRate:
                     return "Write Speed (MB/sec)";
-                case 268435456L:
+                case PerfData.cnt_DiskReadRequests:
                     return "Read Requests";
-                case 536870912L:
+                case PerfData.cnt_DiskWriteRequests:
                     return "Write Requests";
-                case 1073741824L:
+                case PerfData.cnt_DiskUsage:
                     return "Usage (MB/sec)";
-                case 1099511627776L:
+                case PerfData.cnt_DiskCommandsIssued:
                     return "Commands Issued";
-                case 34359738368L:
+                case PerfData.cnt_DiskBusResets:
                     return "Bus Resets";
-                case 68719476736L:
+                case PerfData.cnt_DiskCommandsAborted:
                     return "Commands Aborted";
-                case 137438953472L:
+                case PerfData.cnt_DiskReadLatency:
                     return "Read Latency (ms)";
-                case 274877906944L:
+                case PerfData.cnt_DiskWriteLatency:
                     return "Write Latency (ms)";
-                case 8589934592L:
+                case PerfData.cnt_DiskFreeSpace:
                     return "Free Space (GB)";
 
                 //SWAP
-                case 16L:
+                case PerfData.cnt_Swapped:
                     return "Swap (MB)";
-                case 128L:
+                case PerfData.cnt_SwapUsed:
                     return "Swap Used (KB)";
                 default:
                     break;

@@ -41,7 +41,7 @@ namespace MonitorWebAccess.db
 			if (l_Object == null)
 				throw new ObjectNotFoundException();
 
-			return (_obj_t)l_Object;
+			return l_Object;
 		}
 	}
 }
