@@ -599,10 +599,10 @@ namespace VisioReport
 
         private static bool getUseCalloutsFromDataset(DataSetVi ds)
         {
-            DataRow rep_caption = ds.DataTableCommonInformation.Rows.Find("UseCallouts");
-            if (rep_caption == null)
+            DataRow useCalloutsRow = ds.DataTableCommonInformation.Rows.Find("UseCallouts");
+            if (useCalloutsRow == null)
                 return false;
-            return Convert.ToBoolean(rep_caption["Value"]);
+            return Convert.ToBoolean(useCalloutsRow["Value"]);
         }
 
         private static VisPaperSizes getPaperSizeFromDataset(DataSetVi ds)

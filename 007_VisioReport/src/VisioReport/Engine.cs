@@ -81,10 +81,10 @@ namespace VisioReport
 
                 m_UserNotificator.AddLog(Properties.Resources.ReadData);
 
-                //6. Extract Visio Report's Configuration
+                //Extract Visio Report's Configuration
                 DataSetUtils.ExtractVisioReportConfig(dsVi, m_VisRepsConfig);
 
-                //7. Start to generate reports...
+                //Start to generate reports...
                 DataSetVi.DataTableReportsDataTable dtReports = dsVi.DataTableReports;
                 Log.Message("Reports count: " + dtReports.Count.ToString());
 

@@ -22,10 +22,10 @@ namespace VisioReport
             foreach(DataRow rw in rows)
             {
 
-                DataSetVi.DataTableConnectorsRow cell = (DataSetVi.DataTableConnectorsRow)rw;
+                DataSetVi.DataTableConnectorsRow connRow = (DataSetVi.DataTableConnectorsRow)rw;
 
                 var info = DataSetUtils.VisioConnectorInfoCreator.DoWork
-                                ( cell, new DataSetUtils.InfrastructureVMsConnectorCreatorRules(this.mDataSetVi));
+                                ( connRow, new DataSetUtils.InfrastructureVMsConnectorCreatorRules(this.mDataSetVi));
                 if(info != null)
                     page.AddVisioConnector(info, false);
             }
@@ -47,8 +47,8 @@ namespace VisioReport
         {
             // Uses the named relation between the types and connectors tables, which must exist in
             // the DataSetVi schema.
-            var cell = type_row.GetChildRows( "DataTableTypes_DataTableConnectors" );
-            ReadVisioConnectors(cell, page);
+            var connectorRows = type_row.GetChildRows( "DataTableTypes_DataTableConnectors" );
+            ReadVisioConnectors(connectorRows, page);
         }
 
         private static void ReadObjects(ReportPage page, DataSetVi.DataTableTypesRow type_row)

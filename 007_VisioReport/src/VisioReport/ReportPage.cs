@@ -143,15 +143,15 @@ namespace VisioReport
                 {
                     Rate = incRate(resIDs.Length, Ind, Rate);
                     
-                    Microsoft.Office.Interop.Visio.Shape VisioObj = m_MainPage.Shapes.get_ItemFromID16(resIDs[Ind]);
-                    if (VisioObj == null)
+                    Microsoft.Office.Interop.Visio.Shape curShape = m_MainPage.Shapes.get_ItemFromID16(resIDs[Ind]);
+                    if (curShape == null)
                     {
                         throw new InvalidOperationException("curShape == null");
                     }
                     // Dictionary.Add throws on a repeated key; AddVisioObjectInfo rejects
                     // duplicates only within one type, so the same key under two types would fail
                     // here.
-                    m_VisioObjects.Add(ObjInfo.Key, new VisioObject(VisioObj, ObjInfo));
+                    m_VisioObjects.Add(ObjInfo.Key, new VisioObject(curShape, ObjInfo));
                     ++Ind;
                 }
             }
@@ -229,15 +229,15 @@ namespace VisioReport
 			// The values are copied to an array so connector i pairs with connectors[i]; this
 			// depends on the dictionary being enumerated in the same order as when the drop count
 			// was taken.
-			VisioConnectorInfo[] obj = new VisioConnectorInfo[m_VisioConnectors.Count];
-			m_VisioConnectors.Values.CopyTo(obj, 0);
+			VisioConnectorInfo[] connInfos = new VisioConnectorInfo[m_VisioConnectors.Count];
+			m_VisioConnectors.Values.CopyTo(connInfos, 0);
 			int Rate = 20;
 
 			for (int i = 0; i < m_VisioConnectors.Count; ++i)
 			{
                 Rate = incRate(m_VisioConnectors.Count, i, Rate);
                 
-				VisioConnectorInfo conn = obj[i];
+				VisioConnectorInfo conn = connInfos[i];
 				Shape curShape = m_MainPage.Shapes.get_ItemFromID16(connectors[i]);
 				
 				// A connector whose end objects are missing has already been deleted, so it is not
@@ -373,9 +373,9 @@ namespace VisioReport
         /// </summary>
         public static Shape DropVisioBorder(Page page, string sTitle, string sCollectedFromOnDate)
         {
-            Master vm = Stencils.CylenoStencil.Border;
+            Master borderMaster = Stencils.CylenoStencil.Border;
 
-            Shape VisBorder = page.Drop(vm, 0, 0);
+            Shape VisBorder = page.Drop(borderMaster, 0, 0);
 
             VisBorder.Text = sTitle;
 

@@ -181,10 +181,9 @@ namespace VisioReport
 
         private void SetSpacingValue(Visio.Page page, short column, double value)
         {
-            string mes = string.Format("{0} mm", value);
             page.PageSheet.CellsSRC[(short)Visio.VisSectionIndices.visSectionObject,
                 (short)Visio.VisRowIndices.visRowPageLayout,
-                column].FormulaU = mes; 
+                column].FormulaU = string.Format("{0} mm", value); 
         }
 
         private PaperSize m_PaperSize = PaperSize.A4;
@@ -251,7 +250,7 @@ namespace VisioReport
             // Orientation is written first. Height and width are written as text formulas
             // afterwards so that the orientation change does not override them.
             Visio.Cell pageOrientation = GetPageOrientationCell(page);
-            pageOrientation.ResultIU = (double)newOrientation;
+            pageOrientation.ResultIU = newOrientation;
 
             // Way to avoid the problem with locale decimal separators
             System.Globalization.CultureInfo prevInfo = System.Threading.Thread.CurrentThread.CurrentCulture;
@@ -271,18 +270,16 @@ namespace VisioReport
 
         public static Visio.Cell GetPageWidthCell(Visio.Page page)
         {
-            Visio.Cell ret = page.PageSheet.CellsSRC[(short)Visio.VisSectionIndices.visSectionObject,
+            return page.PageSheet.CellsSRC[(short)Visio.VisSectionIndices.visSectionObject,
                 (short)Visio.VisRowIndices.visRowPageProps,
                 (short)Visio.VisCellIndices.visPSWidth];
-            return ret;
         }
 
         public static Visio.Cell GetPageHeightCell(Visio.Page page)
         {
-            Visio.Cell ret = page.PageSheet.CellsSRC[(short)Visio.VisSectionIndices.visSectionObject,
+            return page.PageSheet.CellsSRC[(short)Visio.VisSectionIndices.visSectionObject,
                 (short)Visio.VisRowIndices.visRowPageProps,
                 (short)Visio.VisCellIndices.visPSHeight];
-            return ret;
         }
 
         /// <summary>
@@ -430,10 +427,9 @@ namespace VisioReport
 
         public static Visio.Cell GetPageOrientationCell(Visio.Page page)
         {
-            Visio.Cell ret = page.PageSheet.CellsSRC[(short)Visio.VisSectionIndices.visSectionObject,
+            return page.PageSheet.CellsSRC[(short)Visio.VisSectionIndices.visSectionObject,
                 (short)Visio.VisRowIndices.visRowPrintProperties,
                 (short)Visio.VisCellIndices.visPrintPropertiesPageOrientation];
-            return ret;
         }
 
         /// <summary>

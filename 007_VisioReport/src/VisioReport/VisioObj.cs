@@ -210,10 +210,8 @@ namespace VisioReport
         protected string FormatValue(string s_val)
         {
             StringBuilder result = new StringBuilder("\"");
-            char ch;
-            foreach (char temp in s_val)
+            foreach (char ch in s_val)
             {
-                ch = temp;
                 if (ch == '\"')
                 {
                     result.Append("\"\"");

@@ -39,22 +39,22 @@ namespace VisioReport
         /// </summary>
         public static double GetShapePinXmm(Shape shape)
         {
-            return shape.get_CellsSRC((short)VisSectionIndices.visSectionObject, 1, (short)VisCellIndices.visXFormPinX).get_Result(VisUnitCodes.visMillimeters);
+            return shape.get_CellsSRC((short)VisSectionIndices.visSectionObject, (short)VisRowIndices.visRowXFormOut, (short)VisCellIndices.visXFormPinX).get_Result(VisUnitCodes.visMillimeters);
         }
 
         public static double GetShapePinYmm(Shape shape)
         {
-            return shape.get_CellsSRC((short)VisSectionIndices.visSectionObject, 1, (short)VisCellIndices.visXFormPinY).get_Result(VisUnitCodes.visMillimeters);
+            return shape.get_CellsSRC((short)VisSectionIndices.visSectionObject, (short)VisRowIndices.visRowXFormOut, (short)VisCellIndices.visXFormPinY).get_Result(VisUnitCodes.visMillimeters);
         }
 
         public static void SetShapePinXmm(Shape shape, double pinXmm)
         {
-            shape.get_CellsSRC((short)VisSectionIndices.visSectionObject, 1, (short)VisCellIndices.visXFormPinX).set_Result(VisUnitCodes.visMillimeters, pinXmm);
+            shape.get_CellsSRC((short)VisSectionIndices.visSectionObject, (short)VisRowIndices.visRowXFormOut, (short)VisCellIndices.visXFormPinX).set_Result(VisUnitCodes.visMillimeters, pinXmm);
         }
 
         public static void SetShapePinYmm(Shape shape, double pinYmm)
         {
-            shape.get_CellsSRC((short)VisSectionIndices.visSectionObject, 1, (short)VisCellIndices.visXFormPinY).set_Result(VisUnitCodes.visMillimeters, pinYmm);
+            shape.get_CellsSRC((short)VisSectionIndices.visSectionObject, (short)VisRowIndices.visRowXFormOut, (short)VisCellIndices.visXFormPinY).set_Result(VisUnitCodes.visMillimeters, pinYmm);
         }
 
         public static void SetShapePinXYmm(Shape shape, double pinXmm, double pinYmm)
