@@ -101,14 +101,14 @@ namespace ReportWriters
         }
         WorksheetStyle CreateBoldCambriaStyle()
         {
-            // The variable name says Calibri, but this builds the 14 pt Cambria style.
-            WorksheetStyle boldCalibriStyle = new WorksheetStyle(BoldCambria);
-            boldCalibriStyle.Font.Bold = true;
-            boldCalibriStyle.Alignment.WrapText = false;
-            boldCalibriStyle.Font.FontName = "Cambria";
-            boldCalibriStyle.Font.Size = 14;
-            boldCalibriStyle.Font.Color = "#003366";
-            return boldCalibriStyle;
+            // This builds the 14 pt Cambria style.
+            WorksheetStyle boldCambriaStyle = new WorksheetStyle(BoldCambria);
+            boldCambriaStyle.Font.Bold = true;
+            boldCambriaStyle.Alignment.WrapText = false;
+            boldCambriaStyle.Font.FontName = "Cambria";
+            boldCambriaStyle.Font.Size = 14;
+            boldCambriaStyle.Font.Color = "#003366";
+            return boldCambriaStyle;
         }        
         WorksheetStyle CreateDateTimeStyle()
         {

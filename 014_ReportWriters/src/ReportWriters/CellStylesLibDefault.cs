@@ -406,12 +406,12 @@ namespace ReportWriters
 		/// </summary>
 		private WorksheetStyle CreateSeparatorStyle()
 		{
-			WorksheetStyle NormalFirst = new WorksheetStyle(ReportWriters.CellStylesLibDefault.SeparatorStyle);
-			NormalFirst.Borders.Add(StylePosition.Top, LineStyleOption.Continuous, 1);
-			NormalFirst.Borders.Add(StylePosition.Right, LineStyleOption.Continuous, 2);
-			NormalFirst.Borders.Add(StylePosition.Left, LineStyleOption.Continuous, 2);
-			NormalFirst.Borders.Add(StylePosition.Bottom, LineStyleOption.Continuous, 2);
-			return NormalFirst;
+			WorksheetStyle separator = new WorksheetStyle(ReportWriters.CellStylesLibDefault.SeparatorStyle);
+			separator.Borders.Add(StylePosition.Top, LineStyleOption.Continuous, 1);
+			separator.Borders.Add(StylePosition.Right, LineStyleOption.Continuous, 2);
+			separator.Borders.Add(StylePosition.Left, LineStyleOption.Continuous, 2);
+			separator.Borders.Add(StylePosition.Bottom, LineStyleOption.Continuous, 2);
+			return separator;
 		}
 
 		public static string LinkLeft { get { return "LinkLeft"; } }

@@ -54,7 +54,7 @@ namespace ReportWriters
 
         private static iTextSharp.text.Font GetFont(int size)
         {
-            return GetFont(size, (int)iTextSharp.text.Font.NORMAL);
+            return GetFont(size, iTextSharp.text.Font.NORMAL);
         }
 
         private static iTextSharp.text.Font GetFont(int size, int style)
@@ -65,28 +65,28 @@ namespace ReportWriters
         {
 
             // получаем путь к файлу шрифта
-            string fnt = Environment.SystemDirectory;
+            string fontPath = Environment.SystemDirectory;
             // The path is the parent of the system directory plus "Fonts\". For example,
             // "C:\Windows\System32" becomes "C:\Windows\Fonts\times.ttf".
-            int tmp = fnt.LastIndexOf("\\") + 1;
-            fnt = fnt.Substring(0, tmp) + "Fonts\\" + fontName + ".ttf";
+            int tmp = fontPath.LastIndexOf("\\") + 1;
+            fontPath = fontPath.Substring(0, tmp) + "Fonts\\" + fontName + ".ttf";
 
-            iTextSharp.text.Font fnt1 = new iTextSharp.text.Font();
+            iTextSharp.text.Font font = new iTextSharp.text.Font();
             try
             {
                 // создаем BaseFont
-                iTextSharp.text.pdf.BaseFont bf = iTextSharp.text.pdf.BaseFont.CreateFont(fnt, System.Text.Encoding.Default.BodyName, true);
+                iTextSharp.text.pdf.BaseFont bf = iTextSharp.text.pdf.BaseFont.CreateFont(fontPath, System.Text.Encoding.Default.BodyName, true);
                 // инициализируем базовый шрифт
-                fnt1 = new iTextSharp.text.Font(bf, size, style);
+                font = new iTextSharp.text.Font(bf, size, style);
             }
             catch (Exception e) when (e is System.ArgumentException || e is System.IO.IOException)
             {
                 // If the font file cannot be loaded, the built-in Times Roman is used with the
                 // same size and style. Callers always get a usable font. (Under Mono the system
                 // directory is empty and the file is not found.)
-                fnt1 = new iTextSharp.text.Font(iTextSharp.text.Font.TIMES_ROMAN, size, style);
+                font = new iTextSharp.text.Font(iTextSharp.text.Font.TIMES_ROMAN, size, style);
             }
-            return fnt1;
+            return font;
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace ReportWriters
         private bool CreateTitlePage(iTextSharp.text.Document doc, int sharedDataStores, int dataStores, int hosts, int VM, Dictionary<string, OSSummary> osDict)
         {
             CustomTable table = new CustomTable("Summary Table");
-            CustomTable table1 = new CustomTable("OS");
+            CustomTable osTable = new CustomTable("OS");
             try
             {
                 // create table of summary of DS, hosts, VM
@@ -262,29 +262,29 @@ namespace ReportWriters
                             }
                     }
 
-                    table1.dataTable = new DataTable("OS Table");
-                    table1.dataTable.Columns.Add("OSName");
-                    table1.dataTable.Columns.Add("OSTotalRunning");
-                    table1.dataTable.Columns.Add("OSTotal");
+                    osTable.dataTable = new DataTable("OS Table");
+                    osTable.dataTable.Columns.Add("OSName");
+                    osTable.dataTable.Columns.Add("OSTotalRunning");
+                    osTable.dataTable.Columns.Add("OSTotal");
 
-                    row = table1.dataTable.NewRow();
+                    row = osTable.dataTable.NewRow();
                     row[0] = "Operating System"; row[1] = "Running"; row[2] = "Total";
-                    table1.dataTable.Rows.Add(row);
+                    osTable.dataTable.Rows.Add(row);
                     row.AcceptChanges();
 
                     // Rows are read in the reordered arr order, and each count is looked up by
                     // name in osDict.
                     for (i = 0; i < osDict.Count; i++)
                     {
-                        row = table1.dataTable.NewRow();
+                        row = osTable.dataTable.NewRow();
                         row[0] = arr[i]; row[1] = osDict[arr[i]].Running; row[2] = osDict[arr[i]].Total;
-                        table1.dataTable.Rows.Add(row);
+                        osTable.dataTable.Rows.Add(row);
                         row.AcceptChanges();
                     }
 
-                    table1.dataTable.AcceptChanges();
-                    table1.type = TableType.SummaryTable;
-                    commonTableCreator.WriteDataTableToInnerTable(ref table1, 1);
+                    osTable.dataTable.AcceptChanges();
+                    osTable.type = TableType.SummaryTable;
+                    commonTableCreator.WriteDataTableToInnerTable(ref osTable, 1);
                 }
                 //create footer
                 iTextSharp.text.Phrase Footerbefore = new iTextSharp.text.Phrase(caption + "-" + System.DateTime.Now.ToShortDateString() + "\nPage ",GetFont(10)); 
@@ -297,7 +297,7 @@ namespace ReportWriters
                 iTextSharp.text.Paragraph paragraph;
                 iTextSharp.text.Font font ;
                 
-                font = GetFont(16, (int)iTextSharp.text.Font.BOLD);
+                font = GetFont(16, iTextSharp.text.Font.BOLD);
                 paragraph = new iTextSharp.text.Paragraph(caption, font);
                 paragraph.SetAlignment("center");
                 doc.Add(paragraph);
@@ -310,7 +310,7 @@ namespace ReportWriters
                 paragraph = new iTextSharp.text.Paragraph("\n\n");
                 doc.Add(paragraph);
 
-                paragraph = new iTextSharp.text.Paragraph("Description", GetFont(14, (int)iTextSharp.text.Font.BOLD));
+                paragraph = new iTextSharp.text.Paragraph("Description", GetFont(14, iTextSharp.text.Font.BOLD));
                 paragraph.SetAlignment("left");
                 doc.Add(paragraph);
                 // If the viewer assembly or resource cannot be loaded, reader stays null. The
@@ -329,7 +329,7 @@ namespace ReportWriters
                 paragraph.SetAlignment("left");
                 doc.Add(paragraph);
 
-                paragraph = new iTextSharp.text.Paragraph("Usage and benefits", GetFont(14, (int)iTextSharp.text.Font.BOLD));
+                paragraph = new iTextSharp.text.Paragraph("Usage and benefits", GetFont(14, iTextSharp.text.Font.BOLD));
                 paragraph.SetAlignment("left");
                 doc.Add(paragraph);
                 try
@@ -345,10 +345,10 @@ namespace ReportWriters
                 paragraph.SetAlignment("left");
                 doc.Add(paragraph);
 
-                paragraph = new iTextSharp.text.Paragraph("Summary \n", GetFont(14, (int)iTextSharp.text.Font.ITALIC));
+                paragraph = new iTextSharp.text.Paragraph("Summary \n", GetFont(14, iTextSharp.text.Font.ITALIC));
                 paragraph.Add(table.writtenDownTable); // summary
                 paragraph.Add(iTextSharp.text.Chunk.Newline);
-                paragraph.Add(table1.writtenDownTable); // OS
+                paragraph.Add(osTable.writtenDownTable); // OS
                 doc.Add(paragraph);
 
                 // The title page always ends with a page break, so the first chapter starts on a
@@ -385,7 +385,7 @@ namespace ReportWriters
                     paragraph = new iTextSharp.text.Paragraph(listOfTable[0].objectRelativePath, GetFont(12, 0));
                     paragraph.Add(listOfTable[0].writtenDownTable);
                     chapter = new iTextSharp.text.Chapter(
-                        new iTextSharp.text.Paragraph(listOfTable[0].dataTable.TableName.Replace("Table", ""), GetFont(12, (int)iTextSharp.text.Font.BOLD)),
+                        new iTextSharp.text.Paragraph(listOfTable[0].dataTable.TableName.Replace("Table", ""), GetFont(12, iTextSharp.text.Font.BOLD)),
                         chapterNumber);
                     chapter.Add(paragraph);
 
@@ -422,12 +422,12 @@ namespace ReportWriters
             if (bEnd) return;
             foreach (DataTableConnectorsRow connectorRow in connectorRows)
             {
-                DataTableObjectsRow objectRow1 = connectorRow.GetParentRow("DataTableObjects_DataTableConnectors")
+                DataTableObjectsRow parentRow = connectorRow.GetParentRow("DataTableObjects_DataTableConnectors")
                                             as DataTableObjectsRow;
                 // Only host, datacenter and root folder names are prepended to the path. Other
                 // parent types are walked through without being written into it.
-                if ((objectRow1.Type.ToLower() == "hostsystem") || (objectRow1.Type.ToLower() == "datacenter") || objectRow1.Type.ToLower() == "rootfolder") relativePath = objectRow1.Value + "->" + relativePath;
-                GetObjectRelativePath(objectRow1, ref relativePath, count, ref bEnd);
+                if ((parentRow.Type.ToLower() == "hostsystem") || (parentRow.Type.ToLower() == "datacenter") || parentRow.Type.ToLower() == "rootfolder") relativePath = parentRow.Value + "->" + relativePath;
+                GetObjectRelativePath(parentRow, ref relativePath, count, ref bEnd);
             }
             return;
         }
@@ -497,62 +497,62 @@ namespace ReportWriters
                 m_Notificator.FireRunning(strWorkingStatus, strWorkingStatus, 0);
 
                 sharedDataStoresList = objTableCreator.CreateListOfTableByType(
-                    "Shared Datastores", new string[] { "SharedStorage" }, (TableAlignment)TableAlignment.Center,
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, false, null);
+                    "Shared Datastores", new string[] { "SharedStorage" }, TableAlignment.Center,
+                    CellTextHorizontalAlignment.Left, true, false, null);
 
                 dataStoresList = objTableCreator.CreateListOfTableByType(
-                    "Datastores", new string[] { "Storage" }, (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, false, null);
+                    "Datastores", new string[] { "Storage" }, TableAlignment.Center, CellTextHorizontalAlignment.Left, true, false, null);
 
                 hostsTableList = objTableCreator.CreateListOfTableByType(
-                    "Hosts", new string[] { "HostSystem" }, (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, false, null);
+                    "Hosts", new string[] { "HostSystem" }, TableAlignment.Center, CellTextHorizontalAlignment.Left, true, false, null);
 
                 m_Notificator.FireRunning(20);
 
                 vmTableList = objTableCreator.CreateListOfTableByType(
-                    "Virtual Machines", new string[] { "VirtualMachine","OrphanedVirtualMachine" }, (TableAlignment)TableAlignment.Center, 
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, true, null);
+                    "Virtual Machines", new string[] { "VirtualMachine","OrphanedVirtualMachine" }, TableAlignment.Center, 
+                    CellTextHorizontalAlignment.Left, true, true, null);
 
                 resourcePoolTableList = objTableCreator.CreateListOfTableByType(
-                    "Resource Pools", new string[] { "ResourcePool" }, (TableAlignment)TableAlignment.Center, 
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, false, null);
+                    "Resource Pools", new string[] { "ResourcePool" }, TableAlignment.Center, 
+                    CellTextHorizontalAlignment.Left, true, false, null);
 
                 vSwitchTableList = objTableCreator.CreateListOfTableByType(
-                    "Virtual Switches", new string[] { "HostVirtualSwitch" }, (TableAlignment)TableAlignment.Center, 
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, true, null);
+                    "Virtual Switches", new string[] { "HostVirtualSwitch" }, TableAlignment.Center, 
+                    CellTextHorizontalAlignment.Left, true, true, null);
 
                 pNICTableList = objTableCreator.CreateListOfTableByType(
-                    "Physical Adapters", new string[] { "PhysicalNic" }, (TableAlignment)TableAlignment.Center, 
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, true, null);
+                    "Physical Adapters", new string[] { "PhysicalNic" }, TableAlignment.Center, 
+                    CellTextHorizontalAlignment.Left, true, true, null);
 
                 m_Notificator.FireRunning(50);
 
                 sConsTableList = objTableCreator.CreateListOfTableByType(
-                    "Service Consoles", new string[] { "ServiceConsole" }, (TableAlignment)TableAlignment.Center, 
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, true, null);
+                    "Service Consoles", new string[] { "ServiceConsole" }, TableAlignment.Center, 
+                    CellTextHorizontalAlignment.Left, true, true, null);
 
                 vmkTableList = objTableCreator.CreateListOfTableByType(
-                    "VM Kernels", new string[] { "VMKernel" }, (TableAlignment)TableAlignment.Center, 
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, true, null);
+                    "VM Kernels", new string[] { "VMKernel" }, TableAlignment.Center, 
+                    CellTextHorizontalAlignment.Left, true, true, null);
 
                 networkTableList = objTableCreator.CreateListOfTableByType(
-                    "Networks", new string[] { "Network" }, (TableAlignment)TableAlignment.Center, 
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, true, null);
+                    "Networks", new string[] { "Network" }, TableAlignment.Center, 
+                    CellTextHorizontalAlignment.Left, true, true, null);
 
                 lunsTableList = mInvTableCreator.CreateLUNsTable();
 
                 m_Notificator.FireRunning(80);
 
                 scsiTableList = objTableCreator.CreateListOfTableByType(
-                    "SCSI Adapters", new string[] { "HostParallelScsiHba" }, (TableAlignment)TableAlignment.Center, 
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, false, null);
+                    "SCSI Adapters", new string[] { "HostParallelScsiHba" }, TableAlignment.Center, 
+                    CellTextHorizontalAlignment.Left, true, false, null);
 
                 iSCSITableList = objTableCreator.CreateListOfTableByType(
-                    "iSCSI Adapters", new string[] { "HostInternetScsiHba" }, (TableAlignment)TableAlignment.Center, 
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, false, null);
+                    "iSCSI Adapters", new string[] { "HostInternetScsiHba" }, TableAlignment.Center, 
+                    CellTextHorizontalAlignment.Left, true, false, null);
 
                 clustersTableList = objTableCreator.CreateListOfTableByType(
-                    "Clusters", new string[] { "ClusterComputeResource" }, (TableAlignment)TableAlignment.Center, 
-                    (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left, true, false, null);
+                    "Clusters", new string[] { "ClusterComputeResource" }, TableAlignment.Center, 
+                    CellTextHorizontalAlignment.Left, true, false, null);
 
                 // The datacenter, folder, custom attribute and relation tables, and the title
                 // page, are built only for the Normal report type. For other report types those
@@ -560,20 +560,20 @@ namespace ReportWriters
                 if (reportType == ReportType.Normal)
                 {
                     datacentersTable = objTableCreator.CreateCommonTableByType(
-                        "Datacenters", "Datacenter", (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left);
+                        "Datacenters", "Datacenter", TableAlignment.Center, CellTextHorizontalAlignment.Left);
                     if(datacentersTable.dataTable != null) datacentersTableList.Add(datacentersTable);
 
                     foldersTable = objTableCreator.CreateCommonTableByType(
-                        "Folders Table", "Folder", (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left);
+                        "Folders Table", "Folder", TableAlignment.Center, CellTextHorizontalAlignment.Left);
                     if(foldersTable.dataTable != null) foldersTableList.Add(foldersTable);
 
                     customAttributesTable = objTableCreator.CreateCommonTableByType(
-                        "Custom Attributes", "CustomAttribute", (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left);
+                        "Custom Attributes", "CustomAttribute", TableAlignment.Center, CellTextHorizontalAlignment.Left);
                     if (customAttributesTable.dataTable != null) customAttributesTableList.Add(customAttributesTable);
 
                     int VMSummaryValue = 0;
                     inaccessibleVMsTable = objTableCreator.CreateCommonTableByType(
-                        "Inaccessible Virtual Machines", "VirtualMachineInaccessible", (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left);
+                        "Inaccessible Virtual Machines", "VirtualMachineInaccessible", TableAlignment.Center, CellTextHorizontalAlignment.Left);
                     if (inaccessibleVMsTable.dataTable != null)
                     {
                         inaccessibleVMsTableList.Add(inaccessibleVMsTable);
@@ -582,12 +582,12 @@ namespace ReportWriters
 
                     strWorkingStatus = "VM to Host table.";
                     m_Notificator.FireRunning(strWorkingStatus, strWorkingStatus, 0);
-                    vMToHostTable = objTableCreator.CreateRelationsObjectTable(vMToHostTable.tableName, (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left,
+                    vMToHostTable = objTableCreator.CreateRelationsObjectTable(vMToHostTable.tableName, TableAlignment.Center, CellTextHorizontalAlignment.Left,
                     "VM", "Host", new string[] { "VirtualMachine","OrphanedVirtualMachine" }, new string[] { "HostSystem" }, RelationOrder.DirectOrder, 1);
 
                     strWorkingStatus = "VM to Datastore table.";
                     m_Notificator.FireRunning(strWorkingStatus, strWorkingStatus, 0);
-                    vMtoDatastoreTable = objTableCreator.CreateRelationsObjectTable(vMtoDatastoreTable.tableName, (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left,
+                    vMtoDatastoreTable = objTableCreator.CreateRelationsObjectTable(vMtoDatastoreTable.tableName, TableAlignment.Center, CellTextHorizontalAlignment.Left,
                     "VM", "Datastore", new string[] { "VirtualMachine","OrphanedVirtualMachine" }, new string[] { "Storage", "SharedStorage" }, RelationOrder.DirectOrder, 2);
 
                     strWorkingStatus = "VM to LUN table.";
@@ -596,28 +596,28 @@ namespace ReportWriters
 
                     strWorkingStatus = "VM to Resource Pool table.";
                     m_Notificator.FireRunning(strWorkingStatus, strWorkingStatus, 0);
-                    vMToResourcePoolTable = objTableCreator.CreateRelationsObjectTable(vMToResourcePoolTable.tableName, (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left,
+                    vMToResourcePoolTable = objTableCreator.CreateRelationsObjectTable(vMToResourcePoolTable.tableName, TableAlignment.Center, CellTextHorizontalAlignment.Left,
                     "VM", "Resource Pool", new string[] { "VirtualMachine","OrphanedVirtualMachine" }, new string[] { "ResourcePool" }, RelationOrder.DirectOrder, 4);
 
                     strWorkingStatus = "Network to Host table.";
                     m_Notificator.FireRunning(strWorkingStatus, strWorkingStatus, 0);
-                    networkToHostTable = objTableCreator.CreateRelationsObjectTable(networkToHostTable.tableName, (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left,
+                    networkToHostTable = objTableCreator.CreateRelationsObjectTable(networkToHostTable.tableName, TableAlignment.Center, CellTextHorizontalAlignment.Left,
                     "Network", "Host", new string[] { "Network" }, new string[] { "HostSystem" }, RelationOrder.DirectOrder, 5);
 
                     strWorkingStatus = "Network to Virtual Switch table.";
                     m_Notificator.FireRunning(strWorkingStatus, strWorkingStatus, 0);
 
-                    networkToVSwitchTable = objTableCreator.CreateRelationsObjectTable(networkToVSwitchTable.tableName, (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left,
+                    networkToVSwitchTable = objTableCreator.CreateRelationsObjectTable(networkToVSwitchTable.tableName, TableAlignment.Center, CellTextHorizontalAlignment.Left,
                     "Network", "Virtual Switch", new string[] { "Network" }, new string[] { "HostVirtualSwitch" }, RelationOrder.DirectOrder, 6);
 
                     strWorkingStatus = "VM to Network table.";
                     m_Notificator.FireRunning(strWorkingStatus, strWorkingStatus, 0);
-                    vMToNetworkTable = objTableCreator.CreateRelationsObjectTable(vMToNetworkTable.tableName, (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left,
+                    vMToNetworkTable = objTableCreator.CreateRelationsObjectTable(vMToNetworkTable.tableName, TableAlignment.Center, CellTextHorizontalAlignment.Left,
                     "VM", "Network", new string[] { "VirtualMachine","OrphanedVirtualMachine" }, new string[] { "Network" }, RelationOrder.DirectOrder, 6);
 
                     strWorkingStatus = "Datastores to Host Switch table.";
                     m_Notificator.FireRunning(strWorkingStatus, strWorkingStatus, 0);
-                    datastoreToHostTable = objTableCreator.CreateRelationsObjectTable(datastoreToHostTable.tableName, (TableAlignment)TableAlignment.Center, (CellTextHorizontalAlignment)CellTextHorizontalAlignment.Left,
+                    datastoreToHostTable = objTableCreator.CreateRelationsObjectTable(datastoreToHostTable.tableName, TableAlignment.Center, CellTextHorizontalAlignment.Left,
                     "Datastore", "Host", new string[] { "SharedStorage", "Storage" }, new string[] { "HostSystem" }, RelationOrder.DirectOrder, 7);
 
                     strWorkingStatus = "Datastores to LUN Switch table.";
@@ -763,14 +763,14 @@ namespace ReportWriters
                 m_Notificator.FireRunning(strWorkingStatus, strWorkingStatus, 0);
 
                 int writingRate = 0;
-                int i1 = 0;
+                int listIndex = 0;
 
                 foreach(List<CustomTable> list in summaryList)
                 {
                     WritingToDocument(myDoc, list.ToArray(), ++chapterNumber);
                     // Progress for the writing phase is advanced once per chapter list, out of
                     // 100.
-                    writingRate = Utilities.Utils.IncRate(summaryList.Count, i1++, writingRate, 100);
+                    writingRate = Utilities.Utils.IncRate(summaryList.Count, listIndex++, writingRate, 100);
                     m_Notificator.FireRunning(writingRate);
                 }
 
@@ -1206,9 +1206,9 @@ namespace ReportWriters
                     DataRow[] dtPropRows = dtObjRow.GetChildRows("DataTableObjects_DataTableProperties");
                     foreach (DataRow dtPropRow in dtPropRows)
                     {
-                        DataTablePropertiesRow phoneRow = (DataTablePropertiesRow)dtPropRow;
+                        DataTablePropertiesRow propRow = (DataTablePropertiesRow)dtPropRow;
                         // If several "name" properties exist, the last one decides the value.
-                        if (phoneRow.Label.ToLower() == "name")
+                        if (propRow.Label.ToLower() == "name")
                             rowObjectValue = valFunc(dtPropRows, dtPropRow);
                     }
                 }
@@ -1236,9 +1236,9 @@ namespace ReportWriters
                 int valueColumnNumber = 1;
                 try
                 {
-                    DataTablePropertiesRow[] phoneRows =
+                    DataTablePropertiesRow[] propRows =
                         dtObjRow.GetChildRows("DataTableObjects_DataTableProperties") as DataTablePropertiesRow[];
-                    if (phoneRows != null && phoneRows.Length > 0)
+                    if (propRows != null && propRows.Length > 0)
                     {
                         // A table is created only for objects that have properties. An object with
                         // no properties gives a null dataTable and is left out of the list.
@@ -1254,16 +1254,16 @@ namespace ReportWriters
                         // is true, every property row is added in the next block instead.
                         if (!allProperties && propertiesName != null)
                             for (int i = 0; i < propertiesName.Length; i++)
-                                for (int j = 0; j < phoneRows.Length; j++)
-                                    if (propertiesName[i] == phoneRows[j].Label)
+                                for (int j = 0; j < propRows.Length; j++)
+                                    if (propertiesName[i] == propRows[j].Label)
                                     {
                                         row = table.dataTable.NewRow();
-                                        row[0] = phoneRows[j].Label;
-                                        string str = phoneRows[j].Value;
+                                        row[0] = propRows[j].Label;
+                                        string str = propRows[j].Value;
                                         // When a valFunc is given, it decides every value. The LUN
                                         // function changes only the "name" property and passes
                                         // other values through unchanged.
-                                        if (valFunc != null) str = valFunc(phoneRows, phoneRows[j]);
+                                        if (valFunc != null) str = valFunc(propRows, propRows[j]);
                                         row[1] = str;
                                         table.dataTable.Rows.Add(row);
                                         row.AcceptChanges();
@@ -1271,12 +1271,12 @@ namespace ReportWriters
                                     }
 
                         if (allProperties)
-                            for (int i = 0; i < phoneRows.Length; i++)
+                            for (int i = 0; i < propRows.Length; i++)
                             {
                                 row = table.dataTable.NewRow();
-                                row[0] = phoneRows[i].Label;
-                                string str = phoneRows[i].Value;
-                                if (valFunc != null) str = valFunc(phoneRows, phoneRows[i]);
+                                row[0] = propRows[i].Label;
+                                string str = propRows[i].Value;
+                                if (valFunc != null) str = valFunc(propRows, propRows[i]);
                                 // valueColumnNumber is always 1, so values go in the second column
                                 // next to their labels.
                                 row[valueColumnNumber] = str;
@@ -1288,7 +1288,7 @@ namespace ReportWriters
                         // object connected to two hosts gets two Host rows.
                         if (bDisplayHostField)
                         {
-                            //add phoneRow for physical adapter to add host for it
+                            //add propRow for physical adapter to add host for it
                             DataTableConnectorsRow[] dtConRows =
                                 dtObjRow.GetParentRows("DataTableConnectors_DataTableObjects") as DataTableConnectorsRow[];
                             if (dtConRows != null)
@@ -1579,9 +1579,9 @@ namespace ReportWriters
             {
                 iTextSharp.text.Cell cell = null;
                 iTextSharp.text.Chunk chunk = null;
-                iTextSharp.text.Font tableTitleFont = GetFont(10, (int)iTextSharp.text.Font.BOLD);
-                iTextSharp.text.Font tableValueFont = GetFont(10, (int)iTextSharp.text.Font.NORMAL);
-                iTextSharp.text.Font superscriptFont = GetFont(6, (int)iTextSharp.text.Font.NORMAL);
+                iTextSharp.text.Font tableTitleFont = GetFont(10, iTextSharp.text.Font.BOLD);
+                iTextSharp.text.Font tableValueFont = GetFont(10, iTextSharp.text.Font.NORMAL);
+                iTextSharp.text.Font superscriptFont = GetFont(6, iTextSharp.text.Font.NORMAL);
 
                 string encodedName = "";
                 
@@ -1759,7 +1759,7 @@ namespace ReportWriters
                     return false; 
                 
                 //initialize std font
-                iTextSharp.text.Font m_object1 = GetFont(10, (int)iTextSharp.text.Font.NORMAL);
+                iTextSharp.text.Font stdFont = GetFont(10, iTextSharp.text.Font.NORMAL);
                 float stringLength;
                 // Character counts are divided by this constant to estimate the width of a string.
                 float charSize = 9.43f;

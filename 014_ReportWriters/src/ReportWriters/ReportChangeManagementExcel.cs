@@ -582,8 +582,7 @@ namespace ReportWriters
                 // once.
                 foreach (VIObjectType oType in objectTypes)
                 {
-                    VIObjectType tOType = oType;
-                    if (string.Compare(tCmObject.HistoryObjectRow.Type, tOType.ToString(), true) == 0)
+                    if (string.Compare(tCmObject.HistoryObjectRow.Type, oType.ToString(), true) == 0)
                     {
                         if (!staticDict.ContainsKey(tCmObject.HistoryObjectRow.ObjectKey))
                             staticDict.Add(tCmObject.HistoryObjectRow.ObjectKey, new CMObjectCounter());
@@ -596,8 +595,7 @@ namespace ReportWriters
                 CMObject tCmObject = cmObject;
                 foreach (VIObjectType statObj in statisticObjTypes)
                 {
-                    VIObjectType tStatObj = statObj;
-                    if (string.Compare(tCmObject.HistoryObjectRow.Type, tStatObj.ToString(), true) == 0)
+                    if (string.Compare(tCmObject.HistoryObjectRow.Type, statObj.ToString(), true) == 0)
                     {
                         foreach (CMObject.PropertyDetail propDet in tCmObject.PropertyDetails)
                         {

@@ -48,13 +48,13 @@ namespace ReportWriters
                 string temporaryReportNameHtml = Path.GetTempFileName();
 
                 // Save Excel 2005 report file in html
-                using (FileStream currentReportNameHtml = new FileStream(temporaryReportNameHtml, FileMode.Create, FileAccess.Write))
+                using (FileStream htmlFileStream = new FileStream(temporaryReportNameHtml, FileMode.Create, FileAccess.Write))
                 {
                     int nReadBytes;
                     // The stream is copied chunk by chunk until Read returns 0.
                     while ((nReadBytes = currentExcelExtendsCandidate.Stream.Read(fileByteCollection, 0, fileByteCollection.Length)) > 0)
                     {
-                        currentReportNameHtml.Write(fileByteCollection, 0, nReadBytes);
+                        htmlFileStream.Write(fileByteCollection, 0, nReadBytes);
                     }
                 }
 

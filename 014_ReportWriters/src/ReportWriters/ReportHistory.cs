@@ -242,7 +242,7 @@ namespace ReportWriters
       /// <summary>
       /// Replace object keys referenced by link properties with the names of the referenced objects
       /// </summary>
-      internal static void CorrectDataSet(DataSetVi dsVI, Context mContext, List<CMObject> lsCMObjects)
+      internal static void CorrectDataSet(DataSetVi dsVI, Context theContext, List<CMObject> lsCMObjects)
       {
          foreach (CMObject cmObject in lsCMObjects)
          {
@@ -487,7 +487,7 @@ namespace ReportWriters
       /// Analyzes given objectsHistoryRow, according to it, to properties and results of that analysing provides actions for every property and for object too
       /// </summary>
       internal static void AnalyzeObject(DataSetVi.DataTableObjectsHistoryRow historyObjRow, string location, DataSetVi dsVI, 
-                    Context theContext, List<CMObject> lsCMObjects, List<string> lsChildren, bool history)
+                    Context theContext, List<CMObject> lsCMObjects, List<string> lsRoots, bool history)
       {
          //create new managed object by collecting all information for one ObjectHistoryRow object
          CMObject objectToAnalyze = new CMObject();
@@ -500,7 +500,7 @@ namespace ReportWriters
 
          objectToAnalyze.RootKey = ""; // Default root key uses when we have a root node object, see AssignRootAndLocation.
 
-         AssignRootAndLocation(dsVI, lsChildren, objectToAnalyze, location);
+         AssignRootAndLocation(dsVI, lsRoots, objectToAnalyze, location);
          AssignName(objectToAnalyze);
         
          // !!! all object properties values are analyzed here !!!
@@ -555,7 +555,7 @@ namespace ReportWriters
          //***** Check for moved objects
          for (int i = 0; i < cmObj.PropertyDetails.Count; ++i)
          {
-            // Check if we should skip the property (TR 67646)
+            // Check if we should skip the property
             if (IsPropertyNeedSkip(cmObj, cmObj.PropertyDetails[i]))
                continue;
             
@@ -615,7 +615,7 @@ namespace ReportWriters
          if (cmObject != null && propertyDetail.Value != null)
          {
             // The Free Space inside a Partition of a VM can be ignored since the same is inside
-            // the Datastore the partition lives on (see TR 67646)
+            // the Datastore the partition lives on
 
             if ((propertyDetail.Value.ReportNameSuffix.Contains("Free Space (GB)") ||
                  propertyDetail.Value.ReportNameSuffix.Contains("Free Space numeric (GB)")) &&
@@ -934,7 +934,7 @@ namespace ReportWriters
 
                   if (DateTime.TryParse(srcValue, out dateTime))
                   {
-                      // TKT_88176  insert no milliseconds
+                      // insert no milliseconds
                       newValue = dateTime.ToString("s"); // %m/%d/%Y %T "1/11/2007 12:34:52 PM"
                       newValueType = DataType.DateTime; ;
                   }

@@ -85,7 +85,7 @@ namespace ReportWriters
                 var row = i_Range.Row;
                 foreach( ColumnValue f in m_Filters )
                 {
-                    string rangeName = f.m_ColumnInfo.ExcelColumnName + ( ( int )2 );
+                    string rangeName = f.m_ColumnInfo.ExcelColumnName + 2;
                     var cell = i_Range.get_Range( rangeName, Type.Missing );
                     cell.Value = f.m_Value;
                 }
@@ -478,9 +478,9 @@ namespace ReportWriters
                     foreach( VmrReader.Extend extend in extends )
                     {
                         string extendTempFileName = getExtendTempFileName( extend );
-                        using( Stream ts2 = extend.Stream )
+                        using( Stream extendStream = extend.Stream )
                         {
-                            copyExtendToFile( extendTempFileName, ts2, readingBuffer );
+                            copyExtendToFile( extendTempFileName, extendStream, readingBuffer );
                         }
 
                         // The hidden data sheet must exist before createPivotChart, because the
@@ -512,8 +512,8 @@ namespace ReportWriters
 
                 try
                 {
-                    Worksheet calendar = ( Worksheet )m_Workbook.Worksheets[ m_PivotTemplateName ];
-                    calendar.Visible = XlSheetVisibility.xlSheetHidden;
+                    Worksheet pivotTemplate = ( Worksheet )m_Workbook.Worksheets[ m_PivotTemplateName ];
+                    pivotTemplate.Visible = XlSheetVisibility.xlSheetHidden;
                 }
                 catch
                 { }
@@ -616,8 +616,8 @@ namespace ReportWriters
 
             VmrReader.Extend rpe;
 
-            DateTime? ceTime = null;
-            DateTime? peTime = null; ;
+            DateTime? periodStart = null;
+            DateTime? periodEnd = null; ;
 
             // начало периода
             rpe = m_File.TryOpenExtend( m_ReportIds[ 0 ], ExtendType_PeriodStart );
@@ -627,7 +627,7 @@ namespace ReportWriters
             {
                 BinaryFormatter f = new BinaryFormatter();
                 f.Binder = new ExtendValueBinder();
-                ceTime = ( DateTime? )f.Deserialize( rpe.Stream );
+                periodStart = ( DateTime? )f.Deserialize( rpe.Stream );
             }
 
             // конец периода
@@ -636,13 +636,13 @@ namespace ReportWriters
             {
                 BinaryFormatter f = new BinaryFormatter();
                 f.Binder = new ExtendValueBinder();
-                peTime = ( DateTime? )f.Deserialize( rpe.Stream );
+                periodEnd = ( DateTime? )f.Deserialize( rpe.Stream );
             }
 
-            if( ceTime.HasValue && peTime.HasValue )
+            if( periodStart.HasValue && periodEnd.HasValue )
             {
-                DateTime start = ceTime.Value;
-                DateTime end = peTime.Value;
+                DateTime start = periodStart.Value;
+                DateTime end = periodEnd.Value;
                 range = getRange( i_WelcomeSheet, m_WelcomeInfoColumn, m_WelcomeReportPeriodRow, null, 0 );
                 // Values are converted to local time and formatted with the current thread
                 // culture, which the caller has set to en-US.
@@ -742,7 +742,7 @@ namespace ReportWriters
 
             try
             {
-                IList< PivotField > dataFields = new List< PivotField >();
+                IList< PivotField > pageFields = new List< PivotField >();
 
                 PivotTable oPivotTable = oPivotCache.CreatePivotTable( oPivotCharSheet.get_Range( m_PivotTableColumn + m_PivotTableRow, Type.Missing ),
                     "PivotTable1", Type.Missing, XlPivotTableVersionList.xlPivotTableVersion12 );
@@ -759,7 +759,7 @@ namespace ReportWriters
 
                     if( oColumnInfo.Orientation == XlPivotFieldOrientation.xlPageField )
                     {
-                        dataFields.Add( oPivotField );
+                        pageFields.Add( oPivotField );
                         continue;
                     }
 
@@ -795,7 +795,7 @@ namespace ReportWriters
 
                 // A failure on one page field is ignored so the remaining fields are still
                 // configured.
-                foreach( PivotField oField in dataFields )
+                foreach( PivotField oField in pageFields )
                 {
                     try
                     {
@@ -899,9 +899,9 @@ namespace ReportWriters
                 // template without that sheet is accepted.
                 try
                 {
-                    Worksheet tmp = ( Worksheet )m_Workbook.Worksheets[ m_PivotTemplateName ];
+                    Worksheet pivotTemplate = ( Worksheet )m_Workbook.Worksheets[ m_PivotTemplateName ];
 
-                    tmp.UsedRange.Copy( getRange( oPivotCharSheet, @"A", 1, null, 0 ) );
+                    pivotTemplate.UsedRange.Copy( getRange( oPivotCharSheet, @"A", 1, null, 0 ) );
                 }
                 catch( Exception )
                 { }

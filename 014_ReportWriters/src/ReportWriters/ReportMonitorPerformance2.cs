@@ -120,7 +120,7 @@ namespace ReportWriters
 
       protected const int m_ExcelMaxSheetName = 31;
 
-      protected const long m_cBufferSize = (long)2 * 1024 * 1024;
+      protected const long m_cBufferSize = 2 * 1024 * 1024;
 
       protected string getExtendTempFileName(Extend i_Extend)
       {
@@ -483,8 +483,8 @@ namespace ReportWriters
          int pivotChartWidth = Convert.ToInt32(getRange(vmUptimeSheet, m_Vmut_PivotChartLeftColumn, 1, m_Vmut_PivotChartRightColumn, 1).Width);
 
          int pivotChartHeight = vmUptimeDataExtendList.Count * 15 + 150;
-         if (pivotChartHeight < 410)
-            pivotChartHeight = 410;
+         if (pivotChartHeight < m_Vmut_PivotChartHeight)
+            pivotChartHeight = m_Vmut_PivotChartHeight;
 
          vmUptimeSheet.Shapes.AddChart(XlChartType.xlBarClustered, pivotChartLeft, pivotChartTop, pivotChartWidth, pivotChartHeight)
              .Select(Type.Missing);
@@ -530,8 +530,7 @@ namespace ReportWriters
          do
          {
             vmUptimeSheet.Columns[tmpColumnName + @":" + tmpColumnName, Type.Missing].ColumnWidth = m_Vmut_DataColumnWidth;
-            string c = nextExcelColumnName(tmpColumnName);
-            tmpColumnName = c;
+            tmpColumnName = nextExcelColumnName(tmpColumnName);
          }
          while (tmpColumnName != exitColumnName);
 
@@ -877,7 +876,7 @@ namespace ReportWriters
          sb.Append(dataSheet.UsedRange.Columns.Count.ToString());
 
          PivotCache pivotCache = m_Workbook.PivotCaches().Create(XlPivotTableSourceType.xlDatabase, sb.ToString(), XlPivotTableVersionList.xlPivotTableVersion12);
-         IList<PivotField> hiddenPivotFields = new List<PivotField>();
+         IList<PivotField> pageFields = new List<PivotField>();
          try
          {
             PivotTable pivotTable = pivotCache.CreatePivotTable( pivotSheet.get_Range( @"A" + m_PivotTableRow.ToString()), @"PivotTable1", Type.Missing, XlPivotTableVersionList.xlPivotTableVersion12);
@@ -892,7 +891,7 @@ namespace ReportWriters
                
                if (columnInfo.Orientation == XlPivotFieldOrientation.xlPageField)
                {
-                  hiddenPivotFields.Add(pivotField);
+                  pageFields.Add(pivotField);
                }
                else
                {
@@ -906,22 +905,22 @@ namespace ReportWriters
 
             try
             {
-               bool yearGrouping = false;
-               bool quartersGrouping = false;
-               bool monthGrouping = m_ReportPeriod.TotalDays < 7;
+               bool secondsGrouping = false;
+               bool minutesGrouping = false;
+               bool hoursGrouping = m_ReportPeriod.TotalDays < 7;
                bool daysGrouping = m_ReportPeriod.TotalDays < 360;
-               bool hourGrouping = true;
-               bool minutesGrouping = true;
-               bool secondsGrouping = true;
+               bool monthsGrouping = true;
+               bool quartersGrouping = true;
+               bool yearsGrouping = true;
 
-               pivotSheet.get_Range(@"A" + 40.ToString()).Group(true, true, Type.Missing, new bool[]{ yearGrouping, quartersGrouping, monthGrouping, daysGrouping, hourGrouping, minutesGrouping, secondsGrouping} );
+               pivotSheet.get_Range(@"A" + 40.ToString()).Group(true, true, Type.Missing, new bool[]{ secondsGrouping, minutesGrouping, hoursGrouping, daysGrouping, monthsGrouping, quartersGrouping, yearsGrouping} );
             }
             catch (Exception)
             {
                // ignore
             }
 
-            foreach (PivotField pivotField in hiddenPivotFields)
+            foreach (PivotField pivotField in pageFields)
             {
                try
                {

@@ -316,7 +316,7 @@ namespace ReportWriters
                 Dictionary<string, List<LinkInfo>> Objects = new Dictionary<string, List<LinkInfo>>();
                 foreach (string ObjKey in ObjectKeys)
                 {
-                    DataRow dtObjRow = ((DataTable)m_DataSetVi.DataTableObjects).Rows.Find(ObjKey) as DataRow;
+                    DataRow dtObjRow = ((DataTable)m_DataSetVi.DataTableObjects).Rows.Find(ObjKey);
                     if (dtObjRow != null)
                     {
                         Objects.Add(ObjKey, new List<LinkInfo>());
@@ -1382,129 +1382,129 @@ namespace ReportWriters
             
             private void printVmSummaryRow(VmInfo vm, StorageInfo stor_info)
 			{
-                WorksheetRow RestoreRow = m_StorageDataSheet.Table.Rows.Add();
+                WorksheetRow row = m_StorageDataSheet.Table.Rows.Add();
 
-                RestoreRow.Cells.Add(m_RootName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.DatacenterName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.ClusterName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.HostName);
-                RestoreRow.Cells.Add(stor_info.StorageName);
-                RestoreRow.Cells.Add(stor_info.LUN_Name);
-                RestoreRow.Cells.Add(stor_info.StorageType);
-                RestoreRow.Cells.Add(stor_info.Summary);
-                RestoreRow.Cells.Add();
-                RestoreRow.Cells.Add();
-                RestoreRow.Cells.Add(vm.Name);
+                row.Cells.Add(m_RootName);
+                row.Cells.Add(stor_info.ESX_info.DatacenterName);
+                row.Cells.Add(stor_info.ESX_info.ClusterName);
+                row.Cells.Add(stor_info.ESX_info.HostName);
+                row.Cells.Add(stor_info.StorageName);
+                row.Cells.Add(stor_info.LUN_Name);
+                row.Cells.Add(stor_info.StorageType);
+                row.Cells.Add(stor_info.Summary);
+                row.Cells.Add();
+                row.Cells.Add();
+                row.Cells.Add(vm.Name);
                 WorksheetCell cell = new WorksheetCell("1", DataType.Number);
-                RestoreRow.Cells.Add(cell);
+                row.Cells.Add(cell);
                 cell = new WorksheetCell(vm.HasSnapshot);
                 // Jumps to column 19, "VM Has Snapshot", leaving the disk and logical disk columns
                 // empty.
                 cell.Index = 19;
-                RestoreRow.Cells.Add(cell);
-                RestoreRow.Cells.Add(vm.State);
-                RestoreRow.Cells.Add();
+                row.Cells.Add(cell);
+                row.Cells.Add(vm.State);
+                row.Cells.Add();
 
-                printCustumAttributes(RestoreRow, vm.CustomAttributes);
+                printCustumAttributes(row, vm.CustomAttributes);
 			}
 			
 			private void printVirtualDiskSummaryRow(VmInfo vm, VMsFileInfo vdisk_info, StorageInfo stor_info)
 			{
-                WorksheetRow RestoreRow = m_StorageDataSheet.Table.Rows.Add();
+                WorksheetRow row = m_StorageDataSheet.Table.Rows.Add();
 
-                RestoreRow.Cells.Add(m_RootName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.DatacenterName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.ClusterName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.HostName);
-                RestoreRow.Cells.Add(stor_info.StorageName);
-                RestoreRow.Cells.Add(stor_info.LUN_Name);
-                RestoreRow.Cells.Add(stor_info.StorageType);
-                RestoreRow.Cells.Add(stor_info.Summary);
-                RestoreRow.Cells.Add();
-                RestoreRow.Cells.Add();
-                RestoreRow.Cells.Add(vm.Name);
+                row.Cells.Add(m_RootName);
+                row.Cells.Add(stor_info.ESX_info.DatacenterName);
+                row.Cells.Add(stor_info.ESX_info.ClusterName);
+                row.Cells.Add(stor_info.ESX_info.HostName);
+                row.Cells.Add(stor_info.StorageName);
+                row.Cells.Add(stor_info.LUN_Name);
+                row.Cells.Add(stor_info.StorageType);
+                row.Cells.Add(stor_info.Summary);
+                row.Cells.Add();
+                row.Cells.Add();
+                row.Cells.Add(vm.Name);
                 WorksheetCell cell = new WorksheetCell();
-                RestoreRow.Cells.Add(cell);
-                RestoreRow.Cells.Add(vdisk_info.VMsFileName);
+                row.Cells.Add(cell);
+                row.Cells.Add(vdisk_info.VMsFileName);
                 cell = new WorksheetCell(vdisk_info.Size, DataType.Number);
-                RestoreRow.Cells.Add(cell);
-                RestoreRow.Cells.Add(vdisk_info.Location);
-                RestoreRow.Cells.Add("[summary]");
+                row.Cells.Add(cell);
+                row.Cells.Add(vdisk_info.Location);
+                row.Cells.Add("[summary]");
                 cell = new WorksheetCell(vm.HasSnapshot);
                 cell.Index = 19;
-                RestoreRow.Cells.Add(cell);
-                RestoreRow.Cells.Add(vm.State);
-                RestoreRow.Cells.Add(vdisk_info.bSnapshot ? "Snapshot File" : "Virtual Disk");
+                row.Cells.Add(cell);
+                row.Cells.Add(vm.State);
+                row.Cells.Add(vdisk_info.bSnapshot ? "Snapshot File" : "Virtual Disk");
 
-                printCustumAttributes(RestoreRow, vm.CustomAttributes);
+                printCustumAttributes(row, vm.CustomAttributes);
 			}
 			
 			private void printCommonRow(VMLogicalDiskInfo log_disk_info, VmInfo vm, 
 										VMsFileInfo vdisk_info, StorageInfo stor_info)
 			{
 							
-                WorksheetRow RestoreRow = m_StorageDataSheet.Table.Rows.Add();
+                WorksheetRow row = m_StorageDataSheet.Table.Rows.Add();
 
-                RestoreRow.Cells.Add(m_RootName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.DatacenterName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.ClusterName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.HostName);
-                RestoreRow.Cells.Add(stor_info.StorageName);
-                RestoreRow.Cells.Add(stor_info.LUN_Name);
-                RestoreRow.Cells.Add(stor_info.StorageType);
-                RestoreRow.Cells.Add(stor_info.Summary);
-                RestoreRow.Cells.Add();
-                RestoreRow.Cells.Add();
-                RestoreRow.Cells.Add(vm.Name);
+                row.Cells.Add(m_RootName);
+                row.Cells.Add(stor_info.ESX_info.DatacenterName);
+                row.Cells.Add(stor_info.ESX_info.ClusterName);
+                row.Cells.Add(stor_info.ESX_info.HostName);
+                row.Cells.Add(stor_info.StorageName);
+                row.Cells.Add(stor_info.LUN_Name);
+                row.Cells.Add(stor_info.StorageType);
+                row.Cells.Add(stor_info.Summary);
+                row.Cells.Add();
+                row.Cells.Add();
+                row.Cells.Add(vm.Name);
                 WorksheetCell cell = new WorksheetCell();
-                RestoreRow.Cells.Add(cell);
-                RestoreRow.Cells.Add(vdisk_info.VMsFileName);
-                RestoreRow.Cells.Add(cell);
-                RestoreRow.Cells.Add(vdisk_info.Location);
-                RestoreRow.Cells.Add(log_disk_info.ldName);
+                row.Cells.Add(cell);
+                row.Cells.Add(vdisk_info.VMsFileName);
+                row.Cells.Add(cell);
+                row.Cells.Add(vdisk_info.Location);
+                row.Cells.Add(log_disk_info.ldName);
                 cell = new WorksheetCell(log_disk_info.ldCapacity, DataType.Number);
-                RestoreRow.Cells.Add(cell);
+                row.Cells.Add(cell);
                 cell = new WorksheetCell(log_disk_info.ldFreeSpace, DataType.Number);
-                RestoreRow.Cells.Add(cell);
-                RestoreRow.Cells.Add(vm.HasSnapshot);
-                RestoreRow.Cells.Add(vm.State);
-                RestoreRow.Cells.Add();
+                row.Cells.Add(cell);
+                row.Cells.Add(vm.HasSnapshot);
+                row.Cells.Add(vm.State);
+                row.Cells.Add();
 
-                printCustumAttributes(RestoreRow, vm.CustomAttributes);
+                printCustumAttributes(row, vm.CustomAttributes);
 			}
 
 			private void printStorageSummaryRow(StorageInfo stor_info)
 			{
-                WorksheetRow RestoreRow = m_StorageDataSheet.Table.Rows.Add();
+                WorksheetRow row = m_StorageDataSheet.Table.Rows.Add();
 
-                RestoreRow.Cells.Add(m_RootName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.DatacenterName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.ClusterName);
-                RestoreRow.Cells.Add(stor_info.ESX_info.HostName);
-                RestoreRow.Cells.Add(stor_info.StorageName);
-                RestoreRow.Cells.Add(stor_info.LUN_Name);
-                RestoreRow.Cells.Add(stor_info.StorageType);
-                RestoreRow.Cells.Add(stor_info.Summary);
+                row.Cells.Add(m_RootName);
+                row.Cells.Add(stor_info.ESX_info.DatacenterName);
+                row.Cells.Add(stor_info.ESX_info.ClusterName);
+                row.Cells.Add(stor_info.ESX_info.HostName);
+                row.Cells.Add(stor_info.StorageName);
+                row.Cells.Add(stor_info.LUN_Name);
+                row.Cells.Add(stor_info.StorageType);
+                row.Cells.Add(stor_info.Summary);
                 WorksheetCell cell;
                 if (stor_info.Capacity!="0")
                 {
                     cell = new WorksheetCell(stor_info.Capacity, DataType.Number);
-                    RestoreRow.Cells.Add(cell);
+                    row.Cells.Add(cell);
                 }
                 if (stor_info.FreeSpace != "0")
                 {
                     cell = new WorksheetCell(stor_info.FreeSpace, DataType.Number);
-                    RestoreRow.Cells.Add(cell);
+                    row.Cells.Add(cell);
                 }
 
                 cell = new WorksheetCell("0", DataType.Number);
                 // Columns 17 and 18 are the logical disk capacity and free space, which are zero
                 // on a datastore summary row.
                 cell.Index = 17;
-                RestoreRow.Cells.Add(cell);
+                row.Cells.Add(cell);
                 cell = new WorksheetCell("0", DataType.Number);
                 cell.Index = 18;
-                RestoreRow.Cells.Add(cell);
+                row.Cells.Add(cell);
 
 			}
 
@@ -1744,8 +1744,8 @@ namespace ReportWriters
 						}	
 					}
 
-                DataRow[] DisksConnectors = stor.GetChildRows("DataTableObjects_DataTableProperties");
-                foreach (DataRow prop in DisksConnectors)
+                DataRow[] storProps = stor.GetChildRows("DataTableObjects_DataTableProperties");
+                foreach (DataRow prop in storProps)
 				{
 					string Label = prop["Label"].ToString();
 					if(Label.Contains("FS type"))
@@ -1866,19 +1866,19 @@ namespace ReportWriters
                 )
             {
                 string DatacenterName = datacenter["Value"].ToString();
-                DataRow[] clusters = getAllHostsAndClustersFromTree(datacenter);
+                DataRow[] hostsAndClusters = getAllHostsAndClustersFromTree(datacenter);
                 string exp_info = "Exporting datacenter " + DatacenterName;
                 m_parent.Notificator.FireRunning(exp_info, exp_info, 0);
                 int rate = 0;
-                for (int i = 0; i < clusters.Length; i++)
+                for (int i = 0; i < hostsAndClusters.Length; i++)
 				{
-					DataRow host = clusters[i];
-					m_parent.Notificator.FireRunning(rate = Utilities.Utils.IncRate(clusters.Length, i, rate, 100));
-					string sObjType = host["Type"].ToString();
+					DataRow hostOrCluster = hostsAndClusters[i];
+					m_parent.Notificator.FireRunning(rate = Utilities.Utils.IncRate(hostsAndClusters.Length, i, rate, 100));
+					string sObjType = hostOrCluster["Type"].ToString();
 					if (sObjType == VIObjectType.ClusterComputeResource.ToString())
-						exportCluster(host, DatacenterName);
+						exportCluster(hostOrCluster, DatacenterName);
 					if (sObjType == VIObjectType.HostSystem.ToString())
-						exportHost(host, DatacenterName, "N/A");
+						exportHost(hostOrCluster, DatacenterName, "N/A");
                 }
             }
 			private void exportFolder(DataRow folder)
@@ -1980,7 +1980,7 @@ namespace ReportWriters
         }
         /// <summary>
         /// Sorts object keys by type. Several VM types share VMKeys. Unknown types record the type
-        /// name in hzs, not the key.
+        /// name in UnknownTypes, not the key.
         /// </summary>
         private class ReportObjectKeys
         {
@@ -1990,7 +1990,7 @@ namespace ReportWriters
             public List<string> VMKeys = new List<string>();
             public List<string> InVMKeys = new List<string>();
             public List<string> Hosts = new List<string>();
-            public List<string> hzs = new List<string>();
+            public List<string> UnknownTypes = new List<string>();
             public List<string> NetworkKeys = new List<string>();
             public List<string> pNicKeys = new List<string>();
             public List<string> VSwitchKeys = new List<string>();
@@ -2080,7 +2080,7 @@ namespace ReportWriters
                             CustomAttributeKeys.Add(sKey);
                             break;
                         default:
-                            hzs.Add(sType);
+                            UnknownTypes.Add(sType);
                             break;						
                     }
                 }
@@ -2440,9 +2440,9 @@ namespace ReportWriters
             Workbook MainBook = new Workbook();
 
             // The style ID must match the one CreateCaptionRow assigns to the matrix columns.
-            WorksheetStyle _style2 = new WorksheetStyle("Cyleno-s62");
-            _style2.NumberFormat = "0.000000";
-            MainBook.Styles.Add(_style2);
+            WorksheetStyle numberStyle = new WorksheetStyle("Cyleno-s62");
+            numberStyle.NumberFormat = "0.000000";
+            MainBook.Styles.Add(numberStyle);
 
             // Unlike the inventory path, the folder path is not trimmed here, so a trailing
             // separator gives a doubled one.
