@@ -131,8 +131,7 @@ namespace Utilities
 		/// <param name="e"></param>
 		static public bool LogException(Exception e)
 		{
-			string msg = getLogString(e);
-			return LogString(msg);
+			return LogString(getLogString(e));
 		}
 
 		static private string getLogString(Exception e)

@@ -256,11 +256,11 @@ namespace Utilities
           // the "Major.Minor" string. Otherwise the Office entry's version is kept.
           if (PopulateVersions)
           {
-            string MSOVersion = OfficeApp.Key;
+            string NewKey = OfficeApp.Key;
             string ProductName = OfficeApp.ProductName;
 
-            SoftwareProductMSOffice.RefineMSOVersion(msoVersion, out OurVersion, ref MSOVersion, ref ProductName);
-            OfficeApp.m_Key = MSOVersion;
+            SoftwareProductMSOffice.RefineMSOVersion(msoVersion, out OurVersion, ref NewKey, ref ProductName);
+            OfficeApp.m_Key = NewKey;
             OfficeApp.m_VersionFound = OurVersion;
             OfficeApp.m_ProductName = ProductName;
           }
@@ -338,15 +338,15 @@ namespace Utilities
 
           if (PopulateVersions)
           {
-            string MSOVersion = prodAss.ProductName;
+            string NewKey = prodAss.ProductName;
             // Drops a leading "Microsoft" plus the following space (nine letters and one space,
             // hence 10). "Microsoft Office Excel" becomes "Office Excel".
             string ProductName = (prodAss.ProductName.Length >= 10 && prodAss.ProductName.ToLower().Substring(0, 9) == "microsoft" ? prodAss.ProductName.Substring(10) : prodAss.ProductName);
 
             Version MSOAppVersion;
-            SoftwareProductMSOffice.RefineMSOVersion(OfficeApp.m_VersionFoundString, out MSOAppVersion, ref MSOVersion, ref ProductName);
+            SoftwareProductMSOffice.RefineMSOVersion(OfficeApp.m_VersionFoundString, out MSOAppVersion, ref NewKey, ref ProductName);
             OfficeApp.m_ProductName = ProductName;
-            OfficeApp.m_Key = MSOVersion;
+            OfficeApp.m_Key = NewKey;
           }
           return true;
         }
@@ -590,8 +590,8 @@ namespace Utilities
         {
           Microsoft.Win32.RegistryKey keyVersion = adobeKey.OpenSubKey(adobeKeyName);
 
-          Match VersionFound = Regex.Match(adobeKeyName, @"^(?'Major'\d+)\.(?'Minor'\d+)$", RegexOptions.None);
-          if (VersionFound.Success)
+          Match moValidVersion = Regex.Match(adobeKeyName, @"^(?'Major'\d+)\.(?'Minor'\d+)$", RegexOptions.None);
+          if (moValidVersion.Success)
           {
             string OldInstallRoot = m_PathInstallRoot;
             Version OldVersion = NewVersion;

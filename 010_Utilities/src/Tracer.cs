@@ -96,8 +96,7 @@ namespace Utilities
 
 		private static string DumpData(string Data)
 		{
-			string New = Data.Replace("<", "&lt;").Replace(">", "&gt;");
-			return New;
+			return Data.Replace("<", "&lt;").Replace(">", "&gt;");
 		}
 	}
 }

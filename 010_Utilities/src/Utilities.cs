@@ -108,8 +108,8 @@ namespace Utilities
 			lock (this)
 			{
 				// Check directory existance 
-				string simKey = Path.GetDirectoryName(mFileName);
-				if (!Directory.Exists(simKey)) Directory.CreateDirectory(simKey);
+				string logDirectory = Path.GetDirectoryName(mFileName);
+				if (!Directory.Exists(logDirectory)) Directory.CreateDirectory(logDirectory);
 			
 				using (StreamWriter writer = new StreamWriter(mFileName, true))
 				{
@@ -129,8 +129,8 @@ namespace Utilities
 			lock (this)
 			{
 				// Check directory existance 
-				string simKey = Path.GetDirectoryName(mFileName);
-				if (!Directory.Exists(simKey)) Directory.CreateDirectory(simKey);
+				string logDirectory = Path.GetDirectoryName(mFileName);
+				if (!Directory.Exists(logDirectory)) Directory.CreateDirectory(logDirectory);
 				
 				using (StreamWriter writer = new StreamWriter(mFileName, true))
 				{
@@ -151,8 +151,8 @@ namespace Utilities
 			lock (this)
 			{
 				// Check directory existance 
-				string simKey = Path.GetDirectoryName(mFileName);
-				if (!Directory.Exists(simKey)) Directory.CreateDirectory(simKey);
+				string logDirectory = Path.GetDirectoryName(mFileName);
+				if (!Directory.Exists(logDirectory)) Directory.CreateDirectory(logDirectory);
 
 				using (StreamWriter writer = new StreamWriter(mFileName, true))
 				{
@@ -228,9 +228,7 @@ namespace Utilities
 
 			using (MemoryStream ms = new MemoryStream(buf))
 			{
-				Object obj = (Object) bf.Deserialize(ms);
-				T tObj = (T) obj;
-				return (tObj);
+				return (T) bf.Deserialize(ms);
 			}
 		}
 	}

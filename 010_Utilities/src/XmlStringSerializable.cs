@@ -15,8 +15,8 @@ namespace Utilities
 			string xmlCode;
 			using (StringWriter stringWriter = new StringWriter())
 			{
-				XmlSerializer s1 = new XmlSerializer(typeof(T));
-				s1.Serialize(stringWriter, this);
+				XmlSerializer serializer = new XmlSerializer(typeof(T));
+				serializer.Serialize(stringWriter, this);
 				xmlCode = stringWriter.ToString();
 				// Close is redundant inside using but harmless.
 				stringWriter.Close();
@@ -29,8 +29,8 @@ namespace Utilities
 			using (StringReader stringReader = new StringReader(xmlCode))
 			{
 				// Throws InvalidOperationException on XML that does not match T.
-				XmlSerializer s1 = new XmlSerializer(typeof(T));
-				obj = (T)s1.Deserialize (stringReader);
+				XmlSerializer serializer = new XmlSerializer(typeof(T));
+				obj = (T)serializer.Deserialize (stringReader);
 				stringReader.Close();
 			}
 			return obj;

@@ -106,8 +106,7 @@ namespace ReportViewer
 				frm.OnProgress += new ReportWriters.FormatterProgressDelegate(this.OnFormatterProgress);
 				try
 				{
-					string FolderForReports = GUIVIAPI.Config.m_ReportsFolder;
-					frm.Generate(m_Notificator, m_ReportSet.Name, m_ReportSet.ReportIDs, m_VmrFile, FolderForReports);
+					frm.Generate(m_Notificator, m_ReportSet.Name, m_ReportSet.ReportIDs, m_VmrFile, GUIVIAPI.Config.m_ReportsFolder);
 				}
 				finally
 				{
