@@ -101,7 +101,7 @@ namespace CommonTools
                         finally
                         {
                             if (writer != null)
-                                ((IDisposable)writer).Dispose();
+                                writer.Dispose();
                         }
                     }
                 }

@@ -10,7 +10,7 @@ namespace CommonTools
             if (total <= 0)
                 return 0;
 
-            double percent = ((double)current * 100) / (double)total;
+            double percent = ((double)current * 100) / total;
 
             return (int)percent;
         }

@@ -17,17 +17,17 @@ namespace CommonTools
         /// </summary>
         public static string GetLongFileName(string filePath)
         {
-            string sb = new String('0', 260);
+            string buffer = new String('0', 260);
 
             // The result is written straight into the string's characters, so the string must be a
             // fresh instance of the right length.
-            int ret = GetLongPathName(filePath, sb, sb.Length);
+            int ret = GetLongPathName(filePath, buffer, buffer.Length);
             // A return above the buffer size is the length needed, so the call is repeated with a
             // buffer that large.
             if (ret > 260)
             {
-                sb = new String('0', ret);
-                ret = GetLongPathName(filePath, sb, sb.Length);
+                buffer = new String('0', ret);
+                ret = GetLongPathName(filePath, buffer, buffer.Length);
             }
 
             if (ret == 0)
@@ -36,7 +36,7 @@ namespace CommonTools
             }
 
             // On success the return is the character count without the terminator.
-            return sb.Substring(0, ret);
+            return buffer.Substring(0, ret);
         }
     }
 }

@@ -187,19 +187,19 @@ namespace Cyleno.Common
 			public QuestionInfo(string questionInfo)
 			{
 				// RemoveEmptyEntries means an empty question makes the count 1, which is rejected.
-				string[] s = questionInfo.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-				if (s.Length != 2)
+				string[] parts = questionInfo.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+				if (parts.Length != 2)
 					throw new ArgumentException("Format of 'questionInfo' is not valid");
 
-				string[] ss = s[0].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-				if (ss.Length != 3)
+				string[] fields = parts[0].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+				if (fields.Length != 3)
 					throw new ArgumentException("Format of 'questionInfo' is not valid");
 
-				AskNow = StringHelper.TreatAsBool(ss[0]);
-				AskAgainByDefault = StringHelper.TreatAsBool(ss[1]);
+				AskNow = StringHelper.TreatAsBool(fields[0]);
+				AskAgainByDefault = StringHelper.TreatAsBool(fields[1]);
 				// Parse is case-insensitive and throws on unknown names.
-				LastAnswer = (Answer)Enum.Parse(typeof(Answer), ss[2], true);
-				Question = s[1].Trim();
+				LastAnswer = (Answer)Enum.Parse(typeof(Answer), fields[2], true);
+				Question = parts[1].Trim();
 			}
 
 			public override string ToString()

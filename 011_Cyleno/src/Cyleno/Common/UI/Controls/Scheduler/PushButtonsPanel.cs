@@ -119,24 +119,24 @@ namespace Cyleno.Common.UI.Controls.Scheduler
 				PushButton btn = GetChildAtPoint(PointToClient(Control.MousePosition)) as PushButton;
 				if( btn != null )
 				{
-					int size = IsVertical ? m_btnFirstPushed.Location.Y : m_btnFirstPushed.Location.X;
+					int start = IsVertical ? m_btnFirstPushed.Location.Y : m_btnFirstPushed.Location.X;
 					int end = IsVertical ? btn.Location.Y : btn.Location.X;
 
-					// The XOR steps swap the values so that size <= end, which lets the drag go
+					// The XOR steps swap the values so that start <= end, which lets the drag go
 					// either way. Example: press at X=60 and pointer at X=20 gives the range
 					// 20..60, both ends included.
-					if( size > end )
+					if( start > end )
 					{
-						size = size ^ end;
-						end = end ^ size;
-						size = size ^ end;
+						start = start ^ end;
+						end = end ^ start;
+						start = start ^ end;
 					}
 
 					// Every child is set here, so buttons that leave the range while dragging are
 					// released again. The cast holds because Add accepts only PushButton.
 					foreach( PushButton ctrl in Controls )
 					{
-						ctrl.Pushed = (IsVertical ? ctrl.Location.Y >= size : ctrl.Location.X >= size ) && 
+						ctrl.Pushed = (IsVertical ? ctrl.Location.Y >= start : ctrl.Location.X >= start ) && 
 							(IsVertical ? ctrl.Location.Y <= end : ctrl.Location.X <= end);
 					}
 				}

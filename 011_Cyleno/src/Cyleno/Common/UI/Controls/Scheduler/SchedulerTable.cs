@@ -50,20 +50,20 @@ namespace Cyleno.Common.UI.Controls.Scheduler
 			Render render = new Render();
 			SchedulerCtrl sc = this.SchedulerControl;
 
-			for (int y = 0; y < 7; y++)
+			for (int y = 0; y < SchedulerCtrl.CellCountByVert; y++)
 			{
-				for (int x = 0; x < 24; x++)
+				for (int x = 0; x < SchedulerCtrl.CellCountByHor; x++)
 				{
 					// At design time (Site set) cells are drawn white without asking the parent.
 					CellType ct = this.Site != null ? null : sc.InternalGetTypeOfCell(x, y);
-					render.DrawCell(e.Graphics, x * 10, y * 26, ct == null ? Color.White : ct.BackColor);
+					render.DrawCell(e.Graphics, x * SchedulerCtrl.CellWidth, y * SchedulerCtrl.CellHeight, ct == null ? Color.White : ct.BackColor);
 				}
 			}
 
 			if (m_curSelection != Rectangle.Empty)
 			{
 				// Converts cells to pixels, e.g. cell (3,2) size 2x1 becomes (30,52) size 20x26.
-				Rectangle rect = new Rectangle(m_curSelection.Left * 10, m_curSelection.Top * 26, m_curSelection.Width * 10, m_curSelection.Height * 26); 
+				Rectangle rect = new Rectangle(m_curSelection.Left * SchedulerCtrl.CellWidth, m_curSelection.Top * SchedulerCtrl.CellHeight, m_curSelection.Width * SchedulerCtrl.CellWidth, m_curSelection.Height * SchedulerCtrl.CellHeight); 
 				render.DrawSelection(e.Graphics, rect, m_selectionPen);
 			}
 		}
@@ -92,7 +92,7 @@ namespace Cyleno.Common.UI.Controls.Scheduler
 
 			if (e.Button == MouseButtons.Left)
 			{
-				m_ptStartSelection = ConvertToSafeBoundsPoint(new Point(e.X / 10, e.Y / 26));
+				m_ptStartSelection = ConvertToSafeBoundsPoint(new Point(e.X / SchedulerCtrl.CellWidth, e.Y / SchedulerCtrl.CellHeight));
 				
 				SelectRectangle(new Rectangle(m_ptStartSelection
 							, new Size(1, 1)));
@@ -107,7 +107,7 @@ namespace Cyleno.Common.UI.Controls.Scheduler
 
 			if (e.Button == MouseButtons.Left)
 			{
-				Point pt = ConvertToSafeBoundsPoint(new Point(e.X / 10, e.Y / 26));
+				Point pt = ConvertToSafeBoundsPoint(new Point(e.X / SchedulerCtrl.CellWidth, e.Y / SchedulerCtrl.CellHeight));
 
 				// Normalizes the drag so that dragging up or left still gives a positive size that
 				// includes both end cells.
