@@ -90,7 +90,7 @@ namespace PerfHelper
 				{
 					//right - this entity can have the metric.					
 					VimApi.PerfEntityMetric metric = new VimApi.PerfEntityMetric();
-					metric.entity = (ManagedObjectReference)(ent.Object);
+					metric.entity = ent.Object;
 					// Each entity gets its own copy of the array. The PerfSampleInfo objects
 					// inside are still shared, because Clone is shallow.
 					metric.sampleInfo = (PerfSampleInfo[])timestamps.Clone();
@@ -204,7 +204,7 @@ namespace PerfHelper
 					}
 
 					//build PerfEntityMetric
-					metric.value = (VimApi.PerfMetricSeries[])metrics.ToArray();
+					metric.value = metrics.ToArray();
 
 					//add to results
 					lst.Add(metric);
@@ -463,8 +463,7 @@ namespace PerfHelper
 			{
 				if (serie.id.counterId == (int)counter && instance == serie.id.instance)
 				{
-					var res = Array.ConvertAll((serie as PerfMetricIntSeries).value, System.Convert.ToInt64);
-					return res;
+					return Array.ConvertAll((serie as PerfMetricIntSeries).value, System.Convert.ToInt64);
 				}
 			}
 

@@ -43,7 +43,7 @@ namespace Cyleno.VimSoap
             m_NumHost = i_Content.Find<int>(prop_sum_numHost);
             // numCpuCores is read as a short and widened to int, so it must be requested with that
             // type.
-            m_NumCpuCores = (int)i_Content.Find<short>(prop_sum_numCpuCores);
+            m_NumCpuCores = i_Content.Find<short>(prop_sum_numCpuCores);
         }
 
         /// <summary>

@@ -251,8 +251,7 @@ namespace Cyleno.VimSoap
                 string strKey = i_Source.Substring(nStart, nEnd - nStart + 1);
                 if (!io_prop2DisplayMap.ContainsKey(strKey))
                 {
-                    string strValue = getPropValue(i_Event, strKey);
-                    io_prop2DisplayMap[strKey] = strValue;
+                    io_prop2DisplayMap[strKey] = getPropValue(i_Event, strKey);
                 }
                 // save start of search for next occurence
                 nStart = nEnd + 1;

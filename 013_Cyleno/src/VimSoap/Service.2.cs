@@ -241,37 +241,37 @@ namespace Cyleno.VimSoap
             {
                grp = GroupId.idCpu;
             }
-            else if ((int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 131073 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 131078 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 131079 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 131076 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 131077)
+            else if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidDiskUsage ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidDiskReadRate ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidDiskWriteRate ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidDiskReadRequests ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidDiskWriteRequests)
             {
                grp = GroupId.idDisk;
             }
-            else if ((int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 196609 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 196612 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 196613 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 196614 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 196615)
+            else if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidNetUsage ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidNetPacketsReceived ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidNetPacketsTransmitted ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidNetDataReceiveRate ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidNetDataTransmitRate)
             {
                grp = GroupId.idNet;
             }
-            else if ((int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 65611 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 65537 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 65545 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 65549 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 65582 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 65586)
+            else if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemConsumed ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemUsage ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemActive ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemShared ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemBaloon ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemOverhead)
             {
                grp = GroupId.idMem;
             }
-            else if ((int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 65591 ||
-                     (int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 65561)
+            else if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemSwapped ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemSwapUsed)
             {
                grp = GroupId.idMemBalloon;
             }
-            else if ((int)apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == 150)
+            else if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidSysHeartbeat)
             {
                grp = GroupId.idVmDatastore;
             }

@@ -22,9 +22,8 @@ namespace Cyleno.VimSoap
 
         public static PropertySpec CreatePropertySpec()
         {
-            PropertySpec spec = new PropertySpec {type = type_name, all = false, allSpecified = true,
+            return new PropertySpec {type = type_name, all = false, allSpecified = true,
                                                    pathSet = new[] {prop_name, prop_parent}};
-            return spec;
         }
     }
 }

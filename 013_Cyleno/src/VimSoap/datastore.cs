@@ -77,7 +77,7 @@ namespace Cyleno.VimSoap
 			m_Url = info.url;
 
             // VIM API 2.x - Datastore_Summary
-            DatastoreSummary summary = (DatastoreSummary)i_Content.Find<DatastoreSummary>(prop_sum);
+            DatastoreSummary summary = i_Content.Find<DatastoreSummary>(prop_sum);
             m_FreeSpace = summary.freeSpace;
             m_Capacity = summary.capacity;
             m_IsAccessible = summary.accessible;
@@ -121,9 +121,8 @@ namespace Cyleno.VimSoap
 		/// </summary>
 		public static PropertySpec CreatePropertySpec()
 		{
-			PropertySpec spec = new PropertySpec { type = type_name, all = false, allSpecified = true,
+			return new PropertySpec { type = type_name, all = false, allSpecified = true,
 										   pathSet = new[] {prop_inf, prop_sum, prop_vm, prop_host}};
-			return spec;
 		}
 	}
 }

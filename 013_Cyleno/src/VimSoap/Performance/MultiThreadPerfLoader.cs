@@ -253,11 +253,11 @@ namespace Cyleno.VimSoap.Performance
             private List<MonitoringObject> getObjects(IList<MonitoringObject> i_Objects, string i_Type)
             {
                 List<MonitoringObject> l_Members = new List<MonitoringObject>();
-                foreach (MonitoringObject l_Host in i_Objects)
+                foreach (MonitoringObject l_Object in i_Objects)
                 {
-                    if (l_Host.Entity.typeEntity == i_Type)
+                    if (l_Object.Entity.typeEntity == i_Type)
                     {
-                        l_Members.Add(l_Host);
+                        l_Members.Add(l_Object);
                     }
                 }
                 return l_Members;

@@ -149,7 +149,7 @@ namespace Cyleno.VimSoap.Performance
 			int requestedStartTimeDeltaSec = (int)((now - startTime).TotalSeconds);
 
 			// Prepare the list of historical intervals to query
-			var metricsToQuery = new List<PerfInterval>();
+			var intervalsToQuery = new List<PerfInterval>();
 			foreach (var hInterval in m_PerfIntervals)
 			{
 				// Intervals finer than the requested period are skipped, since only upsampling is
@@ -167,7 +167,7 @@ namespace Cyleno.VimSoap.Performance
 						// holds at least part of the range.
 						if (hInterval.length > requestedEndTimeDeltaSec)
 						{
-							metricsToQuery.Add(hInterval);
+							intervalsToQuery.Add(hInterval);
 						}
 
 						// Stops once the interval, widened by one sample, reaches the requested
@@ -184,7 +184,7 @@ namespace Cyleno.VimSoap.Performance
 					if (hInterval.length > requestedEndTimeDeltaSec)
 					{
 						// The data covered by the request cannot be covered by the interval with no duration
-						metricsToQuery.Add(hInterval);
+						intervalsToQuery.Add(hInterval);
 					}
 
 					if (hInterval.length + hInterval.samplingPeriod >= requestedStartTimeDeltaSec)
@@ -197,12 +197,12 @@ namespace Cyleno.VimSoap.Performance
 
 			// Generate the series of load params that should cover the whole range of the requested period (with regard for all the requirements)
 			var historyLoadParams = new List<HistoryLoadParams>();
-			// metricsToQuery runs from newest to oldest; each piece ends where the previous, newer
+			// intervalsToQuery runs from newest to oldest; each piece ends where the previous, newer
 			// piece starts, and Insert(0) leaves the list oldest first.
-			if (metricsToQuery.Count > 0)
+			if (intervalsToQuery.Count > 0)
 			{
 				DateTime intervalEndTime = endTime;
-				foreach (var histInterval in metricsToQuery)
+				foreach (var histInterval in intervalsToQuery)
 				{
 					HistoryLoadParams loadParams = new HistoryLoadParams();
 
@@ -268,7 +268,7 @@ namespace Cyleno.VimSoap.Performance
                         {
                             // With 4 host samples and ratio 5, (4 - 1) * 5 + 1 = 16 points: 5 for
                             // each of the 3 gaps plus the final sample.
-                            int time = (metric.sampleInfo.Length - 1) * consolidationValue + 1;
+                            int newPointCount = (metric.sampleInfo.Length - 1) * consolidationValue + 1;
 
                             PerfSampleInfo[] si = metric.sampleInfo;
                             PerfMetricSeries[] series = metric.value;
@@ -317,7 +317,7 @@ namespace Cyleno.VimSoap.Performance
                                 var serie = (PerfMetricIntSeries)serieBase;
                                 PerfMetricIntSeries newValues = new PerfMetricIntSeries();
                                 newValues.id = serie.id;
-                                newValues.value = new long[time];
+                                newValues.value = new long[newPointCount];
 
                                 int curTime = 0;
                                 long prevValue = serie.value[0];
@@ -340,7 +340,7 @@ namespace Cyleno.VimSoap.Performance
                                 }
 
                                 // fill the last data point with the last value of the old series
-                                newValues.value[time - 1] = serie.value[serie.value.Length - 1];
+                                newValues.value[newPointCount - 1] = serie.value[serie.value.Length - 1];
 
                                 newSeries.Add(newValues);
                             }
@@ -482,7 +482,7 @@ namespace Cyleno.VimSoap.Performance
 				}
 			}
 
-			return (PerfEntityMetricBase[])result.ToArray();
+			return result.ToArray();
 		}
 
 		/// <summary>

@@ -92,7 +92,7 @@ namespace Cyleno.VimSoap.Performance
             }
             // Returns -1 cast to CounterId when the server counter was not mapped, so callers must
             // check for that value rather than expect an exception.
-            return (PerfHelperAPI.CounterId)(-1);
+            return PerfHelperAPI.CounterId.cidUnknown;
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace Cyleno.VimSoap.Performance
                         {
                             // The label is taken from nameInfo, so different counters can end up
                             // with the same display name once the suffixes are stripped.
-                            string name = ((VimApi.Description)counterInfo.nameInfo).label;
+                            string name = counterInfo.nameInfo.label;
 
                             // Remove strings Absolute and Rate in the end of counter name 
                             // since we have already have CounterId.Absolute/CounterId.Rate
