@@ -1,471 +1,1094 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Security;
+using VimApi;
+
+using Cyleno.VimSoap.Performance;
+using PerfHelperAPI;
+
 namespace Cyleno.VimSoap
 {
-    using System;
-    using System.Collections.Generic;
-    using VimApi;
-    using Cyleno.VimSoap.Performance;
+   public class Service : ICylenoPerfHelper
+   {
+      /// <summary>
+      /// Any existing session is disposed before a new one is created, so calling Login twice never
+      /// leaves two open connections.
+      /// </summary>
+      public void Login(string i_Host, string i_UserName, string i_Password, int i_AllowedTimeDiffInSec, int i_MaxEntitiesInPerfQuery, bool i_DisableMTPerfLoad)
+      {
+         Logout();
+         
+         m_ServiceImpl = new ServiceImpl(i_Host, i_UserName, i_Password, i_AllowedTimeDiffInSec, i_MaxEntitiesInPerfQuery, i_DisableMTPerfLoad);
+      }
 
-    /// <summary>
-    /// Wraps a managed object reference. Two entities are equal when both the type and the value of
-    /// their references match.
-    /// </summary>
-    public abstract class Entity : PerfHelperAPI.ICylenoEntity
-    {
-        protected string m_Id;
-        protected string m_Name;
-        protected string m_ParentId;
-        protected ManagedObjectReference m_VimObject;
-        protected Int32 m_IntIndex = -1;
+      public void Logout()
+      {
+         if (m_ServiceImpl != null)
+         {
+            m_ServiceImpl.Dispose();
+            m_ServiceImpl = null;
+         }
+      }
 
-        internal Entity(ManagedObjectReference i_VimEntity)
-        {
-            // The id is the raw reference value without any instance prefix.
-            m_Id = i_VimEntity.Value;
-            m_VimObject = i_VimEntity;
-        }
+      protected VimApi.PerfEntityMetric findMetricByIndex(string i_Index)
+      {
+         if (m_LoadedMetrics == null)
+         {
+            return null;
+         }
 
-        internal bool IsEqual(ManagedObjectReference i_VimObject)
-        {
-            // A null reference is never equal to anything, so callers do not need to check for
-            // null first.
-            if (null == i_VimObject) 
-                return false;
+         // An index has the form "type:value", for example "HostSystem:host-12"; any other number
+         // of parts is treated as not found.
+         string[] strArr = i_Index.Split(new char[] { ':' });
+         if (strArr.Length != 2)
+         {
+            return null;
+         }
 
-            return (i_VimObject.type == m_VimObject.type && i_VimObject.Value == m_VimObject.Value);
-        }
-
-        internal bool IsEqual(Entity i_Entity)
-        {
-            if (null == i_Entity) 
-                return false;
-
-            return IsEqual(i_Entity.m_VimObject);
-        }
-
-        
-        //API impl
-        public string typeEntity { get { return m_VimObject.type; } }
-        public string Id { get { return m_Id; } }
-        public string Name { get { return m_Name; } }
-        public string ParentId { get { return m_ParentId; } }
-        public VimApi.ManagedObjectReference VimObject {  get { return m_VimObject; } }
-
-
-    }
-
-
-    public class ServiceImpl
-    {
-        //fields
-        protected Connection m_Connection;
-        protected PerfMonitor m_PerfMonitor;
-        protected EventManager m_EventManager;
-        protected TaskManager m_TaskManager;
-        protected EventWithTaskManager m_EventWithTaskManager;
-        protected IList<Entity> m_EntityCache;
-        protected TimeSpan? m_ServerToLocalSpan = null;
-
-        public ServiceImpl(string i_Host, string i_UserName, string i_Password, int i_AllowedTimeDiffInSec, int i_MaxEntitiesInPerfQuery, bool i_DisableMTPerfLoad)
-        {
-            // The host may come as "name:port", for example "vc01:8443", which gives host "vc01"
-            // and port 8443. A colon at index 0, or no colon, leaves port 0 and the host
-            // unchanged. A non-numeric port throws FormatException from Int32.Parse.
-            Int32 portNumberIndex = i_Host.IndexOf(':');
-            Int32 portNumber = 0;
-            if (portNumberIndex > 0)
+         foreach (VimApi.PerfEntityMetricBase metric in m_LoadedMetrics)
+         {
+            if (metric.entity.type == strArr[0] && metric.entity.Value == strArr[1])
             {
-                portNumber = Int32.Parse(i_Host.Substring(portNumberIndex+1));
-                i_Host = i_Host.Substring(0, portNumberIndex);
+               // The first entity match wins; if that result is not a PerfEntityMetric, null is
+               // returned rather than searching further.
+               return metric as VimApi.PerfEntityMetric;
+            }
+         }
+
+         return null;
+      }
+
+
+      protected Entity findEntityByIndex(string i_Index)
+      {
+         if (m_LoadedEntities == null)
+         {
+            return null;
+         }
+
+         // Same "type:value" index format as the metric lookup; a value containing a second ':'
+         // splits into three parts and never matches.
+         string[] strArr = i_Index.Split(new char[] {':'});
+         if (strArr.Length != 2)
+         {
+            return null;
+         }
+         
+         foreach (Entity ent in m_LoadedEntities)
+         {
+            if (ent.VimObject.Value == strArr[1] && ent.typeEntity == strArr[0])
+            {
+               return ent;
+            }
+         }
+         
+         return null;
+      }
+      
+      protected Entity findEntityById(string i_Id)
+      {
+         if (m_LoadedEntities == null)
+         {
+            return null;
+         }
+         
+         foreach (Entity ent in m_LoadedEntities)
+         {
+            if (ent.Id == i_Id)
+            {
+               return ent;
+            }
+         }
+         
+         return null;
+      }
+
+      protected void reloadEntities()
+      {
+         // The monitoring list is cleared first so a reload never keeps objects from the previous
+         // inventory; it is rebuilt from the fresh entity list below.
+         m_ServiceImpl.PerfMonitor.MonitoringObjects.Clear();
+
+         m_LoadedEntities = m_ServiceImpl.LoadEntities();
+
+         foreach (Entity ent in m_LoadedEntities)
+         {
+            // The && binds tighter than ||, so every HostSystem is monitored whatever its state,
+            // while a VirtualMachine is added only when powered on.
+            if (ent.typeEntity == "HostSystem" || ent.typeEntity == "VirtualMachine" && ((VirtualMachine)ent).PowerState == PowerState.poweredOn)
+            {
+               m_ServiceImpl.PerfMonitor.MonitoringObjects.Add(new Cyleno.VimSoap.Performance.MonitoringObject(ent));
+            }
+         }
+      }
+
+      #region ICylenoPerfHelper Members
+
+      void ICylenoPerfHelper.Init(string i_Host, string i_UserName, string i_Password, int i_AllowedTimeDiffInSec, int i_MaxEntitiesInPerfQuery, bool i_DisableMTPerfLoad)
+      {
+         Login(i_Host, i_UserName, i_Password, i_AllowedTimeDiffInSec, i_MaxEntitiesInPerfQuery, i_DisableMTPerfLoad);
+      }
+
+      void ICylenoPerfHelper.PopulateInfrastructure()
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+
+         reloadEntities();
+      }
+      
+      string[] ICylenoPerfHelper.Populate(DateTime i_StartDateLocal, DateTime i_EndDateLocal, string[] i_Hosts)
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+
+         // The loaded metrics replace any earlier result, so later TimeStamps, Instances and
+         // Values calls always read the most recent Populate or PopulateHistorical.
+         m_LoadedMetrics = m_ServiceImpl.PerfMonitor.LoadRealTimeMetrics(i_StartDateLocal, i_EndDateLocal, i_Hosts);
+
+         List<string> indexList = new List<string>(m_LoadedMetrics.Length);
+         foreach(VimApi.PerfEntityMetricBase item in m_LoadedMetrics)
+         {
+            // Each returned index is built in the "type:value" form that findMetricByIndex and
+            // findEntityByIndex later split on ':'.
+            indexList.Add(item.entity.type + ':' + item.entity.Value);
+         }
+
+         return indexList.ToArray();
+      }
+
+      string[] ICylenoPerfHelper.PopulateHistorical(DateTime i_StartDateLocal, DateTime i_EndDateLocal, string[] i_Hosts, int i_Interval)
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+
+         m_LoadedMetrics = m_ServiceImpl.PerfMonitor.LoadHistoricalMetrics(i_StartDateLocal, i_EndDateLocal, i_Hosts, i_Interval);
+
+         List<string> indexList = new List<string>(m_LoadedMetrics.Length);
+         foreach (VimApi.PerfEntityMetricBase item in m_LoadedMetrics)
+         {
+            indexList.Add(item.entity.type + ':' + item.entity.Value);
+         }
+
+         return indexList.ToArray();
+      }
+
+      DateTime[] ICylenoPerfHelper.TimeStamps(string i_EntityIndex)
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+
+         // Any failure while reading sample timestamps is reported as null, the same as an unknown
+         // index.
+         try
+         {
+            VimApi.PerfEntityMetric metric = findMetricByIndex(i_EntityIndex);
+            if (metric == null || metric.sampleInfo == null)
+               return null;
+
+            int size = metric.sampleInfo.Length;
+            DateTime[] timeStamps = new DateTime[size];
+            for (int i = 0; i < size; i++)
+            {
+               timeStamps[i] = metric.sampleInfo[i].timestamp;
             }
 
-            m_Connection = new Connection(i_Host, portNumber, true, i_UserName, i_Password);
+            return timeStamps;
+         }
+         catch (Exception)
+         {
+            return null;
+         }
+      }
 
+      string[] ICylenoPerfHelper.Instances(string i_EntityIndex, GroupId i_GroupId)
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+
+         VimApi.PerfEntityMetric metric = findMetricByIndex(i_EntityIndex);
+
+         if (metric == null)
+         {
+            return null;
+         }
+
+         List<string> res = new List<string>();
+
+         GroupId grp;
+         Cyleno.VimSoap.Performance.PerfMonitor apMonitor = m_ServiceImpl.PerfMonitor;
+         // Each series is classified into a group by its mapped monitor counter id; a series
+         // matching no group keeps group 0.
+         foreach (VimApi.PerfMetricSeries ser in metric.value)
+         {
+            grp = 0;
+            if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cpuUsageAve ||
+                apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cpuReadyAve ||
+                apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cpuCostopAve ||
+                apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cpuDemandAve ||
+                apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cpuIdleAve ||
+                apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cpuReservedCapacityAve)
+            {
+               grp = GroupId.idCpu;
+            }
+            else if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidDiskUsage ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidDiskReadRate ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidDiskWriteRate ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidDiskReadRequests ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidDiskWriteRequests)
+            {
+               grp = GroupId.idDisk;
+            }
+            else if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidNetUsage ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidNetPacketsReceived ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidNetPacketsTransmitted ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidNetDataReceiveRate ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidNetDataTransmitRate)
+            {
+               grp = GroupId.idNet;
+            }
+            else if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemConsumed ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemUsage ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemActive ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemShared ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemBaloon ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemOverhead)
+            {
+               grp = GroupId.idMem;
+            }
+            else if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemSwapped ||
+                     apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidMemSwapUsed)
+            {
+               grp = GroupId.idMemBalloon;
+            }
+            else if (apMonitor.MapVim2MonitorCounterId(ser.id.counterId) == CounterId.cidSysHeartbeat)
+            {
+               grp = GroupId.idVmDatastore;
+            }
+
+            // An instance name is listed once even when several counters in the group report it;
+            // the order follows the first series seen.
+            if (grp == i_GroupId && !res.Contains(ser.id.instance))
+            {
+               res.Add(ser.id.instance);
+            }
+         }
+
+         return res.ToArray();
+      }
+
+      long[] ICylenoPerfHelper.Values(string i_EntityIndex, CounterId i_Counter, string i_Instance)
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+
+         VimApi.PerfEntityMetric metric = findMetricByIndex(i_EntityIndex);
+
+         if (metric == null)
+         {
+            // Unlike Instances, an unknown index yields an empty array rather than null.
+            return new long[0];
+         }
+
+         // A negative id means the monitor counter has no server-side counter, so an empty array
+         // is returned rather than null.
+         int ctrId = m_ServiceImpl.PerfMonitor.MapMonitor2VimCounterId(i_Counter);
+
+         if (ctrId < 0)
+         {
+            return new long[0];
+         }
+         
+         foreach (VimApi.PerfMetricSeries ser in metric.value)
+         {
+            // Only the first series whose counter and instance both match is used; instance
+            // comparison is exact, so "" and null differ.
+            if (ser.id.counterId == ctrId && i_Instance == ser.id.instance)
+            {
+               // The cast assumes the matching series carries integer samples; a different series
+               // type throws InvalidCastException here.
+               return Array.ConvertAll<long, long>(((VimApi.PerfMetricIntSeries)ser).value, new Converter<long, long>(Convert.ToInt64));
+            }
+         }
+
+         return new long[0];
+      }
+
+      string ICylenoPerfHelper.Id(string i_EntityIndex)
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+
+         Entity ent = findEntityByIndex(i_EntityIndex);
+         
+         if (ent == null)
+         {
+            return null;
+         }
+
+         return ent.Id;
+      }
+
+      string ICylenoPerfHelper.Name(string i_EntityIndex)
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+
+         Entity ent = findEntityByIndex(i_EntityIndex);
+
+         if (ent == null)
+         {
+            return null;
+         }
+
+         return ent.Name;
+      }
+      
+      bool ICylenoPerfHelper.Element(int i_Idx, out string o_Type, out string o_Id, out string o_Name, out string o_ParentId, out int o_Index, out PowerState o_Ps, out string o_ConnState)
+      {
+         ICylenoEntity entAdapter;
+         // The entity is fetched through the interface overload, so the not-connected check there
+         // also guards this method.
+         if ((this as ICylenoPerfHelper).Element(i_Idx, out entAdapter))
+         {
+            o_Type = entAdapter.typeEntity;
+            o_Id = entAdapter.Id;
+            o_Name = entAdapter.Name;
+            o_ParentId = entAdapter.ParentId;
+            // No position is tracked for an element, so the index output is always -1.
+            o_Index = -1;
             
-
-            // The span must be measured before the check below, because the check reads
-            // m_ServerToLocalSpan.Value directly.
-            initServerTimeSpans();
-            // A value of zero or less turns the clock-skew check off entirely. In that case the
-            // measured span is still kept for later time conversions.
-            if (i_AllowedTimeDiffInSec > 0)
+            if (entAdapter is VirtualMachine)
             {
-                // The comparison uses the absolute value, so a server ahead or behind by the same
-                // amount is treated alike. For example, with a limit of 30, a span of -45 s fails
-                // the check.
-                if (Math.Abs(m_ServerToLocalSpan.Value.TotalSeconds) > i_AllowedTimeDiffInSec)
-                    throw (new Exception("Time difference between Cyleno Monitor server and ESX host is too large. Make sure that NTP is enabled on ESX host and try again."));
+               VirtualMachine vm = entAdapter as VirtualMachine;
+               o_Ps = vm.PowerState;
+               o_ConnState = vm.ConnState.ToString();
             }
-
-            // The managers receive this instance, so they are created last, after the connection
-            // and the time span exist.
-            m_PerfMonitor = new PerfMonitor(this, i_MaxEntitiesInPerfQuery, i_DisableMTPerfLoad);
-            m_EventManager = new EventManager(this);
-            m_TaskManager = new TaskManager(this);
-            m_EventWithTaskManager = new EventWithTaskManager(this);
-        }
-
-        /// <summary>
-        /// The managers are only dropped, not disposed. Only the connection releases resources, and
-        /// a second call does nothing.
-        /// </summary>
-        public void Dispose()
-        {
-            m_PerfMonitor = null;
-            m_EventManager = null;
-            m_TaskManager = null;
-            m_EventWithTaskManager = null;
-            if (null != m_Connection)
+            else if (entAdapter is HostSystem)
             {
-                m_Connection.Dispose();
-                m_Connection = null;
+               HostSystem host = entAdapter as HostSystem;
+               // A host present in the inventory is always reported as powered on; connection
+               // state carries its real status.
+               o_Ps = PowerState.poweredOn;
+               o_ConnState = host.ConnState.ToString();
             }
-        }
-
-        //properties
-        internal Connection Connection { get { return m_Connection; } }
-        public PerfMonitor PerfMonitor { get { return m_PerfMonitor; } }
-        public EventManager EventManager { get { return m_EventManager; } }
-        public TaskManager TaskManager { get { return m_TaskManager; } }
-        public EventWithTaskManager EventWithTaskManager { get { return m_EventWithTaskManager; } }
-        public DateTime LoadServerTime() { return m_Connection.SoapService.CurrentTime(m_Connection.VimServiceInstance); }
-
-        public string[] AcquireTicket(string moref)
-        {
-            ManagedObjectReference moref_vim = new ManagedObjectReference();
-            moref_vim.type = "VirtualMachine";
-            moref_vim.Value = moref;
-            // The ticket request is built from a reference of type VirtualMachine, so moref must
-            // be a virtual machine id.
-            VirtualMachineMksTicket ticket = m_Connection.SoapService.AcquireMksTicket(moref_vim);
-
-            // The array order is fixed and callers depend on it: host, port, portSpecified,
-            // cfgFile, ticket.
-            List<string> ticket_list = new List<string>(5);
-            ticket_list.Add(ticket.host);
-            ticket_list.Add(ticket.port.ToString());
-            ticket_list.Add(ticket.portSpecified.ToString());
-            ticket_list.Add(ticket.cfgFile);
-            ticket_list.Add(ticket.ticket);
-
-            return ticket_list.ToArray();
-        }
-
-        /// <summary>
-        /// Maps the managed object type to its wrapper class. ClusterResourcePool is wrapped as
-        /// ClusterComputeResource. Any other type throws, and LoadEntities relies on that to skip
-        /// the object.
-        /// </summary>
-        private Entity createEntityInstance(ObjectContentAccessor i_Content, string i_HostId)
-        {
-            // Only virtual machines receive the id prefix passed in as i_HostId.
-            if (i_Content.VimObject.type == "VirtualMachine" )
-                return new VirtualMachine(i_Content, i_HostId);
-            if  (i_Content.VimObject.type == "HostSystem" )
-                return new HostSystem(i_Content);
-            if   (i_Content.VimObject.type == "ClusterComputeResource")
-                return new ClusterComputeResource(i_Content);
-            if  (i_Content.VimObject.type == "ClusterResourcePool")
-                return new ClusterComputeResource(i_Content);
-            if  (i_Content.VimObject.type == "ComputeResource")
-                return new ComputeResource(i_Content);
-            if  (i_Content.VimObject.type == "Datacenter")
-                return new Datacenter(i_Content);
-            if  (i_Content.VimObject.type == "Datastore")
-                return new Datastore(i_Content);
-            if  (i_Content.VimObject.type == "Folder")
-                return new VimFolder(i_Content);
-            if   (i_Content.VimObject.type == "ResourcePool")
-                return new ResourcePool(i_Content);
-
-
-            throw new Exception("Unknown entity type");
-        }
-        public IList<Entity> LoadEntities()
-        {
-            List<Entity> entities = new List<Entity>();
-            Dictionary<string, Datacenter> datastoreDcCache = new Dictionary<string, Datacenter>();
-
-            ObjectContent[] objects = m_Connection.SoapService.RetrieveProperties(m_Connection.VimSic.propertyCollector, createFilterForLoadInfrastructure(m_Connection.VimSic.rootFolder));
-            string vcId = String.Empty;
-            ObjectContent[] vcSettings;
-            HostSystem vcSettingHost;
-            if (m_Connection.IsVirtualCenter)
+            else if (entAdapter is Datastore)
             {
-                vcSettings = m_Connection.SoapService.RetrieveProperties(m_Connection.VimSic.propertyCollector, createFilterForGetVcId());
-                if (vcSettings.Length > 0 && vcSettings[0].propSet != null)
-                {
-                    // Only the first property of the first object is read. The instance id gets a
-                    // trailing "-" so it can prefix entity ids.
-                    vcId = ((OptionValue)vcSettings[0].propSet[0].val).value.ToString() + "-";
-                }
+               Datastore ds = entAdapter as Datastore;
+               o_Ps = PowerState.unknown;
+               // A datastore has no connection state of its own; its accessibility flag is mapped
+               // to "connected" or "inaccessible".
+               o_ConnState = ds.IsAccessible ? "connected" : "inaccessible";
             }
             else
             {
-                // Connected straight to a host: the first HostSystem with properties supplies the
-                // prefix from its Uuid. If none is found, the prefix stays empty.
-                foreach (ObjectContent content in objects)
-                {
-                    if (content.obj.type == "HostSystem" && content.propSet != null)
-                    {
-                        vcSettingHost = new HostSystem(new ObjectContentAccessor(content));
-                        vcId = vcSettingHost.Uuid + "-";
-                        break;
-                    }
-                }
+               o_Ps = PowerState.unknown;
+               o_ConnState = String.Empty;
             }
-
-            Entity entity;
-            Datacenter dc;
-            foreach (ObjectContent content in objects)
-            {
-                if (content.propSet != null)
-                {
-                    try
-                    {
-                        // Objects whose type has no entity class are skipped silently rather than
-                        // failing the whole load.
-                        entity = createEntityInstance(new ObjectContentAccessor(content), vcId);
-                    }
-                    catch 
-                    {
-                        continue;
-                    }
-                    // A virtual machine without a parent id is dropped from the result.
-                    // Datacenters are still registered below even when other entities are filtered
-                    // out.
-                    if (entity.typeEntity != "VirtualMachine" || !String.IsNullOrEmpty(((VirtualMachine)entity).ParentId))
-                    {
-                        entities.Add(entity);
-                    }
-
-                    if (entity.typeEntity == "Datacenter")
-                    {
-                        dc = (Datacenter)entity;
-                        foreach (ManagedObjectReference mor in dc.Datastores)
-                        {
-                            // Maps each datastore to its datacenter. A datastore listed by several
-                            // datacenters ends up with the one seen last.
-                            datastoreDcCache[mor.Value] = dc;
-                        }
-                    }
-                }
-            }
-            foreach (Entity e in entities)
-            {
-                if (e.typeEntity != "Datastore")
-                    continue;
-                ((Datastore)e).SetParentDatacenter(datastoreDcCache[e.Id]);
-            }
-            // The cache holds a read-only view over the same list that is returned. Changes made
-            // by the caller through the returned list show up in the cache.
-            m_EntityCache = entities.AsReadOnly();
-            return entities;
-        }
-
-        internal IList<Entity> EntityCache { get { return m_EntityCache; } }
-
-        //methods
-        internal DateTime ToServerTime(DateTime i_TimeLocal)
-        {
-            if (!m_ServerToLocalSpan.HasValue)
-                initServerTimeSpans();
-
-            // Converts a local timestamp to server time by removing the measured skew, then
-            // normalizes the result to UTC. The span is measured lazily if it has not been
-            // initialized yet.
-            return (i_TimeLocal - m_ServerToLocalSpan.Value).ToUniversalTime();
-        }
-
-
-        public TimeSpan ServerToLocalTimeDiff
-        {
-            get
-            {
-                if (!m_ServerToLocalSpan.HasValue)
-                    initServerTimeSpans();
-
-                return (TimeSpan)m_ServerToLocalSpan;     
-            }
-        }
-
-        public void SyncTimeDifference()
-        {
-            initServerTimeSpans();
-        }
-
-       
-
-      
-
-        protected void initServerTimeSpans()
-        {
-            // The server time is read before the local time, so the round-trip latency of the call
-            // adds to the measured span.
-            DateTime server = this.LoadServerTime();
-            DateTime local = DateTime.UtcNow;
-
-          
-            //DON'T use local time of the server
-            server = server.ToUniversalTime();
             
-            // Positive when the local clock is ahead of the server. For example, with local
-            // 12:00:10 UTC and server 12:00:00, the span is +10 s. This span is later subtracted
-            // from local times to express them on the server clock.
-            m_ServerToLocalSpan = local - server;    
-        }
+            return true; 
+         }
+         else
+         {
+            // On failure every string output is empty rather than null, so callers can use them
+            // without null checks.
+            o_Type = o_Id = o_Name = o_ParentId = o_ConnState = "";
+            o_Index = -1;
+            o_Ps = PowerState.unknown;
+            return false;
+         }
+      }
 
-        protected PropertyFilterSpec[] createFilterForGetVcId()
-        {
-            // define traversal path starting from 'setting' object
-            ObjectSpec objectSpec = new ObjectSpec();
-            objectSpec.obj = m_Connection.VimSic.setting;
-            objectSpec.selectSet = new SelectionSpec[0];
+      bool ICylenoPerfHelper.Element(int i_Idx, out ICylenoEntity o_Entity)
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
 
-            PropertySpec propertySpec = new PropertySpec();
-            propertySpec.type = m_Connection.VimSic.setting.type;
-            propertySpec.all = false;
-            // Reads the single advanced setting "instance.id" from the settings object, with no
-            // traversal.
-            propertySpec.pathSet = new string[1] { "setting[\"instance.id\"]" };
+         // Valid indexes run from 0 to Count - 1 of the last loaded inventory; m_LoadedEntities is
+         // set only by PopulateInfrastructure, so calling this before it fails.
+         if (i_Idx >= 0 && i_Idx < m_LoadedEntities.Count)
+         {
+            o_Entity = m_LoadedEntities[i_Idx];
+            return true;
+         }
 
-            PropertyFilterSpec propertyFilterSpec = new PropertyFilterSpec();
-            propertyFilterSpec.propSet = new PropertySpec[] { propertySpec };
-            propertyFilterSpec.objectSet = new ObjectSpec[] { objectSpec };
+         o_Entity = null;
+         return false;
+      }
+      
+      bool ICylenoPerfHelper.isHost(string i_EntityIndex)
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+         
+         Entity ent = findEntityByIndex(i_EntityIndex);
+         if (ent == null)
+         {
+            return false;
+         }
+         
+         return ent.typeEntity == "HostSystem";
+      }
+      
+      DateTime ICylenoPerfHelper.ServerTime()
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
 
-            return new PropertyFilterSpec[] { propertyFilterSpec };
-        }
+         return m_ServiceImpl.LoadServerTime();
+      }
+      
+      string[] ICylenoPerfHelper.GetTicket(string moref)
+      {
+         return m_ServiceImpl.AcquireTicket(moref);
+      }
 
-        /// <summary>
-        /// Builds one filter that walks from the root folder through folders, datacenters, compute
-        /// resources, hosts and resource pools down to virtual machines.
-        /// </summary>
-        protected PropertyFilterSpec[] createFilterForLoadInfrastructure(ManagedObjectReference i_RootFolder)
-        {
-            TraversalSpec tspecDataCenterHostFolder = new TraversalSpec();
-            tspecDataCenterHostFolder.type = "Datacenter";
-            tspecDataCenterHostFolder.path = "hostFolder";
-            // skip = true means the Datacenter object itself is not reported through this path.
-            // Its properties still come from the folder traversal.
-            tspecDataCenterHostFolder.skip = true;
-            tspecDataCenterHostFolder.selectSet = new SelectionSpec[1]; tspecDataCenterHostFolder.selectSet[0] = new SelectionSpec();
-            tspecDataCenterHostFolder.selectSet[0].name = "traverseChild";
+      protected string prepareInfoValue(object i_Val)
+      {
+         string sVal = null;
+         // A string array is joined with a newline after every item, including the last; an empty
+         // array yields null, and a null value yields an empty string.
+         string[] ar = i_Val as string[];
+         if (ar != null)
+         {
+            foreach (string item in ar)
+            {
+               sVal += item + "\n";
+            }
+         }
+         else
+         {
+            if (i_Val != null)
+               sVal = i_Val.ToString();
+            else
+               sVal = String.Empty;
+         }
+         return sVal;
+      }
 
-            TraversalSpec tspecDataCenterDatastore = new TraversalSpec();
-            tspecDataCenterDatastore.type = "Datacenter";
-            tspecDataCenterDatastore.path = "datastore";
-            tspecDataCenterDatastore.selectSet = new SelectionSpec[1]; tspecDataCenterDatastore.selectSet[0] = new SelectionSpec();
-            tspecDataCenterDatastore.selectSet[0].name = "traverseChild";
+      string[] ICylenoPerfHelper.Info(string i_EntityId, string i_EntityType)
+      {
+          string[] res = new string[0];
+          // A null or empty type asks for server-level information: the product's full name
+          // followed by the user directory's domain list.
+          if ((i_EntityType == null) || (i_EntityType.Length == 0))
+          {
+             List<string> rets = new List<string>(64);
 
-            //Computeresource to Vm
-            TraversalSpec tspecHostVm = new TraversalSpec();
-            tspecHostVm.type = "HostSystem";
-            tspecHostVm.path = "vm";
-            tspecHostVm.selectSet = new SelectionSpec[1]; tspecHostVm.selectSet[0] = new SelectionSpec();
-            tspecHostVm.selectSet[0].name = "traverseChild";
+             ManagedObjectReference ud = m_ServiceImpl.Connection.VimSic.userDirectory;
+             PropertySpec propSpec = new PropertySpec();
+             propSpec.all = false;
 
-            TraversalSpec tspecClusterComputeResourceHost = new TraversalSpec();
-            tspecClusterComputeResourceHost.type = "ClusterComputeResource";
-            tspecClusterComputeResourceHost.path = "host";
-            tspecClusterComputeResourceHost.selectSet = new SelectionSpec[1]; tspecClusterComputeResourceHost.selectSet[0] = tspecHostVm;
+             propSpec.pathSet = new string[] { "domainList" };
+             propSpec.type = ud.type;
 
-            TraversalSpec tspecComputeResourceHost = new TraversalSpec();
-            tspecComputeResourceHost.type = "ComputeResource";
-            tspecComputeResourceHost.path = "host";
-            tspecComputeResourceHost.selectSet = new SelectionSpec[1]; tspecComputeResourceHost.selectSet[0] = tspecHostVm;
+             PropertyFilterSpec propFilter = new PropertyFilterSpec();
+             propFilter.propSet = new PropertySpec[] { propSpec };
 
-            //Computeresource to resource pool to vm
-            TraversalSpec tspecRP5 = new TraversalSpec();
-            tspecRP5.type = "ResourcePool";
-            tspecRP5.path = "resourcePool";
-            tspecRP5.selectSet = new SelectionSpec[1]; tspecRP5.selectSet[0] = new SelectionSpec();
-            tspecRP5.selectSet[0].name = "traverseChild";
+             ObjectSpec objSpec = new ObjectSpec();
+             objSpec.obj = ud;
 
-            TraversalSpec tspecRP4 = new TraversalSpec();
-            tspecRP4.type = "ResourcePool";
-            tspecRP4.path = "resourcePool";
-            tspecRP4.selectSet = new SelectionSpec[2]; tspecRP4.selectSet[0] = new SelectionSpec(); tspecRP4.selectSet[1] = tspecRP5;
-            tspecRP4.selectSet[0].name = "traverseChild";
+             propFilter.objectSet = new ObjectSpec[] { objSpec };
 
-            TraversalSpec tspecRP3 = new TraversalSpec();
-            tspecRP3.type = "ResourcePool";
-            tspecRP3.path = "resourcePool";
-            tspecRP3.selectSet = new SelectionSpec[2]; tspecRP3.selectSet[0] = new SelectionSpec(); tspecRP3.selectSet[1] = tspecRP4;
-            tspecRP3.selectSet[0].name = "traverseChild";
+             // One property filter reads only "domainList" from the user directory through the
+             // property collector.
+             ObjectContent[] retObjs = m_ServiceImpl.Connection.SoapService.RetrieveProperties(m_ServiceImpl.Connection.VimSic.propertyCollector, new PropertyFilterSpec[] { propFilter });
 
-            TraversalSpec tspecRP2 = new TraversalSpec();
-            tspecRP2.type = "ResourcePool";
-            tspecRP2.path = "resourcePool";
-            tspecRP2.selectSet = new SelectionSpec[2]; tspecRP2.selectSet[0] = new SelectionSpec(); tspecRP2.selectSet[1] = tspecRP3;
-            tspecRP2.selectSet[0].name = "traverseChild";
+             rets.Add("about.fullName");
+             rets.Add(m_ServiceImpl.Connection.VimSic.about.fullName);
 
-            // Nested resource pools are reached through a fixed chain from RP0 to RP5, each step
-            // also able to re-enter traverseChild. Pools nested deeper than this chain are reached
-            // only through folder recursion, if at all.
-            TraversalSpec tspecRP1 = new TraversalSpec();
-            tspecRP1.type = "ResourcePool";
-            tspecRP1.path = "resourcePool";
-            tspecRP1.selectSet = new SelectionSpec[2]; tspecRP1.selectSet[0] = new SelectionSpec(); tspecRP1.selectSet[1] = tspecRP2;
-            tspecRP1.selectSet[0].name = "traverseChild";
+             // Results are returned as alternating name and value entries, so the array always has
+             // an even length.
+             if (retObjs != null && retObjs[0].propSet != null)
+             {
+                foreach (DynamicProperty prop in retObjs[0].propSet)
+                {
+                   rets.Add(prop.name);
+                   rets.Add(prepareInfoValue(prop.val));
+                }
+             }
+             return rets.ToArray();
+          }
+          else
+          {
+             Entity ent = findEntityById(i_EntityId);
+             if (ent == null)
+             {
+                return null;
+             }
+             // Types not handled below fall through to an empty array, while an unknown entity id
+             // returns null.
+             switch (ent.typeEntity)
+             {
+                case "VirtualMachine":
+                   {
+                      VirtualMachine vm = (VirtualMachine)ent;
+                      
+                      Entity hostParent = null;
+                      // The whole cache is scanned and the last entity equal to the VM's host is
+                      // kept; if none matches, the host name is reported as empty.
+                      foreach (Entity it in m_ServiceImpl.EntityCache)
+                      {
+                         if (it.IsEqual(vm.Host))
+                         {
+                            hostParent = it;
+                         }
+                      }
 
-            TraversalSpec tspecRP0 = new TraversalSpec();
-            tspecRP0.type = "ResourcePool";
-            tspecRP0.path = "resourcePool";
-            tspecRP0.selectSet = new SelectionSpec[2]; tspecRP0.selectSet[0] = new SelectionSpec(); tspecRP0.selectSet[1] = tspecRP1;
-            tspecRP0.selectSet[0].name = "traverseChild";
+                      List<string> rets = new List<string>(64);
+                      rets.Add("config.guestFullName");
+                      rets.Add(prepareInfoValue(vm.GuestName));
+                      rets.Add("summary.config.numCpu");
+                      rets.Add(prepareInfoValue(vm.NumCpu));
+                      rets.Add("summary.config.memorySizeMB");
+                      rets.Add(prepareInfoValue(vm.MemSizeMb));
+                      rets.Add("summary.guest.toolsStatus");
+                      rets.Add(prepareInfoValue(vm.ToolsStatus));
 
-            TraversalSpec tspecComputeResourceRP0 = new TraversalSpec();
-            tspecComputeResourceRP0.type = "ComputeResource";
-            tspecComputeResourceRP0.path = "resourcePool";
-            tspecComputeResourceRP0.selectSet = new SelectionSpec[2]; tspecComputeResourceRP0.selectSet[0] = new SelectionSpec(); tspecComputeResourceRP0.selectSet[1] = tspecRP0;
-            tspecComputeResourceRP0.selectSet[0].name = "traverseChild";
+                      rets.Add("guest.ipAddress");
+                      rets.Add(prepareInfoValue(vm.IpAddress));
+                      rets.Add("guest.hostName");
+                      rets.Add(prepareInfoValue(vm.GuestHostName));
 
-            //Folder extraction
-            TraversalSpec FolderDataCenterSpec = new TraversalSpec();
-            FolderDataCenterSpec.type = "Folder";
-            // The name "traverseChild" is the target that every SelectionSpec above refers to by
-            // name. Renaming it breaks the recursion.
-            FolderDataCenterSpec.name = "traverseChild";
-            FolderDataCenterSpec.path = "childEntity";
-            // Skipping folder objects here does not remove them from the result, because other
-            // paths still report them.
-            FolderDataCenterSpec.skip = true;
-            FolderDataCenterSpec.selectSet = new SelectionSpec[9];
-            FolderDataCenterSpec.selectSet[0] = new SelectionSpec();
-            FolderDataCenterSpec.selectSet[1] = tspecDataCenterHostFolder;
-            FolderDataCenterSpec.selectSet[2] = tspecDataCenterDatastore;
-            FolderDataCenterSpec.selectSet[3] = tspecClusterComputeResourceHost;
-            FolderDataCenterSpec.selectSet[4] = tspecComputeResourceHost;
-            FolderDataCenterSpec.selectSet[5] = tspecComputeResourceRP0;
-            FolderDataCenterSpec.selectSet[6] = tspecHostVm;
-            FolderDataCenterSpec.selectSet[7] = tspecRP0;
-            FolderDataCenterSpec.selectSet[8] = tspecRP1;
+                      rets.Add("runtime.powerState");
+                      rets.Add(prepareInfoValue(vm.PowerState));
+                      rets.Add("summary.config.annotation");
+                      rets.Add(prepareInfoValue(vm.Annotation));
+                      rets.Add("runtime.host.name");
+                      rets.Add(prepareInfoValue(hostParent != null ? hostParent.Name : null));
 
-            FolderDataCenterSpec.selectSet[0].name = FolderDataCenterSpec.name;
-            //End Extraction
-            ObjectSpec vmFolderSpec = new ObjectSpec();
-            vmFolderSpec.obj = i_RootFolder;
-            vmFolderSpec.selectSet = new SelectionSpec[1];
-            vmFolderSpec.selectSet[0] = FolderDataCenterSpec;
+                      rets.Add("summary.config.fullVmPathName");
+                      rets.Add(prepareInfoValue(vm.FormatVmxPath()));
 
-            PropertySpec crProSpec = ComputeResource.CreatePropertySpec();
-            PropertySpec hostProSpec = HostSystem.CreatePropertySpec();
-            PropertySpec ccrProSpec = ClusterComputeResource.CreatePropertySpec();
-            // clPool is built but left out of propSet below, so no ClusterResourcePool properties
-            // are requested.
-            PropertySpec clPool = ClusterResourcePool.CreatePropertySpec();
-            PropertySpec rpProSpec = ResourcePool.CreatePropertySpec();
-            PropertySpec vmProSpec = VirtualMachine.CreatePropertySpec();
-            PropertySpec vmFolderProSpec = VimFolder.CreatePropertySpec();
-            PropertySpec dcProSpec = Datacenter.CreatePropertySpec();
-            PropertySpec dsProSpec = Datastore.CreatePropertySpec();
+                      rets.Add("runtime.uptime");
+                      TimeSpan uptmSpan = TimeSpan.Zero;
+                      if (vm.PowerState == PowerState.poweredOn)
+                      {
+                         if (vm.BootTime != null)
+                         {
+                            // Boot time is taken from the server clock, so the stored
+                            // server-to-local offset is added before subtracting from the local
+                            // UTC now. Example: server boot 10:00 UTC, offset +2 min, local now
+                            // 12:02 UTC gives an uptime of 2 hours.
+                            uptmSpan = DateTime.UtcNow - (vm.BootTime.Value.ToUniversalTime() + m_ServiceImpl.ServerToLocalTimeDiff);
+                            // Clock skew can make the boot time appear to lie in the future; the
+                            // uptime is clamped to zero rather than reported as negative.
+                            if (uptmSpan < TimeSpan.Zero)
+                            {
+                               uptmSpan = TimeSpan.Zero;
+                            }
+                         }
+                      }
+                      // Uptime is reported in whole seconds; a powered-off VM or one without a
+                      // boot time reports 0.
+                      rets.Add(prepareInfoValue((long)uptmSpan.TotalSeconds));
 
-            PropertyFilterSpec retVal = new PropertyFilterSpec();
-            retVal.propSet = new PropertySpec[] { hostProSpec, rpProSpec, vmProSpec, ccrProSpec, vmFolderProSpec, dcProSpec, crProSpec, dsProSpec };
-            retVal.objectSet = new ObjectSpec[] { vmFolderSpec };
+                      return rets.ToArray();
+                   }
+                case "HostSystem":
+                   {
+                      HostSystem host = (HostSystem)ent;
+                      List<string> rets = new List<string>(64);
 
-            return new PropertyFilterSpec[] { retVal };
-        }
-    
+                      rets.Add("summary.hardware.vendor");
+                      rets.Add(prepareInfoValue(host.Vendor));
+                      rets.Add("summary.hardware.model");
+                      rets.Add(prepareInfoValue(host.Model));
+                      rets.Add("summary.hardware.numCpuCores");
+                      rets.Add(prepareInfoValue(host.NumCpuCores));
+                      rets.Add("summary.hardware.cpuMhz");
+                      rets.Add(prepareInfoValue(host.CpuMhz));
+                      rets.Add("summary.hardware.numCpuPkgs");
+                      rets.Add(prepareInfoValue(host.CpuPkgs));
+                      rets.Add("summary.hardware.cpuModel");
+                      rets.Add(prepareInfoValue(host.CpuModel));
 
-    }
+                      rets.Add("summary.hardware.memorySize");
+                      rets.Add(prepareInfoValue(host.MemorySize));
+
+                      rets.Add("summary.hardware.numNics");
+                      rets.Add(prepareInfoValue(host.NumNic));
+                      rets.Add("summary.hardware.numHBAs");
+                      rets.Add(prepareInfoValue(host.NumHba));
+
+                      rets.Add("summary.runtime.connectionState");
+                      rets.Add(prepareInfoValue(host.ConnState));
+
+                      rets.Add("summary.config.vmotionEnabled");
+                      rets.Add(prepareInfoValue(host.IsVMotionEnabled));
+
+                      rets.Add("summary.runtime.inMaintenanceMode");
+                      rets.Add(prepareInfoValue(host.InMaintenanceMode));
+
+                      rets.Add("summary.quickStats.overallCpuUsage");
+                      rets.Add(prepareInfoValue(host.CpuUsage));
+                      rets.Add("summary.quickStats.overallMemoryUsage");
+                      rets.Add(prepareInfoValue(host.MemoryUsage));
+
+                      rets.Add("config.product.version");
+                      rets.Add(prepareInfoValue(host.Version));
+
+                      rets.Add("runtime.uptime");
+
+
+                      TimeSpan uptmSpan = TimeSpan.Zero;
+                      if (host.BootTime != null)
+                      {
+                         // Same server-to-local correction as for virtual machines; hosts have no
+                         // power-state check, so any host with a boot time gets an uptime.
+                         uptmSpan = DateTime.UtcNow - (host.BootTime.Value.ToUniversalTime() + m_ServiceImpl.ServerToLocalTimeDiff);
+                         if (uptmSpan < TimeSpan.Zero)
+                         {
+                            uptmSpan = TimeSpan.Zero;
+                         }
+                      }
+                      rets.Add(prepareInfoValue((long)uptmSpan.TotalSeconds));
+
+                      return rets.ToArray();
+                   }
+                case "ClusterComputeResource":
+                   {
+                      ClusterComputeResource group = (ClusterComputeResource)ent;
+                      List<string> rets = new List<string>(64);
+
+                      rets.Add("configuration.dasConfig.enabled");
+                      rets.Add(prepareInfoValue(group.DasEnabled));
+
+                      rets.Add("configuration.drsConfig.enabled");
+                      rets.Add(prepareInfoValue(group.DrsEnabled));
+
+                      rets.Add("summary.totalCpu");
+                      rets.Add(prepareInfoValue(group.TotalCpu));
+
+                      rets.Add("summary.totalMemory");
+                      rets.Add(prepareInfoValue(group.TotalMemory));
+
+                      rets.Add("summary.numHosts");
+                      rets.Add(prepareInfoValue(group.NumHost));
+                      rets.Add("summary.numCpuCores");
+                      rets.Add(prepareInfoValue(group.NumCpuCores));
+
+                      return rets.ToArray();
+                   }
+                case "ResourcePool":
+                   {
+                      ResourcePool pool = (ResourcePool)ent;
+                      List<string> rets = new List<string>(64);
+
+                      rets.Add("config.cpuAllocation.shares.shares");
+                      rets.Add(prepareInfoValue(pool.CpuAllocation.Shares));
+
+                      rets.Add("config.cpuAllocation.shares.level");
+                      rets.Add(prepareInfoValue(pool.CpuAllocation.SharesLevel));
+
+                      rets.Add("config.cpuAllocation.expandableReservation");
+                      rets.Add(prepareInfoValue(pool.CpuAllocation.ExpReservation));
+
+                      rets.Add("config.cpuAllocation.limit");
+                      rets.Add(prepareInfoValue(pool.CpuAllocation.Limit));
+
+                      rets.Add("config.cpuAllocation.reservation");
+                      rets.Add(prepareInfoValue(pool.CpuAllocation.Reservation));
+
+                      rets.Add("summary.runtime.cpu.unreservedForPool");
+                      rets.Add(prepareInfoValue(pool.CpuUsage.UnreservedForPool));
+
+                      rets.Add("config.memoryAllocation.shares.shares");
+                      rets.Add(prepareInfoValue(pool.MemoryAllocation.Shares));
+
+                      rets.Add("config.memoryAllocation.shares.level");
+                      rets.Add(prepareInfoValue(pool.MemoryAllocation.SharesLevel));
+
+                      rets.Add("config.memoryAllocation.expandableReservation");
+                      rets.Add(prepareInfoValue(pool.MemoryAllocation.ExpReservation));
+
+                      rets.Add("config.memoryAllocation.limit");
+                      rets.Add(prepareInfoValue(pool.MemoryAllocation.Limit));
+
+                      rets.Add("config.memoryAllocation.reservation");
+                      rets.Add(prepareInfoValue(pool.MemoryAllocation.Reservation));
+
+                      rets.Add("summary.runtime.memory.unreservedForPool");
+                      rets.Add(prepareInfoValue(pool.MemoryUsage.UnreservedForPool));
+
+                      rets.Add("summary.runtime.cpu.overallUsage");
+                      rets.Add(prepareInfoValue(pool.CpuUsage.Usage));
+
+                      rets.Add("summary.runtime.memory.overallUsage");
+                      rets.Add(prepareInfoValue(pool.MemoryUsage.Usage));
+
+                      return rets.ToArray();
+                   }
+                case "Datastore":
+                   {
+                      Datastore ds = (Datastore)ent;
+
+                      // Datastores report six name/value pairs, so a smaller initial capacity is
+                      // enough.
+                      List<string> rets = new List<string>(32);
+
+                      rets.Add("summary.url");
+                      rets.Add(prepareInfoValue(ds.Url));
+
+                      rets.Add("summary.vmcount");
+                      rets.Add(prepareInfoValue(ds.VmCount));
+
+                      rets.Add("summary.hostcount");
+                      rets.Add(prepareInfoValue(ds.HostCount));
+
+                      rets.Add("summary.type");
+                      rets.Add(prepareInfoValue(ds.DatastoreType));
+
+                      rets.Add("summary.freespace");
+                      rets.Add(prepareInfoValue(ds.DatastoreFreeSpace));
+
+                      rets.Add("summary.capacity");
+                      rets.Add(prepareInfoValue(ds.DatastoreCapacity));
+
+                      return rets.ToArray();
+                   }
+             }
+          }
+          return res;
+      }
+
+      /// <summary>
+      /// This private overload is hidden by the explicit interface method of the same signature,
+      /// which callers through the interface reach instead; it asks the server directly rather than
+      /// reading cached entities.
+      /// </summary>
+      private string[] Info(string i_EntityId, string i_EntityType)
+      {
+
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+
+         string[] res = null;
+         try
+         {
+            List<string> propsList = new List<string>();
+            
+            ManagedObjectReference searchMor = m_ServiceImpl.Connection.VimSic.searchIndex;
+            
+            ManagedObjectReference mor = null;
+
+            Connection con = m_ServiceImpl.Connection;
+            PropertySpec propSpec = new PropertySpec();
+            propSpec.all = false;
+            propSpec.type = i_EntityType;
+
+            VirtualMachine vm = null;
+
+            if (i_EntityType == "VirtualMachine")
+            {
+               // A VM needs a cached entity to build its reference and to format its path
+               // afterwards, so an empty id or an unknown VM returns null.
+               if (i_EntityId == "")
+               {
+                  return null;
+               }
+
+               vm = findEntityById(i_EntityId) as VirtualMachine;
+               if (vm == null)
+               {
+                  return null;
+               }
+
+               mor = new ManagedObjectReference();
+               mor.type = i_EntityType;
+               mor.Value = vm.VimObject.Value;
+
+               propSpec.pathSet = new string[]
+               {
+                  "config.guestFullName",
+                  "summary.config.numCpu",
+                  "summary.config.memorySizeMB",
+                  "summary.guest.toolsStatus",
+
+                  "guest.ipAddress",
+                  "guest.hostName",
+
+                  "runtime.powerState",
+                  "summary.config.annotation",
+                  "runtime.host",
+               };
+            }
+            else if (i_EntityType == null || i_EntityType == "")
+            {
+               propsList.Add("about.fullName");
+               propsList.Add(con.VimSic.about.fullName);
+
+               mor = con.VimSic.userDirectory;
+               propSpec.pathSet = new string[] { "domainList" };
+               propSpec.type = mor.type;
+
+            }
+            else
+            {
+               mor = new ManagedObjectReference();
+               mor.type = i_EntityType;
+               mor.Value = i_EntityId;
+
+               if (i_EntityType == "HostSystem")
+               {
+                  propSpec.pathSet = new string[]
+                  {
+                     "summary.hardware.vendor",
+                     "summary.hardware.model",
+                     "summary.hardware.numCpuCores",
+                     "summary.hardware.cpuMhz",
+                     "summary.hardware.numCpuPkgs",
+                     "summary.hardware.cpuModel",
+                     "summary.hardware.memorySize",
+                     "summary.hardware.numNics",
+                     "summary.hardware.numHBAs",
+                     "summary.runtime.connectionState",
+                     "summary.config.vmotionEnabled",
+                     "summary.runtime.inMaintenanceMode",
+                     "summary.quickStats.overallCpuUsage",
+                     "summary.quickStats.overallMemoryUsage",
+                  };
+
+               }
+               else if (i_EntityType == "ClusterComputeResource")
+               {
+                  propSpec.pathSet = new string[]
+                  {
+                     "configuration.dasConfig.enabled",
+                     "configuration.drsConfig.enabled",
+                     "summary.totalCpu",
+                     "summary.totalMemory",
+                     "summary.numHosts",
+                     "summary.numCpuCores",
+                  };
+               }
+               else if (i_EntityType == "ResourcePool")
+               {
+                  propSpec.pathSet = new string[]
+                  {
+                     "config.cpuAllocation.shares.shares",
+                     "config.cpuAllocation.shares.level",
+                     "config.cpuAllocation.expandableReservation",
+                     "config.cpuAllocation.limit",
+                     "config.cpuAllocation.reservation",
+                     "summary.runtime.cpu.unreservedForPool",
+                     "config.memoryAllocation.shares.shares",
+                     "config.memoryAllocation.shares.level",
+                     "config.memoryAllocation.expandableReservation",
+                     "config.memoryAllocation.limit",
+                     "config.memoryAllocation.reservation",
+                     "summary.runtime.memory.unreservedForPool",
+                     "summary.runtime.cpu.overallUsage",
+                     "summary.runtime.memory.overallUsage",
+                  };
+               }
+            }
+
+            PropertyFilterSpec propFilter = new PropertyFilterSpec();
+            propFilter.propSet = new PropertySpec[] { propSpec };
+
+            ObjectSpec objSpec = new ObjectSpec();
+            objSpec.obj = mor;
+
+            propFilter.objectSet = new ObjectSpec[] { objSpec };
+            ObjectContent[] retObjs = m_ServiceImpl.Connection.SoapService.RetrieveProperties(m_ServiceImpl.Connection.VimSic.propertyCollector, new PropertyFilterSpec[] { propFilter });
+
+            // The "runtime.host" property holds a reference, not a name, so it is replaced by a
+            // second query that reads that host's "name" and reported as "runtime.host.name".
+            const string MHost = "runtime.host";
+            const string MName = "name";
+            if (retObjs[0].propSet != null)
+            {
+               foreach (DynamicProperty dynProp in retObjs[0].propSet)
+               {
+                  if (dynProp.name == MHost)
+                  {
+                     mor = new ManagedObjectReference();
+                     mor.type = "HostSystem";
+                     mor.Value = ((ManagedObjectReference)dynProp.val).Value.ToString();
+
+                     propSpec.all = false;
+                     propSpec.type = "HostSystem";
+                     propSpec.pathSet = new string[] { MName };
+
+                     propFilter.propSet = new PropertySpec[] { propSpec };
+
+                     objSpec.obj = mor;
+
+                     propFilter.objectSet = new ObjectSpec[] { objSpec };
+                     // The filter objects are reused for the host lookup, and retObjs is
+                     // overwritten while the outer loop still walks the earlier property array it
+                     // already holds.
+                     retObjs = m_ServiceImpl.Connection.SoapService.RetrieveProperties(m_ServiceImpl.Connection.VimSic.propertyCollector, new PropertyFilterSpec[] { propFilter });
+
+                     if (retObjs.Length > 0 && retObjs[0].propSet != null)
+                     {
+                        string val = retObjs[0].propSet[0].val as string;
+                        propsList.Add(MHost + '.' + MName);
+                        propsList.Add(val);
+                     }
+                  }
+                  else
+                  {
+                     propsList.Add(dynProp.name);
+                     string val = null;
+                     string[] ar = dynProp.val as string[];
+                     if (ar != null)
+                     {
+                        foreach (string item in ar)
+                        {
+                           val += item + "\n";
+                        }
+                     }
+                     else
+                     {
+                        val = dynProp.val.ToString();
+                     }
+
+                     // An empty string array leaves the value null; it is turned into an empty
+                     // string so every name has a non-null partner.
+                     if (val == null)
+                     {
+                        val = String.Empty;
+                     }
+                     propsList.Add(val);
+                  }
+               }
+            }
+
+            // The VM path comes from the cached entity, not the server query, and is always
+            // appended last.
+            if (i_EntityType == "VirtualMachine")
+            {
+               propsList.Add("summary.config.fullVmPathName");
+               propsList.Add(vm.FormatVmxPath());
+            }
+
+            res = propsList.ToArray();
+            return res;
+         }
+         catch
+         {
+         }
+
+         return null;
+      }
+      
+      void ICylenoPerfHelper.Disconnect()
+      {
+         if (m_ServiceImpl != null)
+         {
+            Logout();
+         }
+      }
+
+      bool ICylenoPerfHelper.IsVc()
+      {
+         if (m_ServiceImpl == null)
+         {
+            throw new InvalidOperationException("Not connected");
+         }
+
+         return m_ServiceImpl.Connection.IsVirtualCenter;
+      }
+
+      #endregion
+
+      #region ICylenoPerfHelper Properties
+
+      string ICylenoPerfHelper.ApiVersion
+      {
+         get 
+         {
+            if (m_ServiceImpl == null)
+            {
+               throw new InvalidOperationException("Not connected");
+            }
+
+            return m_ServiceImpl.Connection.ApiVersion;
+         }
+      }
+
+      ICylenoEventEnum ICylenoPerfHelper.CreateEventWithTaskEnum(DateTime i_StartDateLocal, DateTime i_EndDateLocal, string[] i_CategoryFilter, string[] i_TypeFilter)
+      {
+         // Events need the entity cache, so this throws without a session or before entities are
+         // loaded.
+         if (m_ServiceImpl == null || m_ServiceImpl.EntityCache == null)
+         {
+            throw new InvalidOperationException();
+         }
+         
+         Entity host = null;
+         // On a standalone host the first cached host is passed as the event scope; against a
+         // management server null is passed instead.
+         if (!m_ServiceImpl.Connection.IsVirtualCenter)
+         {
+            foreach (Entity ent in m_ServiceImpl.EntityCache)
+            {
+               if (ent.typeEntity == "HostSystem")
+               {
+                  host = ent;
+                  break;
+               }
+            }
+         }
+         
+         return m_ServiceImpl.EventWithTaskManager.CreateEnum(host, true, i_StartDateLocal, i_EndDateLocal, i_CategoryFilter, i_TypeFilter);
+      }
+
+      bool ICylenoPerfHelper.RestoreConnectionIfNecessary()
+      {
+         // This and ProductLineID have no not-connected check and throw NullReferenceException
+         // without a session.
+         return m_ServiceImpl.Connection.RestoreIfNecessary();
+      }
+
+      string ICylenoPerfHelper.ProductLineID
+      {
+         get
+         {
+            return m_ServiceImpl.Connection.VimSic.about.productLineId;
+         }
+      }
+      #endregion
+      
+      protected ServiceImpl m_ServiceImpl;
+      
+      /// <summary>
+      /// Filled by PopulateInfrastructure; the lookups and Element read it by position and by index
+      /// string.
+      /// </summary>
+      protected IList<Entity> m_LoadedEntities;
+
+      /// <summary>
+      /// Filled by Populate or PopulateHistorical; null until one of them has run, which makes
+      /// metric lookups return null.
+      /// </summary>
+      protected VimApi.PerfEntityMetricBase[] m_LoadedMetrics;
+
+   }         
 }
