@@ -73,8 +73,14 @@ namespace ReportWriters.Tests
         /// <summary>Runs a predefined report set over the sample, as the viewer queues it.</summary>
         string[] Generate(DataSetOptions.ReportSet set)
         {
+            return Generate(Sample.Build(), set);
+        }
+
+        /// <summary>Runs a predefined report set over a data set written as a .vmr file.</summary>
+        string[] Generate(DataSetVi ds, DataSetOptions.ReportSet set)
+        {
             string vmr = Path.Combine(mDir, "sample.vmr");
-            Sample.WriteVmr(vmr, set.ReportIDs.ToArray());
+            Sample.WriteVmr(ds, vmr, set.ReportIDs.ToArray());
             return Generate(vmr, set.ReportType, set.Name, set.ReportIDs.ToArray());
         }
 
@@ -129,10 +135,7 @@ namespace ReportWriters.Tests
             aux.AddObject("net-dc", VIObjectType.Network, "DC Network");
             aux.AddProperty("net-dc", VIPropType.Name, "DC Network", true);
             aux.AddConnector("vc", "net-dc", VIObjectType.VI, VIObjectType.Network);
-            string vmr = Path.Combine(mDir, "network.vmr");
-            Sample.WriteVmr(ds, vmr, DataSetOptions.InventoryExcelReportId);
-            DataSetOptions.ReportSet set = DataSetOptions.InventoryExcelReportSet;
-            List<string> cells = Cells(Single(Generate(vmr, set.ReportType, set.Name, set.ReportIDs.ToArray()), "Report_"));
+            List<string> cells = Cells(Single(Generate(ds, DataSetOptions.InventoryExcelReportSet), "Report_"));
             Assert.Equal(Notificator.MessageType.SUCCESS, LastType);
             Assert.Contains("DC Network", cells);
         }
@@ -168,10 +171,7 @@ namespace ReportWriters.Tests
         {
             DataSetVi ds = Sample.Build();
             new DataSetCreator(ds).AddObjectHistory(9, "net-opaque", "OpaqueNetwork", 2, 0, "NSX segment");
-            string vmr = Path.Combine(mDir, "opaque.vmr");
-            new VmrWritter().Write(ds, vmr);
-            DataSetOptions.ReportSet set = DataSetOptions.ChangeManagementExcelReportSet;
-            Dictionary<string, List<string>> sheets = Sheets(Single(Generate(vmr, set.ReportType, set.Name, set.ReportIDs.ToArray()), "Change"));
+            Dictionary<string, List<string>> sheets = Sheets(Single(Generate(ds, DataSetOptions.ChangeManagementExcelReportSet), "Change"));
             Assert.Equal(Notificator.MessageType.SUCCESS, LastType);
             Assert.Contains("VM-3", sheets["Virtual machines"]);
         }
@@ -311,10 +311,7 @@ namespace ReportWriters.Tests
         {
             DataSetVi ds = Sample.Build();
             DataSetOptions.HistoryStartDateToDatatable(ds, Sample.SecondCollection);
-            string vmr = Path.Combine(mDir, "window.vmr");
-            new VmrWritter().Write(ds, vmr);
-            DataSetOptions.ReportSet set = DataSetOptions.ChangeManagementExcelReportSet;
-            Dictionary<string, List<string>> sheets = Sheets(Single(Generate(vmr, set.ReportType, set.Name, set.ReportIDs.ToArray()), "Change"));
+            Dictionary<string, List<string>> sheets = Sheets(Single(Generate(ds, DataSetOptions.ChangeManagementExcelReportSet), "Change"));
             Assert.Equal(Notificator.MessageType.SUCCESS, LastType);
             Assert.DoesNotContain("VM-3", sheets["Virtual machines"]);
             Assert.DoesNotContain("8192", sheets["Data"]);
