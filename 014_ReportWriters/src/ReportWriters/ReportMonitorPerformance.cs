@@ -94,18 +94,21 @@ namespace ReportWriters
             protected IList< ColumnValue > m_Filters = new List< ColumnValue >();
         }
 
-        protected sealed class ExtendValueBinder : System.Runtime.Serialization.SerializationBinder
+        internal sealed class ExtendValueBinder : System.Runtime.Serialization.SerializationBinder
         {
             public override Type BindToType( string assemblyName, string typeName )
             {
-                // Only Int64, DateTime, nullable DateTime and List<string> from mscorlib are
-                // accepted. Returning null lets the formatter resolve those types itself. Any
-                // other type throws SerializationException, which stops deserialization of that
-                // extend.
+                // Only Int64, DateTime, nullable DateTime, List<string> and the lists of
+                // DateTime pairs (ReportMonitorPerformance2's uptime and downtime periods) from
+                // mscorlib are accepted. Returning null lets the formatter resolve those types
+                // itself. Any other type throws SerializationException, which stops
+                // deserialization of that extend.
                 if( ( assemblyName != null ) && assemblyName.StartsWith( "mscorlib," ) && ( typeName != null ) &&
                     ( typeName == "System.Int64" || typeName == "System.DateTime" ||
                       typeName.StartsWith( "System.Nullable`1[[System.DateTime," ) ||
-                      typeName.StartsWith( "System.Collections.Generic.List`1[[System.String," ) ) )
+                      typeName.StartsWith( "System.Collections.Generic.List`1[[System.String," ) ||
+                      typeName.StartsWith( "System.Collections.Generic.List`1[[System.Collections.Generic.KeyValuePair`2[[System.DateTime," ) ||
+                      typeName.StartsWith( "System.Collections.Generic.KeyValuePair`2[[System.DateTime," ) ) )
                 {
                     return null;
                 }

@@ -250,11 +250,11 @@ namespace ReportWriters
          string reportId = m_ReportIds[0];
 
          Extend periodStartExtend = m_File.OpenExtend(m_ReportIds[0], ExtendType_PeriodStart);
-         BinaryFormatter bf = new BinaryFormatter();
+         BinaryFormatter bf = new BinaryFormatter { Binder = new ReportMonitorPerformance.ExtendValueBinder() };
          m_PeriodStart = (DateTime)bf.Deserialize(periodStartExtend.Stream);
 
          periodStartExtend = m_File.OpenExtend(m_ReportIds[0], ExtendType_PeriodEnd);
-         bf = new BinaryFormatter();
+         bf = new BinaryFormatter { Binder = new ReportMonitorPerformance.ExtendValueBinder() };
          m_PeriodEnd = (DateTime)bf.Deserialize(periodStartExtend.Stream);
 
          Extend timespanExtend = m_File.OpenExtend(reportId, ExtendType_Timespan);
@@ -411,7 +411,7 @@ namespace ReportWriters
          vmUptimeSheet.Columns[@"B:B", Type.Missing].ColumnWidth = 20;
 
          Extend svcDowntimeExtend = this.m_File.OpenExtend(this.m_ReportIds[0], ExtendType_ServiceDowntime);
-         BinaryFormatter bf = new BinaryFormatter();
+         BinaryFormatter bf = new BinaryFormatter { Binder = new ReportMonitorPerformance.ExtendValueBinder() };
          IList<KeyValuePair<DateTime, DateTime>> svcDowntime = (IList<KeyValuePair<DateTime, DateTime>>)bf.Deserialize(svcDowntimeExtend.Stream);
 
          string leftColumn = @"T";
@@ -587,7 +587,7 @@ namespace ReportWriters
 
          int glRunningRow = i_TopRow;
 
-         BinaryFormatter bf = new BinaryFormatter();
+         BinaryFormatter bf = new BinaryFormatter { Binder = new ReportMonitorPerformance.ExtendValueBinder() };
          IList<KeyValuePair<DateTime, DateTime>> states = (IList<KeyValuePair<DateTime, DateTime>>)bf.Deserialize(i_Data.Stream);
 
          int glBottomRow = 0;
@@ -779,7 +779,7 @@ namespace ReportWriters
          Extend hostsExtend = m_File.TryOpenExtend(this.m_ReportIds[0], ExtendType_Hosts);
          if (hostsExtend != null)
          {
-            BinaryFormatter bf = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter { Binder = new ReportMonitorPerformance.ExtendValueBinder() };
             hosts = (List<string>)bf.Deserialize(hostsExtend.Stream);
          }
 
@@ -804,7 +804,7 @@ namespace ReportWriters
          hostsExtend = m_File.TryOpenExtend(this.m_ReportIds[0], ExtendType_Caption);
          if (hostsExtend != null)
          {
-            BinaryFormatter bf = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter { Binder = new ReportMonitorPerformance.ExtendValueBinder() };
             string caption = bf.Deserialize(hostsExtend.Stream) as String;
             if (!String.IsNullOrEmpty(caption))
             {
@@ -816,7 +816,7 @@ namespace ReportWriters
          hostsExtend = m_File.TryOpenExtend(this.m_ReportIds[0], ExtendType_Author);
          if (hostsExtend != null)
          {
-            BinaryFormatter bf = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter { Binder = new ReportMonitorPerformance.ExtendValueBinder() };
             string author = bf.Deserialize(hostsExtend.Stream) as String;
             if (author != null )
             {
