@@ -270,7 +270,7 @@ namespace MonitorSettings
                         entryRoot.AuthenticationType = AuthenticationTypes.Secure;
                         entryRoot.Username = frm.AccountTextBox.Text;
                         entryRoot.Password = frm.PassTextBox.Text;
-                        createGroup(entryRoot);
+                        return createGroup(entryRoot);
                     }
                 }
                 return false;
@@ -362,9 +362,9 @@ namespace MonitorSettings
                                 UserPickerForm frm = new UserPickerForm("", "");
                                 if (DialogResult.OK == frm.ShowDialog())
                                 {
-                                    CheckEntry.AuthenticationType = AuthenticationTypes.Secure;
-                                    CheckEntry.Username = frm.AccountTextBox.Text;
-                                    CheckEntry.Password = frm.PassTextBox.Text;
+                                    de.AuthenticationType = AuthenticationTypes.Secure;
+                                    de.Username = frm.AccountTextBox.Text;
+                                    de.Password = frm.PassTextBox.Text;
                                     retry = true;
                                 }
                                 else
@@ -400,9 +400,9 @@ namespace MonitorSettings
                                 UserPickerForm frm = new UserPickerForm("", "");
                                 if (DialogResult.OK == frm.ShowDialog())
                                 {
-                                    CheckEntry.AuthenticationType = AuthenticationTypes.Secure;
-                                    CheckEntry.Username = frm.AccountTextBox.Text;
-                                    CheckEntry.Password = frm.PassTextBox.Text;
+                                    de.AuthenticationType = AuthenticationTypes.Secure;
+                                    de.Username = frm.AccountTextBox.Text;
+                                    de.Password = frm.PassTextBox.Text;
                                     retry = true;
                                 }
                                 else
