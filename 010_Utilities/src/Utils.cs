@@ -61,7 +61,7 @@ namespace Utilities
 		}
 		#endregion
 
-		public static void Swap(object o1, object o2)
+		public static void Swap(ref object o1, ref object o2)
 		{
 			object tmp = o1;
 			o1 = o2;
