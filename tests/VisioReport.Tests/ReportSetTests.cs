@@ -168,6 +168,31 @@ namespace VisioReport.Tests
         }
 
         /// <summary>
+        /// An inaccessible VM is drawn as an error VM, with no network card or with several.
+        /// </summary>
+        [Fact]
+        public void AnInaccessibleVMIsAnErrorVMWhateverItsNetworkCards()
+        {
+            DataSetVi ds = Sample.Build();
+            DataSetAux aux = Aux(ds);
+            aux.AddObject("pg-2", VIObjectType.Network, "Backup Network");
+            aux.AddConnector("host-1", "pg-2", VIObjectType.HostSystem, VIObjectType.Network);
+            foreach (string vm in new[] { "vm-none", "vm-two" })
+            {
+                aux.AddObject(vm, VIObjectType.VirtualMachine, vm);
+                aux.AddProperty(vm, VIPropType.Connection_State, "inaccessible", true);
+                aux.AddConnector("host-1", vm, VIObjectType.HostSystem, VIObjectType.VirtualMachine);
+            }
+            aux.AddConnector("net-vm", "vm-two", VIObjectType.Network, VIObjectType.VirtualMachine);
+            aux.AddConnector("pg-2", "vm-two", VIObjectType.Network, VIObjectType.VirtualMachine);
+
+            Drawing network = Generate(ds, DataSetOptions.VisioReportNetworkId)["Network"];
+
+            Assert.Equal("VM Error", network.Masters["vm-none"]);
+            Assert.Equal("VM Error", network.Masters["vm-two"]);
+        }
+
+        /// <summary>
         /// 25% and 85% used are both still normal utilization.
         /// </summary>
         [Fact]

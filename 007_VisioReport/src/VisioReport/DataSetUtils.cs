@@ -36,13 +36,14 @@ namespace VisioReport
                 {
                     // Order matters: each action only handles types "VirtualMachine" or
                     // "OrphanedVirtualMachine", so whichever action renames the type first stops
-                    // the later VM actions. SetVMTypeByNetworks runs first and always rewrites a
-                    // VM's type, so for VMs the inaccessible and power-state actions then see a
-                    // non-VM type and return.
+                    // the later VM actions. An inaccessible VM becomes "ErrorVM" first, whatever
+                    // its network cards; SetVMTypeByNetworks then rewrites the type of every
+                    // other VM, and only a VM with one card keeps "VirtualMachine" for the
+                    // power-state action.
                     return new VisObjInfoCustomAction[]
                            {
-                               VMsNetworksChecker.SetVMTypeByNetworks,
                                InaccessibleVMChecker.CheckForInaccessible,
+                               VMsNetworksChecker.SetVMTypeByNetworks,
                                setTypeByPowerState,
                                mPortgroupNetworkChecker.ModifyObjectKeyForNetworks
                            };
