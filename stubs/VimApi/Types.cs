@@ -112,7 +112,10 @@ namespace VimApi
         public string key { get; set; } public string name { get; set; } public string descriptionId { get; set; } public ManagedObjectReference entity { get; set; }
         public DateTime queueTime { get; set; } public DateTime startTime { get; set; } public bool startTimeSpecified { get; set; }
         public DateTime completeTime { get; set; } public bool completeTimeSpecified { get; set; }
+        public TaskReason reason { get; set; }
     }
+    public class TaskReason { }
+    public class TaskReasonUser : TaskReason { public string userName { get; set; } }
     public enum TaskFilterSpecTimeOption { queuedTime, startedTime, completedTime }
     public enum TaskFilterSpecRecursionOption { self, children, all }
     public class TaskFilterSpecByEntity { public ManagedObjectReference entity { get; set; } public TaskFilterSpecRecursionOption recursion { get; set; } }

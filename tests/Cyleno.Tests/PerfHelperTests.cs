@@ -95,7 +95,7 @@ namespace Cyleno.Tests
             s.Post(new VmPoweredOnEvent { createdTime = now.AddHours(-3), vm = new VmEventArgument { vm = lab.Db, name = "db01" } });
             s.MethodInfo.Add(new ElementDescription { key = "VirtualMachine.powerOn", label = "Power On", summary = "Power on a VM" });
             s.Post(new TaskInfo { descriptionId = "VirtualMachine.powerOn", entity = lab.Web, startTime = now.AddMinutes(-12), startTimeSpecified = true,
-                completeTime = now.AddMinutes(-11), completeTimeSpecified = true });
+                completeTime = now.AddMinutes(-11), completeTimeSpecified = true, name = "PowerOnVM_Task", reason = new TaskReasonUser { userName = "LAB\\ops" } });
             s.Post(new TaskInfo { descriptionId = "VirtualMachine.powerOn", entity = lab.Db, startTime = now.AddMinutes(-2), startTimeSpecified = true });
             lab.Init().Helper.PopulateInfrastructure();
 
@@ -109,10 +109,10 @@ namespace Cyleno.Tests
                 ids.Add(items.Current.Id);
                 ICylenoEventWithTask task = items.Current as ICylenoEventWithTask;
                 string status = task == null ? "" : task.Status == CylenoEventWithTaskStatus.TaskStarted ? "started " : "finished ";
-                seen.Add(items.Current.typeEvent + " " + status + items.Current.Entity.Name);
+                seen.Add(items.Current.typeEvent + " " + status + items.Current.Entity.Name + (task != null ? " by " + items.Current.InitiatedBy : ""));
             }
-            Assert.Equal(new[] { "VmPoweredOnEvent web01", "GeneratedFromTaskEvent started web01", "GeneratedFromTaskEvent started db01",
-                "GeneratedFromTaskEvent finished web01" }, seen);
+            Assert.Equal(new[] { "VmPoweredOnEvent web01", "GeneratedFromTaskEvent started web01 by LAB\\ops", "GeneratedFromTaskEvent started db01 by ",
+                "GeneratedFromTaskEvent finished web01 by LAB\\ops" }, seen);
             Assert.Equal(new[] { "web01" }, first.FormattedSubstrings);
             Assert.Equal(4, ids.Distinct().Count()); // started and finished items of one task differ
         }

@@ -95,7 +95,13 @@ namespace Cyleno.VimSoap
 
         public string InitiatedBy
         {
-            get { return m_Task.VimTaskInfo.name; }
+            get
+            {
+                // The user who started the task, as an event's userName; a task that an alarm,
+                // a schedule or the system started names no user.
+                TaskReasonUser reason = m_Task.VimTaskInfo.reason as TaskReasonUser;
+                return reason != null ? reason.userName : null;
+            }
         }
 
         public string NotFormattedOnVmDesc
