@@ -280,15 +280,20 @@ namespace CylenoReportViewer.Tests
             }
         }
 
-        /// <summary>Lets a held task go on and the window take the queue's messages until it is empty.</summary>
+        /// <summary>
+        /// Lets a held task go on and the window take the queue's messages until it is empty and
+        /// its completion event, which follows, has come here and not to the next test.
+        /// </summary>
         void drain()
         {
             m_Hold.Set();
-            while (TaskManagementEngine.IsGenerating)
+            DateTime end = DateTime.Now.AddMinutes(2);
+            while ((TaskManagementEngine.IsGenerating || !m_Completed.WaitOne(0)) && DateTime.Now < end)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
+            m_Completed.Reset();
         }
 
         [Fact]
